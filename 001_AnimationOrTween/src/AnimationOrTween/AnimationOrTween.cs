@@ -1,0 +1,47 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// The values match a play direction sign: -1 plays backwards, 1 plays forwards, and 0 toggles.
+	/// </summary>
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1,
+	}
+
+	/// <summary>
+	/// The signs match the Direction values: -1 applies after reverse playback and 1 after forward
+	/// playback.
+	/// </summary>
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1,
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1,
+	}
+
+	public enum Trigger
+	{
+		OnClick = 0,
+		OnHover = 1,
+		OnPress = 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue = 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse = 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13,
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using HomeTypeCore;
+using XmlData;
+using NG = NGUIDefined;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class InputFilter {
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; Start and Update are empty.
+/// </summary>
+public class NGUIRoomMapManager : MonoBehaviour
+{
+  // Use this for initialization
+  void Start ()
+  {
+    }
+
+    // Update is called once per frame
+    void Update ()
+  {
+	
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no members of its own; all its behaviour comes from PanelController.
+/// </summary>
+public class RoomSpaceSelectController : PanelController
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no members of its own; all its behaviour comes from PanelController.
+/// </summary>
+public class RoomTypeSelectController : PanelController
+{
+}

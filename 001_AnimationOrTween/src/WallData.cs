@@ -1,0 +1,10 @@
+using UnityEngine;
+using HomeTypeCore;
+
+public class WallData
+{
+    public WallData()
+    {
+
+    }
+}
