@@ -2205,13 +2205,13 @@ public class CameraDesignController : MonoBehaviour
 				}
 			}
 			Vector3[] gap = null;
-			foreach(Vector3[] vs in gaps)
+			foreach(Vector3[] gvs in gaps)
 			{
 				float ss;
-				GeometryLib.GetFootpoint(mp,vs[0],vs[1],out ss);
+				GeometryLib.GetFootpoint(mp,gvs[0],gvs[1],out ss);
 				if(ss>=0&&ss<=1)
 				{
-					gap = new Vector3[]{vs[0],vs[1]};
+					gap = new Vector3[]{gvs[0],gvs[1]};
 				}
 			}
 			

@@ -1609,7 +1609,7 @@ public class CameraViewController : MonoBehaviour
 
     private void SetGoods(int name, int layer)
     {
-        UnityEngine.Object[] allObjects = Utility.GetSceneAllObjects(typeof(GameObject), name);
+        object[] allObjects = Utility.GetSceneAllObjects(typeof(GameObject), name);
         foreach (GameObject go in allObjects)
         {
             ObjectData od = go.GetComponent<ObjectData>();

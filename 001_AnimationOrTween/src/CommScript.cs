@@ -95,7 +95,7 @@ public class CommScript : MonoBehaviour
         // Commands that arrive while the app is busy are dropped rather than queued, so the page
         // must resend them later.
         if (Database.state.busy) { return; }
-        Dictionary<string, List<string>> list = Utility.ParseKeyValueRegex(str);
+        Dictionary<string, List<string>> list = HomeTypeCore.Utility.ParseKeyValueRegex(str);
         string key = Database.commandSign;
         // A command is relayed only when the command key has exactly one value. A missing key, a
         // null list or repeated command values are all silently ignored.

@@ -4,11 +4,9 @@ using System.Xml;
 using HomeTypeCore;
 using LitJson;
 using System.IO;
-using PolygonClass;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Update;
 
 /// <summary>
 /// Persists across scene loads, drawing the user, room and selected-model labels and opening every

@@ -3,6 +3,7 @@ using UnityEngine;
 public enum OpenFileType {
 
 	Empty = 0,
+	None = 0,	// no file type chosen
 	Exist = 1,	// 已存储户型
 	Myself = 2,	// 自已的户型文件 --- 任意 path ...
  }
@@ -65,25 +66,14 @@ public enum AnimTypeEnum {
 	z = 5,
 }
 
-/// <summary>
-/// Every value except Empty is a single bit, so modes can be combined; Empty is 0 and so adds
-/// nothing to a combination.
-/// </summary>
-public enum AlignMode {
-	Empty = 0,
-	Center = 0x02,
-	Upper = 0x04,
-	Below = 0x08,
-	Left = 0x10,
-	Right = 0x20,
-	Middle= 0x40,
-}
-
 public enum HomeTypeDataState {
 	Empty = 0,
 	NoFace		= 1,
 	Error  = 2,
 	Success = 3,
+	// HandleHomeTypeData reports a plan without rooms as Empty, which both names test for.
+	Invalid = Empty,
+	NoContent = Empty,
 }
 
 public enum HoleState {

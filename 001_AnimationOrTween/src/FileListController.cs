@@ -354,7 +354,7 @@ public class FileListController : MonoBehaviour {
 		int start = 1;
 		// The utility returns the page button objects and, through start, the page number shown on
 		// the first button. Each later button shows the next number.
-		pageObjs.AddRange(HomeTypeCore.Utility.SetPageCodes(curPage, num, 2, pageCode, pageCodeSelect, out start));
+		pageObjs.AddRange(HomeTypeCore.Utility.SetPageCodes(curPage, num, 2, pageCode, pageCodeSelect, ref start));
 		Debug.Log(curPage + "," + num + "start=" + start);
 		int i = 0;
 		foreach(GameObject g in pageObjs) {

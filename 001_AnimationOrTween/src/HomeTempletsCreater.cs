@@ -53,9 +53,9 @@ public class HomeTempletsCreater : MonoBehaviour
         // Home13, Home21 and Home22 are Home12's L shape rotated 90, 180 and 270 degrees about its
         // centroid, so they keep the same footprint.
         Vector3 point = HomeTypeCore.GeometryLib.GetPolyCentreOfGravity(lv3.ToArray());
-        templets.Add(("Home13"), Utility.RotateVS(lv3, 90, point));
-        templets.Add(("Home21"), Utility.RotateVS(lv3, 180, point));
-        templets.Add(("Home22"), Utility.RotateVS(lv3, 270, point));
+        templets.Add(("Home13"), HomeTypeCore.Utility.RotateVS(lv3, 90, point));
+        templets.Add(("Home21"), HomeTypeCore.Utility.RotateVS(lv3, 180, point));
+        templets.Add(("Home22"), HomeTypeCore.Utility.RotateVS(lv3, 270, point));
 
 
 
@@ -73,9 +73,9 @@ public class HomeTempletsCreater : MonoBehaviour
 
         // Home31 to Home33 rotate the Home23 outline the same way.
         point = HomeTypeCore.GeometryLib.GetPolyCentreOfGravity(lv3.ToArray());
-        templets.Add(("Home31"), Utility.RotateVS(lv3, 90, point));
-        templets.Add(("Home32"), Utility.RotateVS(lv3, 180, point));
-        templets.Add(("Home33"), Utility.RotateVS(lv3, 270, point));
+        templets.Add(("Home31"), HomeTypeCore.Utility.RotateVS(lv3, 90, point));
+        templets.Add(("Home32"), HomeTypeCore.Utility.RotateVS(lv3, 180, point));
+        templets.Add(("Home33"), HomeTypeCore.Utility.RotateVS(lv3, 270, point));
         mf = GetComponent<MeshFilter>();
         mr = GetComponent<MeshRenderer>();
 

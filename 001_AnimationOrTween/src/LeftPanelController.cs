@@ -109,7 +109,7 @@ public class LeftPanelController: MonoBehaviour {
 		// Closed position is 240 units to the left, moving the panel off screen.
 		OpenCloseAnim(new Vector3(-240f, 0, 0), "close");
 		
-		GetComponent<ClassShowController>().DropList_Class.Close();
+		GetComponent<NGUIClassShowController>().popList_1.Close();
 		
 		topMenu.SetActive(false);
 	}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using PolygonClipperLib;
-using TouchScript.Hit;
 using HomeTypeCore;
 
 using Vector3 = UnityEngine.Vector3;

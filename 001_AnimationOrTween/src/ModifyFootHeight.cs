@@ -29,7 +29,7 @@ public class ModifyFootHeight : MonoBehaviour {
             GUI.Label(labelRect, "高度cm：");
             // Text is re-parsed every GUI event; the field then shows height.ToString(), so the
             // stored whole-centimetre value is what appears.
-            height = (int)Utility.ParseInt(GUI.TextField(heighRect, height.ToString()));
+            height = (int)HomeTypeCore.Utility.ParseInt(GUI.TextField(heighRect, height.ToString()));
         }
      
     }

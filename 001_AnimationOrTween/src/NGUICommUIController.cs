@@ -131,7 +131,8 @@ public class NGUICommUIController : MonoBehaviour
         Wait,
         QuitApp,
         SweepInfo,
-        Buy
+        Buy,
+        Empty
     }
 
     public GameObject ngui_background;

@@ -11,6 +11,8 @@ public class NGUIDescribeController : MonoBehaviour {
     public Camera camera;
 
     public float openDelay;
+    // Rest local position of the pop-up; ObjectImageController puts it back here on mouse exit.
+    public Vector3 pos;
     /// <summary>
     /// Never assigned here, so it stays 0 and Close hides on the next frame.
     /// </summary>

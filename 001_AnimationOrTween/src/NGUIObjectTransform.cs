@@ -403,7 +403,7 @@ public class NGUIObjectTransform : MonoBehaviour
 
             NGUIRightMenuController ctl = nguiRightMenu.GetComponent<NGUIRightMenuController>();
 
-            if (hit.collider != null && ctl != null && ctl.GetType(hit.collider) != HomeTypeCore.NGUIRightMenuType.None && Database.state.curViewMode == ViewModeName.BirdView)
+            if (hit.collider != null && ctl != null && ctl.GetType(hit.collider) != NGUIRightMenuController.PopType.Empty && Database.state.curViewMode == ViewModeName.BirdView)
             {
                 Debug.LogError(">>>>>>>>>>>>>>>>>>");
                 CancelSelectAll();
@@ -536,12 +536,12 @@ public class NGUIObjectTransform : MonoBehaviour
 
                     foreach (HomeTypeCore.SelectedObject so in Database.selectedObjects)
                     {
-                        ObjectData obj = so.container.GetComponent<ObjectData>();
-                        if (obj != null)
+                        ObjectData od = so.container.GetComponent<ObjectData>();
+                        if (od != null)
                         {
                             // Moves each selected model back to the ObjectLevel layer, so normal
                             // picking finds it again.
-                            obj.ModifyLayer(HomeTypeCore.LayerName.ObjectLevel, HomeTypeCore.ModifyType.Up, so.model);
+                            od.ModifyLayer(HomeTypeCore.LayerName.ObjectLevel, HomeTypeCore.ModifyType.Up, so.model);
                         }
                     }
                 }

@@ -314,6 +314,24 @@ public partial class NGUIRenderCameraController : MonoBehaviour
         NGUITools.SetActive(renderCameraFrame, true);
     }
 
+    // 1 plays the frame's tweens to the large frame shown while the camera path plays; 0 stops them
+    // and puts the frame back at their start.
+    void ChangeFrameSize(int size)
+    {
+        if (size == 1)
+        {
+            tp.PlayForward();
+            ts.PlayForward();
+        }
+        else
+        {
+            tp.ResetToBeginning();
+            ts.ResetToBeginning();
+            tp.enabled = false;
+            ts.enabled = false;
+        }
+    }
+
     public void ChangeNumber()
     {
         numberText = Database.userRenderCameras.Count.ToString();

@@ -129,12 +129,12 @@ public class NGUISubmitRenderController : MonoBehaviour
         if (controller1 != null)
         {
             doc = controller1.GetXmlDocument();
-            form.AddField("xmlFile", Convert.ToBase64String(Utility.GetXMLByte(doc)));
+            form.AddField("xmlFile", Convert.ToBase64String(HomeTypeCore.Utility.GetXMLByte(doc)));
         }
         else if (controller2 != null)
         {
             doc = Database.xmlManager.SaveContent(Database.pd.polygons, Database.pd, XMLManager.SceneType.D3, false);
-            form.AddField("xmlFile", Convert.ToBase64String(Utility.GetXMLByte(doc)));
+            form.AddField("xmlFile", Convert.ToBase64String(HomeTypeCore.Utility.GetXMLByte(doc)));
         }
         if (doc != null && jsonManager != null)
         {

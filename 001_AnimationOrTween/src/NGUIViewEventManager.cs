@@ -219,7 +219,7 @@ public class NGUIViewEventManager : MonoBehaviour
                 ObjectData data = item.container.GetComponent<ObjectData>();
                 string content = "mid=" + data.lp.mid;
                 content += ";url=" + data.lp.url;
-                content += ";position=" + Utility.Vector3ToString(item.model.transform.position + stepV3, Database.floatPrecision);
+                content += ";position=" + HomeTypeCore.Utility.Vector3ToString(item.model.transform.position + stepV3, Database.floatPrecision);
                 content += ";rotation=" + item.model.transform.rotation.ToString(Database.floatPrecision);
                 content += ";createTime=" + data.lp.createTime;
                 content += ";title=" + data.lp.title;

@@ -182,7 +182,7 @@ public class ObjectImageController : MonoBehaviour {
 			
 			// Moving the description 10 units toward the camera and onto the popup layer brings it
 			// in front of the panel.
-			describe.transform.localPosition = describe.GetComponent<DescribeController>().pos - Vector3.forward * 10;
+			describe.transform.localPosition = describe.GetComponent<NGUIDescribeController>().pos - Vector3.forward * 10;
 			
 			HomeTypeCore.Utility.FindChildSetLayer(describe.transform, LayerMask.NameToLayer(LayerName.PopUI.ToString()));
 		}
@@ -196,7 +196,7 @@ public class ObjectImageController : MonoBehaviour {
 			leftController.curSelectedIndex = -1;
 		}
 		if(describe != null && !enterDescribe) {
-			describe.transform.localPosition = describe.GetComponent<DescribeController>().pos;
+			describe.transform.localPosition = describe.GetComponent<NGUIDescribeController>().pos;
 			
 			HomeTypeCore.Utility.FindChildSetLayer(describe.transform, LayerMask.NameToLayer(LayerName.Default.ToString()));
 		}

@@ -778,8 +778,8 @@ public class PL_Polygon
         Vector3 cross = Vector3.zero;
         // Both ends are pushed 100 units outward along their end segments; if those rays cross,
         // the crossing point closes the line into an outline.
-        Vector3 startExtend = Utility.MovePointAlongDir(vs[0], vs[0] - vs[1], 100f);
-        Vector3 endExtend = Utility.MovePointAlongDir(vs[count - 1], vs[count - 1] - vs[count - 2], 100f);
+        Vector3 startExtend = HomeTypeCore.Utility.MovePointAlongDir(vs[0], vs[0] - vs[1], 100f);
+        Vector3 endExtend = HomeTypeCore.Utility.MovePointAlongDir(vs[count - 1], vs[count - 1] - vs[count - 2], 100f);
         int result = GeometryLib.GetIntersection((Vector2)vs[0], (Vector2)startExtend, (Vector2)vs[count - 1], (Vector2)endExtend, ref cross);
         if (result == 1)
         {

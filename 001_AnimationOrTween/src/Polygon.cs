@@ -606,6 +606,10 @@ public class Polygon
         CreatePostObj();
     }
 
+    public void ReBuild()
+    {
+        ReBuild(null, HomeTypeCore.ElementType.None);
+    }
     public void ReBuild(HomeTypeCore.VectorIndex[] changed, HomeTypeCore.ElementType type)
     {
         ReBuild(changed, type, true, null);

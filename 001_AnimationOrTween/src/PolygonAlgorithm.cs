@@ -43,7 +43,7 @@ public class PolygonAlgorithm
                 var a = GeometryLib.GetTriangleArea(item1.p0.v, item1.p1.v, item2.p0.v);
                 var b = GeometryLib.GetTriangleArea(item1.p0.v, item1.p1.v, item2.p1.v);
 
-                if (Utility.IsFloatEqual(a, 0, Database.deviation) && Utility.IsFloatEqual(b, 0, Database.deviation))
+                if (HomeTypeCore.Utility.IsFloatEqual(a, 0, Database.deviation) && HomeTypeCore.Utility.IsFloatEqual(b, 0, Database.deviation))
                 {
                     Debug.Log("相等" + item1.p0.index + "," + item1.p1.index + "," + item2.p0.index + "," + item2.p1.index);
                 }
@@ -240,7 +240,7 @@ public class PolygonAlgorithm
             Debug.Log("插入顶点的数量" + newV.Count);
             //添加的点
             target = new List<Vector3>();
-            target = Utility.CopyVs(vsa);
+            target = HomeTypeCore.Utility.CopyVs(vsa);
             // Inserting at d.index puts b's chain just before a's vertex d. insertPos and num
             // record this splice for callers.
             target.InsertRange(d.index, newV);
@@ -253,8 +253,8 @@ public class PolygonAlgorithm
 
             //环补齐线
             subs = new List<List<Vector3>>();
-            subs.Add(Utility.CopyVs(vsa));
-            subs.Add(Utility.CopyVs(vsb));
+            subs.Add(HomeTypeCore.Utility.CopyVs(vsa));
+            subs.Add(HomeTypeCore.Utility.CopyVs(vsb));
 
             insertPos = d.index;
             num = newV.Count;
@@ -307,13 +307,13 @@ public class PolygonAlgorithm
             List<Vector3> orign_line = null;
             if (re[0].polyIndex==ida)
             {
-                target = Utility.CopyVs(vsa);
-                orign_line = Utility.CopyVs(vsb);
+                target = HomeTypeCore.Utility.CopyVs(vsa);
+                orign_line = HomeTypeCore.Utility.CopyVs(vsb);
             }
             else
             {
-                target = Utility.CopyVs(vsb);
-                orign_line = Utility.CopyVs(vsa);
+                target = HomeTypeCore.Utility.CopyVs(vsb);
+                orign_line = HomeTypeCore.Utility.CopyVs(vsa);
             }
             var c = re[0];
             var d = re[3];
@@ -365,8 +365,8 @@ public class PolygonAlgorithm
 
             //环补齐线
             subs = new List<List<Vector3>>();
-            subs.Add(Utility.CopyVs(vsa));
-            subs.Add(Utility.CopyVs(vsb));
+            subs.Add(HomeTypeCore.Utility.CopyVs(vsa));
+            subs.Add(HomeTypeCore.Utility.CopyVs(vsb));
 
             insertPos = d.index;
             num = newV.Count;
@@ -451,13 +451,13 @@ public class PolygonAlgorithm
             List<Vector3> orign_line = null;
             if (areaSorce == ida)
             {
-                target = Utility.CopyVs(vsa);
-                orign_line = Utility.CopyVs(vsb);
+                target = HomeTypeCore.Utility.CopyVs(vsa);
+                orign_line = HomeTypeCore.Utility.CopyVs(vsb);
             }
             else
             {
-                target = Utility.CopyVs(vsb);
-                orign_line = Utility.CopyVs(vsa);
+                target = HomeTypeCore.Utility.CopyVs(vsb);
+                orign_line = HomeTypeCore.Utility.CopyVs(vsa);
             }
             Debug.Log("最大面积 " + areaSorce);
             Debug.Log("插入位置：" + c.index + "," + d.index);
@@ -483,7 +483,7 @@ public class PolygonAlgorithm
             }
             subs = new List<List<Vector3>>();
             //添加的补齐线
-            var temp_line = Utility.CopyVs(target);
+            var temp_line = HomeTypeCore.Utility.CopyVs(target);
             var newV = new List<Vector3>();
             index = b.index;
             for (int j = 0; j < num_temp + 1; j++)
@@ -504,11 +504,11 @@ public class PolygonAlgorithm
             if (temp[0].polyIndex == ida)
             {
                 subs.Add(temp_line);
-                subs.Add(Utility.CopyVs(line));
+                subs.Add(HomeTypeCore.Utility.CopyVs(line));
             }
             else
             {
-                subs.Add(Utility.CopyVs(line));
+                subs.Add(HomeTypeCore.Utility.CopyVs(line));
                 subs.Add(temp_line);
             }
         }
@@ -587,13 +587,13 @@ public class PolygonAlgorithm
             //面积大的为插入的多边形
             if (areaSorce == ida)
             {
-                target = Utility.CopyVs(vsa);
-                polys_ = Utility.CopyVs(vsb);
+                target = HomeTypeCore.Utility.CopyVs(vsa);
+                polys_ = HomeTypeCore.Utility.CopyVs(vsb);
             }
             else
             {
-                target = Utility.CopyVs(vsb);
-                polys_ = Utility.CopyVs(vsa);
+                target = HomeTypeCore.Utility.CopyVs(vsb);
+                polys_ = HomeTypeCore.Utility.CopyVs(vsa);
             }
             Debug.Log("最大面积 " + areaSorce);
             Debug.Log("插入位置：" + c.index + "," + d.index);
@@ -617,7 +617,7 @@ public class PolygonAlgorithm
             }
             subs = new List<List<Vector3>>();
             //更改数据
-            var temp = Utility.CopyVs(target);
+            var temp = HomeTypeCore.Utility.CopyVs(target);
             LoopData ss = new LoopData(temp.Count);
             ss.isLoop = true;
             // The vertex after c on the larger outline is the corner shared by both edges. It is
@@ -646,11 +646,11 @@ public class PolygonAlgorithm
             if (re[0].polyIndex == ida)
             {
                 subs.Add(temp);
-                subs.Add(Utility.CopyVs(orign_line));
+                subs.Add(HomeTypeCore.Utility.CopyVs(orign_line));
             }
             else
             {
-                subs.Add(Utility.CopyVs(orign_line));
+                subs.Add(HomeTypeCore.Utility.CopyVs(orign_line));
                 subs.Add(temp);
             }
         }

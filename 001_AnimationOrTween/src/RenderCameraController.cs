@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using HomeTypeCore;
 
 /// <summary>
 /// Panel of numbered camera markers; each saved camera gets two buttons, one from b and one from

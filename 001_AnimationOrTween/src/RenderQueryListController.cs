@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;					       
-using TouchScript.Hit;
-using TouchScript.Layers;
 using HomeTypeCore;
 
 /// <summary>
@@ -97,7 +95,7 @@ public class RenderQueryListController : MonoBehaviour {
 			return;
 		for(int i=0; i<list.Count; i++){
 			// Each icon's slot comes from its index in the page's list.
-			Vector2 rank = Utility.GetRank(i,new Vector2(300,40),4,2,60,50);				
+			Vector2 rank = HomeTypeCore.Utility.GetRank(i,new Vector2(300,40),4,2,60,50);				
 			Vector2 posvec = rank;
 			
 			GameObject go = (GameObject)Instantiate(objectImage);
@@ -151,11 +149,11 @@ public class RenderQueryListController : MonoBehaviour {
 	public void SetPageCodes(int num){		
 		ClearPageCodeObj();
 		int start = 1;
-		pageObjs.AddRange( Utility.SetPageCodes(curPage,num,2,pageCode, pageCodeSelect, ref start) );
+		pageObjs.AddRange( HomeTypeCore.Utility.SetPageCodes(curPage,num,2,pageCode, pageCodeSelect, ref start) );
 		Debug.Log(curPage+","+num+"start="+start);
 		int index = 0;			
 		foreach(GameObject obj in pageObjs){
-			Vector2 rank = Utility.GetRank(index,new Vector2(10,15),2,10,15,15);
+			Vector2 rank = HomeTypeCore.Utility.GetRank(index,new Vector2(10,15),2,10,15,15);
 			obj.transform.parent = pageCanvas;
 			obj.transform.localPosition = (rank+pageListOffset);
 			if(obj.GetComponent<tk2dTextMesh>()!=null){
@@ -187,7 +185,7 @@ public class RenderQueryListController : MonoBehaviour {
 	
 	private void OnPageClick(tk2dButton source){
 		// The button's name holds a zero-based index, so one is added to get the page number.
-		int i = (int)Utility.ParseInt(source.name) + 1;
+		int i = (int)HomeTypeCore.Utility.ParseInt(source.name) + 1;
 		Debug.Log(curPage +","+i);
 		// Clicking the current page sends no request.
 		if(curPage!=i){

@@ -103,7 +103,7 @@ public class RenderViewStaticListController : MonoBehaviour {
 			return;
 		for(int i=0; i<list.Count; i++){
 			// Icons are laid out in a grid of 173 by 173 cells with a gap of 50.
-			Vector2 rank = Utility.GetRank(i,new Vector2(173,173),2,4,50,50);				
+			Vector2 rank = HomeTypeCore.Utility.GetRank(i,new Vector2(173,173),2,4,50,50);				
 			Vector2 posvec = rank;
 			
 			GameObject go = (GameObject)Instantiate(objectImage);
@@ -127,11 +127,11 @@ public class RenderViewStaticListController : MonoBehaviour {
 	public void SetPageCodes(int num){		
 		ClearPageCodeObj();
 		int start = 1;
-		pageObjs.AddRange( Utility.SetPageCodes(curPage,num,2,pageCode, pageCodeSelect, ref start) );
+		pageObjs.AddRange( HomeTypeCore.Utility.SetPageCodes(curPage,num,2,pageCode, pageCodeSelect, ref start) );
 		Debug.Log(curPage+","+num+"start="+start);
 		int index = 0;			
 		foreach(GameObject obj in pageObjs){
-			Vector2 rank = Utility.GetRank(index,new Vector2(10,15),2,10,15,15);
+			Vector2 rank = HomeTypeCore.Utility.GetRank(index,new Vector2(10,15),2,10,15,15);
 			obj.transform.parent = pageCanvas;
 			obj.transform.localPosition = (rank+pageListOffset);
 			if(obj.GetComponent<tk2dTextMesh>()!=null){
@@ -158,7 +158,7 @@ public class RenderViewStaticListController : MonoBehaviour {
 	
 	private void OnPageClick(tk2dButton source){
 		// The button's name is a zero-based index; one is added for the page number.
-		int i = (int)Utility.ParseInt(source.name) + 1;
+		int i = (int)HomeTypeCore.Utility.ParseInt(source.name) + 1;
 		Debug.Log(curPage +","+i);
 		if(curPage!=i){
 			curPage = i;

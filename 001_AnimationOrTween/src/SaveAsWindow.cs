@@ -360,12 +360,12 @@ public class SaveAsWindow : MonoBehaviour
                 if (cameraDesigncontroller != null)
                 {
                     XmlDocument doc = cameraDesigncontroller.GetXmlDocument();
-                    form.AddField("xmlFile", Convert.ToBase64String(Utility.GetXMLByte(doc)));
+                    form.AddField("xmlFile", Convert.ToBase64String(HomeTypeCore.Utility.GetXMLByte(doc)));
                 }
                 else
                 {
                     XmlDocument doc = Database.xmlManager.SaveContent(Database.pd.polygons, Database.pd, XMLManager.SceneType.D3, false);
-                    form.AddField("xmlFile", Convert.ToBase64String(Utility.GetXMLByte(doc)));
+                    form.AddField("xmlFile", Convert.ToBase64String(HomeTypeCore.Utility.GetXMLByte(doc)));
                 }
 
                 form.AddField("smallPicture", Convert.ToBase64String(Database.sceneSnapshot));//截图 ； 
@@ -373,17 +373,17 @@ public class SaveAsWindow : MonoBehaviour
                 string tem = rtsc.curClick.name;
                 // Button index is zero-based while the server value is one-based: button "0type"
                 // is sent as roomType 1.
-                form.AddField("roomType", ((Utility.ParseInt(tem.Replace("type", string.Empty))) + 1));//当前的户型选择框；房子类型
+                form.AddField("roomType", ((HomeTypeCore.Utility.ParseInt(tem.Replace("type", string.Empty))) + 1));//当前的户型选择框；房子类型
 
                 tem = rssc.curClick.name;
-                form.AddField("roomStyle", ((Utility.ParseInt(tem.Replace("style", string.Empty)))) + 1);
+                form.AddField("roomStyle", ((HomeTypeCore.Utility.ParseInt(tem.Replace("style", string.Empty)))) + 1);
                 tem = rc.curClick.name;
-                form.AddField("roomSpace", ((Utility.ParseInt(tem.Replace("space", string.Empty)))) + 1);
+                form.AddField("roomSpace", ((HomeTypeCore.Utility.ParseInt(tem.Replace("space", string.Empty)))) + 1);
 
                 form.AddField("roomArea", 100);//暂时设置为100；
                 tem = sc.curClick.name;
                 // Share flag is sent without the +1 offset that the other selectors use.
-                form.AddField("shareFlag",((Utility.ParseInt(tem.Replace("scope", string.Empty)))));//分享范围
+                form.AddField("shareFlag",((HomeTypeCore.Utility.ParseInt(tem.Replace("scope", string.Empty)))));//分享范围
 
                 // The same values are kept in saveFileInfo so later saves can reuse them without
                 // reopening this dialog.
@@ -394,13 +394,13 @@ public class SaveAsWindow : MonoBehaviour
                 Database.userInfo.saveFileInfo.area = pcac.curAreaKey;
                 Database.userInfo.saveFileInfo.address =address;
                 Database.userInfo.saveFileInfo.furniture = 1;
-                Database.userInfo.saveFileInfo.roomType = ((Utility.ParseInt(rtsc.curClick.name.Replace("type", string.Empty))) + 1);//当前的户型选择框；房子类型
+                Database.userInfo.saveFileInfo.roomType = ((HomeTypeCore.Utility.ParseInt(rtsc.curClick.name.Replace("type", string.Empty))) + 1);//当前的户型选择框；房子类型
 
-                Database.userInfo.saveFileInfo.roomStyle = ((Utility.ParseInt(rssc.curClick.name.Replace("style", string.Empty)))) + 1;
-                Database.userInfo.saveFileInfo.roomSpace = ((Utility.ParseInt(rc.curClick.name.Replace("space", string.Empty)))) + 1;
+                Database.userInfo.saveFileInfo.roomStyle = ((HomeTypeCore.Utility.ParseInt(rssc.curClick.name.Replace("style", string.Empty)))) + 1;
+                Database.userInfo.saveFileInfo.roomSpace = ((HomeTypeCore.Utility.ParseInt(rc.curClick.name.Replace("space", string.Empty)))) + 1;
 
                 Database.userInfo.saveFileInfo.roomArea = 100;//暂时设置为100；
-                Database.userInfo.saveFileInfo.shareFlag = ((Utility.ParseInt(tem.Replace("scope", string.Empty))));//分享范围
+                Database.userInfo.saveFileInfo.shareFlag = ((HomeTypeCore.Utility.ParseInt(tem.Replace("scope", string.Empty))));//分享范围
             }
             catch (Exception e)
             {

@@ -12,6 +12,8 @@ public enum AlignMode{
 	Upper=0x00000004, //居上
 	Below=0x00000008, //居下
 	Middle=0x00000040, //居中
+	ScaleHorizontal=0x00000080, //stretched over the screen width
+	ScaleVertical=0x00000100, //stretched over the screen height
 }
 
 public class SpriteLayout {
@@ -23,6 +25,16 @@ public class SpriteLayout {
  /// </summary>
  public static int width=0;
  public static int height=0;
+
+ // A sprite stretched over the whole screen width or height is centred on that axis, like the
+ // full-screen Middle|Center panels of SpriteLayoutManager_Comm.
+ public static Vector3 Layout(GameObject obj,AlignMode align)	{
+	 bool w=(align & AlignMode.ScaleHorizontal)==AlignMode.ScaleHorizontal;
+	 bool h=(align & AlignMode.ScaleVertical)==AlignMode.ScaleVertical;
+	 if(w) align|=AlignMode.Center;
+	 if(h) align|=AlignMode.Middle;
+	 return Layout(obj,align,new Vector4(),Vector2.zero,w,h);
+ }
 
  public static Vector3 Layout(GameObject obj,AlignMode align,Vector4 edge)	{
 	 return Layout(obj,align,edge,Vector2.zero,false,false);

@@ -49,7 +49,7 @@ public class StencilImagePlaneController : MonoBehaviour {
 	}
 
 	//空；高亮选择（选中）状态
-	public enum StencilState{Empty,Selected}
+	public enum StencilState{Empty,Selected,User_Operating=Empty}	// User_Operating: the stencil is not selected, so clicks, wheel and Delete go to the plan
 
 	StencilState state;
 

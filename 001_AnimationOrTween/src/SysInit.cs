@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
 using HomeTypeCore;
-using PolygonScript;
 
 public class SysInit : MonoBehaviour {
 

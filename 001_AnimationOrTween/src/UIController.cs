@@ -2,7 +2,6 @@ using UnityEngine;
 using HomeTypeCore;
 using System.Collections.Generic;
 using LitJson;
-using PolygonScript;
 
 public class UIController : MonoBehaviour {
 

@@ -6,7 +6,6 @@ using System.Xml;
 using HomeTypeCore;
 using UnityEngine;
 using LitJson;
-using PolygonClassLibrary;
 
 public static class Utility
 {
@@ -1313,6 +1312,40 @@ public static class Utility
             rst.SetValue(position, k);
         }
         return rst;
+    }
+
+    // Tiles the x/z extent of area with copies of unit: the nearest whole count on each axis, each
+    // copy scaled (out scale, y kept 1) so that the row exactly fills the extent. Returns the tile
+    // centres at height y, row by row along x.
+    public static Vector3[] CalculateTiling(Bounds area, Bounds unit, float y, out Vector3 scale)
+    {
+        float sx, sz;
+        int nx = Mathf.Max(1, GetOptimalNumber(area.size.x, unit.size.x, out sx));
+        int nz = Mathf.Max(1, GetOptimalNumber(area.size.z, unit.size.z, out sz));
+        sx = area.size.x / (nx * unit.size.x);
+        sz = area.size.z / (nz * unit.size.z);
+        scale = new Vector3(sx, 1, sz);
+        float[] xs = GetAveragePosistion(area.min.x, unit.size.x * sx, nx);
+        float[] zs = GetAveragePosistion(area.min.z, unit.size.z * sz, nz);
+        Vector3[] positions = new Vector3[nx * nz];
+        for (int i = 0; i < nz; i++)
+        {
+            for (int k = 0; k < nx; k++)
+            {
+                positions[i * nx + k] = new Vector3(xs[k], y, zs[i]);
+            }
+        }
+        return positions;
+    }
+
+    // The area is the box of the plane vertices less one wall thickness, as the wall-plane scaling
+    // (modelFlag 34) measures it.
+    public static Vector3[] CalculateTiling(List<Vector3> vs, Bounds unit, float y, out Vector3 scale)
+    {
+        Vector3 half = new Vector3(Database.homeWallThick, 0, Database.homeWallThick) * 0.5f;
+        Bounds area = new Bounds();
+        area.SetMinMax(MinVector(vs) + half, MaxVector(vs) - half);
+        return CalculateTiling(area, unit, y, out scale);
     }
 
     public static void FindAdhereObjects(string adhere, out GameObject root, out GameObject obj)

@@ -235,9 +235,9 @@ public class ViewSceneController : MonoBehaviour
 			// from the centre.
 			float dis = Mathf.Max (x1, Mathf.Max (y1, z1)) / 2 + 1;
 
-			Vector3 targetDir = Utility.MovePointAlongDir (Database.aloneHoverCenter, to_cara, dis);
+			Vector3 targetDir = HomeTypeCore.Utility.MovePointAlongDir (Database.aloneHoverCenter, to_cara, dis);
 
-			Quaternion targetQua = Utility.LookAtRotation (cameras [anim].transform, Database.aloneHoverCenter);
+			Quaternion targetQua = HomeTypeCore.Utility.LookAtRotation (cameras [anim].transform, Database.aloneHoverCenter);
 
 			animData.startPositions = cameras[anim].transform.position;
 			animData.endPositions = targetDir;
@@ -282,7 +282,7 @@ public class ViewSceneController : MonoBehaviour
 
 			animData.startRotation = cameras[cameraName].transform.rotation;
 
-			animData.endRotation = Utility.LookAtRotation (animData.targetTransform, at);
+			animData.endRotation = HomeTypeCore.Utility.LookAtRotation (animData.targetTransform, at);
 					
 		} else if (Database.state.cameraName == CameraName.viewCamera) {
 

@@ -11,7 +11,7 @@ public class WindowPanelController : PanelController
     /// </summary>
     protected override void HandleEvent()
     {
-        int id = (int)(Utility.ParseInt(curClick.name.Replace("window", string.Empty)) - 1);
+        int id = (int)(HomeTypeCore.Utility.ParseInt(curClick.name.Replace("window", string.Empty)) - 1);
         AgreeReset = true;
         CameraDesignController.currentOperate = DesginOps.DisplayWindow;
         DoorWindowProperty property = new DoorWindowProperty();

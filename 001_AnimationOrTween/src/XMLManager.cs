@@ -96,7 +96,7 @@ public class XMLManager {
 		}
 		// Whatever ParseStringValue returns for an empty string becomes the default for a missing
 		// key.
-		return Utility.ParseStringValue(val, type);
+		return HomeTypeCore.Utility.ParseStringValue(val, type);
 	}
 
 	public Dictionary<string, string> ParseShaderList() {
@@ -282,14 +282,14 @@ public class XMLManager {
 					foreach (Transform subs in go.transform) {
 						XmlElement subObject = doc.CreateElement("subObject");
 						XmlElement postion = doc.CreateElement("position");
-						postion.InnerText = Utility.GetToString(subs.transform.position, Database.floatPrecision);
+						postion.InnerText = HomeTypeCore.Utility.GetToString(subs.transform.position, Database.floatPrecision);
 						subObject.AppendChild(postion);
 						XmlElement rotation = doc.CreateElement("rotation");
-						rotation.InnerText = Utility.GetToString(subs.transform.rotation, Database.floatPrecision);
+						rotation.InnerText = HomeTypeCore.Utility.GetToString(subs.transform.rotation, Database.floatPrecision);
 						subObject.AppendChild(rotation);
 
 						XmlElement scale = doc.CreateElement("scale");
-						scale.InnerText = Utility.GetToString(subs.transform.localScale, Database.floatPrecision);
+						scale.InnerText = HomeTypeCore.Utility.GetToString(subs.transform.localScale, Database.floatPrecision);
 						subObject.AppendChild(scale);
 
 						XmlElement adhereNode = doc.CreateElement("adhere");
@@ -436,7 +436,7 @@ public class XMLManager {
 						string _atBuildLayer = item2.SelectSingleNode("atBuildLayer") != null ? ("atBuildLayer=" + item2.SelectSingleNode("atBuildLayer").InnerText + ";") : string.Empty;
 						// Every subObject position adds to the running sum, so the center is the
 						// plain mean of all sub-object positions across all containers.
-						center += Utility.ParseVector<Vector3>(item2.SelectSingleNode("position").InnerText);
+						center += HomeTypeCore.Utility.ParseVector<Vector3>(item2.SelectSingleNode("position").InnerText);
 						_centerCount++;
 
 						// Only the first subObject of a container carries the asyn and submat
@@ -625,8 +625,8 @@ public class XMLManager {
 			scenRender.SetAttribute("renderType", Database.GetRenderTypes(Database.renderTypes));
 			foreach (CameraInfo camera in Database.userRenderCameras) {
 				XmlElement cameraInfo = doc.CreateElement("CameraInfo");
-				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("position"), Utility.Vector3ToString(camera.position, Database.floatPrecision));
-				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("targetPosition"), Utility.Vector3ToString(camera.targetPosition, Database.floatPrecision));
+				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("position"), HomeTypeCore.Utility.Vector3ToString(camera.position, Database.floatPrecision));
+				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("targetPosition"), HomeTypeCore.Utility.Vector3ToString(camera.targetPosition, Database.floatPrecision));
 				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("rotation"), Utility.QuaternionToComponentString(camera.rotation, Database.floatPrecision));
 				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("fov"), camera.fov.ToString(Database.floatPrecision));
 				Utility.CreateWriteSub(cameraInfo, doc.CreateElement("isOrtho"), camera.isOrtho.ToString());
@@ -639,12 +639,12 @@ public class XMLManager {
 
 
 		XmlElement _homeTypeNode = doc.CreateElement("homeType");
-		_homeTypeNode.SetAttribute("designCameraPos", Utility.Vector3ToString(pd.DesignCameraPos, Database.floatPrecision));
+		_homeTypeNode.SetAttribute("designCameraPos", HomeTypeCore.Utility.Vector3ToString(pd.DesignCameraPos, Database.floatPrecision));
 		_homeTypeNode.SetAttribute("designCameraSize", pd.DesignCameraSize.ToString(Database.floatPrecision));
 		// Camera view attributes are written only when all three differ from zero or identity. On
 		// load, missing attributes are parsed from empty strings.
 		if (Database.u_cameraPosition != Vector3.zero && Database.u_cameraRotaion != Quaternion.identity && Database.u_cameraBodyRotaion != Quaternion.identity) {
-			_homeTypeNode.SetAttribute("u_cameraPosition", Utility.Vector3ToString(Database.u_cameraPosition, Database.floatPrecision));
+			_homeTypeNode.SetAttribute("u_cameraPosition", HomeTypeCore.Utility.Vector3ToString(Database.u_cameraPosition, Database.floatPrecision));
 			_homeTypeNode.SetAttribute("u_cameraRotaion", Utility.QuaternionToComponentString(Database.u_cameraRotaion, Database.floatPrecision));
 			_homeTypeNode.SetAttribute("u_cameraBodyRotaion", Utility.QuaternionToComponentString(Database.u_cameraBodyRotaion, Database.floatPrecision));
 
@@ -707,7 +707,7 @@ public class XMLManager {
 				_width.InnerText = item.pd.width.ToString(Database.floatPrecision);
 				_postDataNode.AppendChild(_width);
 				XmlElement _worldCenter = doc.CreateElement("worldCenter");
-				_worldCenter.InnerText = Utility.Vector3ToString(item.pd.worldCenter, Database.floatPrecision);
+				_worldCenter.InnerText = HomeTypeCore.Utility.Vector3ToString(item.pd.worldCenter, Database.floatPrecision);
 				_postDataNode.AppendChild(_worldCenter);
 				XmlElement _worldRotation = doc.CreateElement("worldRotation");
 				_worldRotation.InnerText = Utility.QuaternionToComponentString(item.pd.worldRotation, Database.floatPrecision);
@@ -786,7 +786,7 @@ public class XMLManager {
 					_tilingNum.InnerText = stairsData.tilingNum.ToString();
 					_stairsDataNode.AppendChild(_tilingNum);
 					XmlElement _worldCenter = doc.CreateElement("worldCenter");
-					_worldCenter.InnerText = Utility.Vector3ToString(stairsData.worldCenter, Database.floatPrecision);
+					_worldCenter.InnerText = HomeTypeCore.Utility.Vector3ToString(stairsData.worldCenter, Database.floatPrecision);
 					_stairsDataNode.AppendChild(_worldCenter);
 					XmlElement _worldRotation = doc.CreateElement("worldRotation");
 					_worldRotation.InnerText = Utility.QuaternionToComponentString(stairsData.worldRotation, Database.floatPrecision);
@@ -806,7 +806,7 @@ public class XMLManager {
 					_id.InnerText = _data.id.ToString();
 					_ladelDataNode.AppendChild(_id);
 					XmlElement _position = doc.CreateElement("position");
-					_position.InnerText = Utility.Vector3ToString(_data.position, Database.floatPrecision);
+					_position.InnerText = HomeTypeCore.Utility.Vector3ToString(_data.position, Database.floatPrecision);
 					_ladelDataNode.AppendChild(_position);
 				}
 			}
@@ -822,7 +822,7 @@ public class XMLManager {
 			_homeTypeNode.AppendChild(_polygonNode);
 			List<string> ss = new List<string>();
 			foreach (Vector3 v in item.vs) {
-				ss.Add(Utility.Vector3ToString(v, Database.floatPrecision));
+				ss.Add(HomeTypeCore.Utility.Vector3ToString(v, Database.floatPrecision));
 			}
 			XmlElement _vs = doc.CreateElement("vs");
 			_vs.InnerText = string.Join(";", ss.ToArray());
@@ -851,7 +851,7 @@ public class XMLManager {
 					XmlElement _subVsNode = doc.CreateElement("subvsList");
 					List<string> oby = new List<string>();
 					foreach (Vector3 obj in o) {
-						oby.Add(Utility.Vector3ToString(obj, Database.floatPrecision));
+						oby.Add(HomeTypeCore.Utility.Vector3ToString(obj, Database.floatPrecision));
 					}
 					_subVsNode.InnerText = string.Join(";", oby.ToArray());
 
@@ -866,7 +866,7 @@ public class XMLManager {
 					// Colors need only reach the current index. A shorter list leaves later faces
 					// without a color, and the loader then picks a random one.
 					if (item.subvsColor != null && item.subvsColor.Count > _count) {
-						_subVsNode.SetAttribute("color", Utility.ColorToString(item.subvsColor[_count], Database.floatPrecision));
+						_subVsNode.SetAttribute("color", HomeTypeCore.Utility.ColorToString(item.subvsColor[_count], Database.floatPrecision));
 					}
 					_count++;
 				}
@@ -878,8 +878,8 @@ public class XMLManager {
 				holedata.SetAttribute("holeType", data.type.ToString());
 				holedata.SetAttribute("id", data.id.ToString());
 				holedata.SetAttribute("doorDirction", data.doorDirction.ToString());
-				holedata.SetAttribute("v0", Utility.Vector3ToString(data.v0, Database.floatPrecision));
-				holedata.SetAttribute("v1", Utility.Vector3ToString(data.v1, Database.floatPrecision));
+				holedata.SetAttribute("v0", HomeTypeCore.Utility.Vector3ToString(data.v0, Database.floatPrecision));
+				holedata.SetAttribute("v1", HomeTypeCore.Utility.Vector3ToString(data.v1, Database.floatPrecision));
 				_polygonNode.AppendChild(holedata);
 
 				XmlElement _rate = doc.CreateElement("rate");
@@ -887,7 +887,7 @@ public class XMLManager {
 				holedata.AppendChild(_rate);
 
 				XmlElement _center = doc.CreateElement("center");
-				_center.InnerText = Utility.Vector3ToString(data.center, Database.floatPrecision);
+				_center.InnerText = HomeTypeCore.Utility.Vector3ToString(data.center, Database.floatPrecision);
 				holedata.AppendChild(_center);
 
 				XmlElement _segmentIndex = doc.CreateElement("segmentIndex");
@@ -902,7 +902,7 @@ public class XMLManager {
 				holedata.AppendChild(_size);
 
 				XmlElement _worldCenter = doc.CreateElement("worldCenter");
-				_worldCenter.InnerText = Utility.Vector3ToString(data.worldCenter, Database.floatPrecision);
+				_worldCenter.InnerText = HomeTypeCore.Utility.Vector3ToString(data.worldCenter, Database.floatPrecision);
 				holedata.AppendChild(_worldCenter);
 
 				XmlElement _worldRotation = doc.CreateElement("worldRotation");
@@ -910,11 +910,11 @@ public class XMLManager {
 				holedata.AppendChild(_worldRotation);
 
 				XmlElement _holeP0 = doc.CreateElement("holeP0");
-				_holeP0.InnerText = Utility.Vector3ToString(data.holeP0, Database.floatPrecision);
+				_holeP0.InnerText = HomeTypeCore.Utility.Vector3ToString(data.holeP0, Database.floatPrecision);
 				holedata.AppendChild(_holeP0);
 
 				XmlElement _holeP1 = doc.CreateElement("holeP1");
-				_holeP1.InnerText = Utility.Vector3ToString(data.holeP1, Database.floatPrecision);
+				_holeP1.InnerText = HomeTypeCore.Utility.Vector3ToString(data.holeP1, Database.floatPrecision);
 				holedata.AppendChild(_holeP1);
 
 				XmlElement _modelurl = doc.CreateElement("modelurl");
@@ -972,7 +972,7 @@ public class XMLManager {
 
 						if (item.lightPos != null && item.lightPos.Count > 0) {
 							XmlElement _lightPos = doc.CreateElement("lightPos");
-							_lightPos.InnerText = Utility.Vector3ToString(item.lightPos[i], Database.floatPrecision);
+							_lightPos.InnerText = HomeTypeCore.Utility.Vector3ToString(item.lightPos[i], Database.floatPrecision);
 							defaultLightSetNode.AppendChild(_lightPos);
 						}
 						if (item.lightRotation != null && item.lightRotation.Count > 0) {
@@ -1102,7 +1102,7 @@ public class XMLManager {
 		ParseSceneObjectsXML(doc, out models, out homeType, out _center);
 		// The group string is the model list followed by ";center=x,y,z", computed from the same
 		// document.
-		models = models + ";center=" + Utility.GetToString(_center, Database.floatPrecision);
+		models = models + ";center=" + HomeTypeCore.Utility.GetToString(_center, Database.floatPrecision);
 		Database.pd.modelAndMatsLoadParam = models;
 		UnityEngine.Debug.Log(models);
 		return models;
@@ -1183,10 +1183,10 @@ public class XMLManager {
 			// the expected sub-elements and throws.
 			foreach (XmlNode item in renderCameras) {
 				CameraInfo info = new CameraInfo();
-				info.position = Utility.ParseVector<Vector3>(item.SelectSingleNode("position").InnerText);
-				info.targetPosition = Utility.ParseVector<Vector3>(item.SelectSingleNode("targetPosition").InnerText);
-				info.rotation = Utility.ParseRotation(item.SelectSingleNode("rotation").InnerText);
-				info.fov = Utility.ParseFloat(item.SelectSingleNode("fov").InnerText);
+				info.position = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("position").InnerText);
+				info.targetPosition = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("targetPosition").InnerText);
+				info.rotation = HomeTypeCore.Utility.ParseRotation(item.SelectSingleNode("rotation").InnerText);
+				info.fov = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("fov").InnerText);
 				info.isOrtho = bool.Parse(item.SelectSingleNode("isOrtho").InnerText);
 				Database.userRenderCameras.Add(info);
 				UnityEngine.Debug.Log("???" + item.SelectSingleNode("position").InnerText);
@@ -1197,11 +1197,11 @@ public class XMLManager {
 		// The parsed document is kept so a later 2D save can copy its containers back out.
 		Database.pd.contentDoc = doc;
 		XmlElement hometype = doc.GetElementsByTagName("homeType")[0] as XmlElement;
-		Database.pd.DesignCameraPos = Utility.ParseVector<Vector3>(hometype.GetAttribute("designCameraPos"));
-		Database.pd.DesignCameraSize = Utility.ParseFloat(hometype.GetAttribute("designCameraSize"));
-		Database.u_cameraPosition = Utility.ParseVector<Vector3>(hometype.GetAttribute("u_cameraPosition"));
-		Database.u_cameraRotaion = Utility.ParseRotation(hometype.GetAttribute("u_cameraRotaion"));
-		Database.u_cameraBodyRotaion = Utility.ParseRotation(hometype.GetAttribute("u_cameraBodyRotaion"));
+		Database.pd.DesignCameraPos = HomeTypeCore.Utility.ParseVector<Vector3>(hometype.GetAttribute("designCameraPos"));
+		Database.pd.DesignCameraSize = HomeTypeCore.Utility.ParseFloat(hometype.GetAttribute("designCameraSize"));
+		Database.u_cameraPosition = HomeTypeCore.Utility.ParseVector<Vector3>(hometype.GetAttribute("u_cameraPosition"));
+		Database.u_cameraRotaion = HomeTypeCore.Utility.ParseRotation(hometype.GetAttribute("u_cameraRotaion"));
+		Database.u_cameraBodyRotaion = HomeTypeCore.Utility.ParseRotation(hometype.GetAttribute("u_cameraBodyRotaion"));
 		UnityEngine.Debug.Log("hometype.GetAttribute(designCameraSize)" + Database.u_cameraRotaion);
 		XmlNodeList xmlpolys = doc.GetElementsByTagName("polygon");
 		foreach (XmlElement polygon in xmlpolys) {
@@ -1210,17 +1210,17 @@ public class XMLManager {
 			if (vs.Count > 0) {
 				Polygon p = new Polygon(vs);
 				p.SetParams(Database.deviation, Database.selectZoffset, Database.homeWallThick, Database.defaultLayerHeight, Database.polyNormalColors, Database.polySelectColors, Database.elementZorder);
-				p.isLoop = Utility.ParseBool(polygon.GetAttribute("isLoop"));
-				p.isBalcony = Utility.ParseBool(polygon.GetAttribute("isBalcony"));
-				p.buildLayer = (int)Utility.ParseInt(polygon.GetAttribute("buildLayer"));
-				p.layerHeight = Utility.ParseFloat(polygon.GetAttribute("layerHeight"));
+				p.isLoop = HomeTypeCore.Utility.ParseBool(polygon.GetAttribute("isLoop"));
+				p.isBalcony = HomeTypeCore.Utility.ParseBool(polygon.GetAttribute("isBalcony"));
+				p.buildLayer = (int)HomeTypeCore.Utility.ParseInt(polygon.GetAttribute("buildLayer"));
+				p.layerHeight = HomeTypeCore.Utility.ParseFloat(polygon.GetAttribute("layerHeight"));
 				// When md5 is missing, it is derived from the vs text, so identical outlines get
 				// identical ids.
-				p.md5 = (polygon as XmlElement).GetAttribute("md5") == string.Empty ? Utility.MD5Encrypt(polygon.SelectSingleNode("vs").InnerText) : (polygon as XmlElement).GetAttribute("md5");
+				p.md5 = (polygon as XmlElement).GetAttribute("md5") == string.Empty ? HomeTypeCore.Utility.MD5Encrypt(polygon.SelectSingleNode("vs").InnerText) : (polygon as XmlElement).GetAttribute("md5");
 				p.divideWalls = new List<string>();
-				p.id = p.rootId = (int)Utility.ParseInt(polygon.GetAttribute("rootId"));
+				p.id = p.rootId = (int)HomeTypeCore.Utility.ParseInt(polygon.GetAttribute("rootId"));
 				// isPost defaults to false for documents written before the attribute existed.
-				p.isPost = polygon.GetAttribute("isPost") == string.Empty ? false : Utility.ParseBool(polygon.GetAttribute("isPost"));
+				p.isPost = polygon.GetAttribute("isPost") == string.Empty ? false : HomeTypeCore.Utility.ParseBool(polygon.GetAttribute("isPost"));
 				UnityEngine.Debug.Log("????????????##########------------->>>" + p.rootId);
 				if (polygon.SelectSingleNode("divideWalls") != null)
 					p.divideWalls = Utility.GetMd5DivideWalls(polygon.SelectSingleNode("divideWalls").InnerText);
@@ -1241,22 +1241,22 @@ public class XMLManager {
 				// Post data is read only when isPost is set, even if a postData node is present.
 				if (postDataNode != null && p.isPost) {
 					p.pd = new HomeTypeCore.PostData();
-					p.pd.floorRect = Utility.ParseRect(postDataNode.SelectSingleNode("floorRect").InnerText);
-					p.pd.height = Utility.ParseFloat(postDataNode.SelectSingleNode("height").InnerText);
+					p.pd.floorRect = HomeTypeCore.Utility.ParseRect(postDataNode.SelectSingleNode("floorRect").InnerText);
+					p.pd.height = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("height").InnerText);
 					p.pd.iconMatResource = postDataNode.SelectSingleNode("iconMatResource").InnerText;
-					p.pd.length = Utility.ParseFloat(postDataNode.SelectSingleNode("length").InnerText);
+					p.pd.length = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("length").InnerText);
 					p.pd.mid = postDataNode.SelectSingleNode("mid").InnerText;
 					p.pd.modelurl = postDataNode.SelectSingleNode("modelurl").InnerText;
 					p.pd.postType = (PostType)Enum.Parse(typeof(PostType), postDataNode.SelectSingleNode("postType").InnerText);
 					p.pd.postVs = GetVector3List(postDataNode.SelectSingleNode("postVs").InnerText);
-					p.pd.rectRotation = Utility.ParseFloat(postDataNode.SelectSingleNode("rectRotation").InnerText);
-					p.pd.rise = Utility.ParseFloat(postDataNode.SelectSingleNode("rise").InnerText);
+					p.pd.rectRotation = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("rectRotation").InnerText);
+					p.pd.rise = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("rise").InnerText);
 					p.pd.setLayer = (LayerName)Enum.Parse(typeof(LayerName), postDataNode.SelectSingleNode("setLayer").InnerText);
 					p.pd.url = postDataNode.SelectSingleNode("url").InnerText;
-					p.pd.width = Utility.ParseFloat(postDataNode.SelectSingleNode("width").InnerText);
-					p.pd.worldCenter = Utility.ParseVector<Vector3>(postDataNode.SelectSingleNode("worldCenter").InnerText);
-					p.pd.worldRotation = Utility.ParseRotation(postDataNode.SelectSingleNode("worldRotation").InnerText);
-					p.pd.radius = Utility.ParseFloat(postDataNode.SelectSingleNode("radius").InnerText);
+					p.pd.width = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("width").InnerText);
+					p.pd.worldCenter = HomeTypeCore.Utility.ParseVector<Vector3>(postDataNode.SelectSingleNode("worldCenter").InnerText);
+					p.pd.worldRotation = HomeTypeCore.Utility.ParseRotation(postDataNode.SelectSingleNode("worldRotation").InnerText);
+					p.pd.radius = HomeTypeCore.Utility.ParseFloat(postDataNode.SelectSingleNode("radius").InnerText);
 				}
 				if (polygon.SelectSingleNode("balconyFaceVS") != null) {
 					p.balconyFaceVS = GetVector3List(polygon.SelectSingleNode("balconyFaceVS").InnerText);
@@ -1274,27 +1274,27 @@ public class XMLManager {
 					p.stairsData = new List<HomeTypeCore.StairsData>();
 					foreach (XmlNode item in stairsDataNode) {
 						HomeTypeCore.StairsData stairsData = new HomeTypeCore.StairsData();
-						stairsData.baseHeight = Utility.ParseFloat(item.SelectSingleNode("baseHeight").InnerText);
-						stairsData.baseLength = Utility.ParseFloat(item.SelectSingleNode("baseLength").InnerText);
+						stairsData.baseHeight = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("baseHeight").InnerText);
+						stairsData.baseLength = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("baseLength").InnerText);
 						stairsData.baseMid = item.SelectSingleNode("baseMid").InnerText;
 						stairsData.baseModelurl = item.SelectSingleNode("baseModelurl").InnerText;
-						stairsData.baseRise = Utility.ParseFloat(item.SelectSingleNode("baseRise").InnerText);
-						stairsData.baseWidth = Utility.ParseFloat(item.SelectSingleNode("baseWidth").InnerText);
-						stairsData.ceilingHole = Utility.ParseVectorList(item.SelectSingleNode("ceilingHole").InnerText);
-						stairsData.floorHole = Utility.ParseVectorList(item.SelectSingleNode("floorHole").InnerText);
-						stairsData.floorRect = Utility.ParseRect(item.SelectSingleNode("floorRect").InnerText);
+						stairsData.baseRise = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("baseRise").InnerText);
+						stairsData.baseWidth = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("baseWidth").InnerText);
+						stairsData.ceilingHole = HomeTypeCore.Utility.ParseVectorList(item.SelectSingleNode("ceilingHole").InnerText);
+						stairsData.floorHole = HomeTypeCore.Utility.ParseVectorList(item.SelectSingleNode("floorHole").InnerText);
+						stairsData.floorRect = HomeTypeCore.Utility.ParseRect(item.SelectSingleNode("floorRect").InnerText);
 						stairsData.iconMatResource = item.SelectSingleNode("iconMatResource").InnerText;
-						stairsData.rectRotation = Utility.ParseFloat(item.SelectSingleNode("rectRotation").InnerText);
+						stairsData.rectRotation = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("rectRotation").InnerText);
 						stairsData.setLayer = (LayerName)Enum.Parse(typeof(LayerName), item.SelectSingleNode("setLayer").InnerText);
-						stairsData.stepHeight = Utility.ParseFloat(item.SelectSingleNode("stepHeight").InnerText);
-						stairsData.stepLength = Utility.ParseFloat(item.SelectSingleNode("stepLength").InnerText);
+						stairsData.stepHeight = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("stepHeight").InnerText);
+						stairsData.stepLength = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("stepLength").InnerText);
 						stairsData.stepMid = item.SelectSingleNode("stepMid").InnerText;
 						stairsData.stepModelurl = item.SelectSingleNode("stepModelurl").InnerText;
-						stairsData.stepRise = Utility.ParseFloat(item.SelectSingleNode("stepRise").InnerText);
-						stairsData.stepWidth = Utility.ParseFloat(item.SelectSingleNode("stepWidth").InnerText);
-						stairsData.tilingNum = (int)Utility.ParseInt(item.SelectSingleNode("tilingNum").InnerText);
-						stairsData.worldCenter = Utility.ParseVector<Vector3>(item.SelectSingleNode("worldCenter").InnerText);
-						stairsData.worldRotation = Utility.ParseRotation(item.SelectSingleNode("worldRotation").InnerText);
+						stairsData.stepRise = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("stepRise").InnerText);
+						stairsData.stepWidth = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("stepWidth").InnerText);
+						stairsData.tilingNum = (int)HomeTypeCore.Utility.ParseInt(item.SelectSingleNode("tilingNum").InnerText);
+						stairsData.worldCenter = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("worldCenter").InnerText);
+						stairsData.worldRotation = HomeTypeCore.Utility.ParseRotation(item.SelectSingleNode("worldRotation").InnerText);
 						p.stairsData.Add(stairsData);
 					}
 				}
@@ -1303,9 +1303,9 @@ public class XMLManager {
 					p.labelData = new List<LabelData>();
 					foreach (XmlNode item in labelDataNode) {
 						LabelData _data = new LabelData();
-						_data.associateFaceId = (int)Utility.ParseInt(item.SelectSingleNode("associateFaceId").InnerText);
-						_data.id = (int)Utility.ParseInt(item.SelectSingleNode("id").InnerText);
-						_data.position = Utility.ParseVector<Vector3>(item.SelectSingleNode("position").InnerText);
+						_data.associateFaceId = (int)HomeTypeCore.Utility.ParseInt(item.SelectSingleNode("associateFaceId").InnerText);
+						_data.id = (int)HomeTypeCore.Utility.ParseInt(item.SelectSingleNode("id").InnerText);
+						_data.position = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("position").InnerText);
 						// Label icon and size are not stored in the file; they are rebuilt from
 						// the id and fixed values on every load.
 						_data.iconMatResource = "Materials/Label_" + _data.id;
@@ -1337,10 +1337,10 @@ public class XMLManager {
 							p.faceSubObjsMatMid.Add(null);
 						}
 						if (item.GetAttribute("color") != null && item.GetAttribute("color") != string.Empty) {
-							p.subvsColor.Add(Utility.ParseColor(item.GetAttribute("color")));
+							p.subvsColor.Add(HomeTypeCore.Utility.ParseColor(item.GetAttribute("color")));
 						} else {
 							// Faces saved without a color get a new random one each load.
-							p.subvsColor.Add(Utility.RandomColor());
+							p.subvsColor.Add(HomeTypeCore.Utility.RandomColor());
 						}
 					}
 				}
@@ -1352,10 +1352,10 @@ public class XMLManager {
 				foreach (XmlElement item in holeNode) {
 					HoleData _hole = new HoleData();
 					_hole.type = (HoleType)Enum.Parse(typeof(HoleType), item.GetAttribute("holeType"));
-					_hole.rate = Utility.ParseFloat(item.SelectSingleNode("rate").InnerText);
-					_hole.center = Utility.ParseVector<Vector3>(item.SelectSingleNode("center").InnerText);
+					_hole.rate = HomeTypeCore.Utility.ParseFloat(item.SelectSingleNode("rate").InnerText);
+					_hole.center = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("center").InnerText);
 					_hole.doorDirction = (DoorDirction)Enum.Parse(typeof(DoorDirction), item.GetAttribute("doorDirction"));
-					_hole.id = (int)Utility.ParseInt(item.GetAttribute("id"));
+					_hole.id = (int)HomeTypeCore.Utility.ParseInt(item.GetAttribute("id"));
 					int[] _indexs = GetIndexs(item.SelectSingleNode("segmentIndex").InnerText);
 					_hole.index0 = _indexs[0];
 					_hole.index1 = _indexs[1];
@@ -1364,12 +1364,12 @@ public class XMLManager {
 					_hole.height = _sizes[1];
 					_hole.thick = _sizes[2];
 					_hole.rise = _sizes[3];
-					_hole.worldCenter = Utility.ParseVector<Vector3>(item.SelectSingleNode("worldCenter").InnerText);
-					_hole.worldRotation = Utility.ParseRotation(item.SelectSingleNode("worldRotation").InnerText);
-					_hole.holeP0 = Utility.ParseVector<Vector3>(item.SelectSingleNode("holeP0").InnerText);
-					_hole.holeP1 = Utility.ParseVector<Vector3>(item.SelectSingleNode("holeP1").InnerText);
-					_hole.v0 = Utility.ParseVector<Vector3>(item.GetAttribute("v0"));
-					_hole.v1 = Utility.ParseVector<Vector3>(item.GetAttribute("v1"));
+					_hole.worldCenter = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("worldCenter").InnerText);
+					_hole.worldRotation = HomeTypeCore.Utility.ParseRotation(item.SelectSingleNode("worldRotation").InnerText);
+					_hole.holeP0 = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("holeP0").InnerText);
+					_hole.holeP1 = HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("holeP1").InnerText);
+					_hole.v0 = HomeTypeCore.Utility.ParseVector<Vector3>(item.GetAttribute("v0"));
+					_hole.v1 = HomeTypeCore.Utility.ParseVector<Vector3>(item.GetAttribute("v1"));
 					_hole.modelurl = item.SelectSingleNode("modelurl").InnerText;
 					_hole.mid = item.SelectSingleNode("mid").InnerText;
 
@@ -1408,10 +1408,10 @@ public class XMLManager {
 					// in length.
 					p.defaultLight = item.SelectSingleNode("defaultLight").InnerText;
 					if (item.SelectSingleNode("lightPos") != null) {
-						p.lightPos.Add(Utility.ParseVector<Vector3>(item.SelectSingleNode("lightPos").InnerText));
+						p.lightPos.Add(HomeTypeCore.Utility.ParseVector<Vector3>(item.SelectSingleNode("lightPos").InnerText));
 					}
 					if (item.SelectSingleNode("lightRotation") != null) {
-						p.lightRotation.Add(Utility.ParseRotation(item.SelectSingleNode("lightRotation").InnerText));
+						p.lightRotation.Add(HomeTypeCore.Utility.ParseRotation(item.SelectSingleNode("lightRotation").InnerText));
 					}
 					if (item.SelectSingleNode("lightID") != null) {
 						p.lightID.Add(item.SelectSingleNode("lightID").InnerText);
@@ -1485,7 +1485,7 @@ public class XMLManager {
 					p.wallLineHeights = new List<float>();
 					foreach (string _h in (polygon.SelectSingleNode("wallLineHeights").InnerText).Split(',')) {
 						UnityEngine.Debug.Log("===========>" + _h);
-						p.wallLineHeights.Add(Utility.ParseFloat(_h));
+						p.wallLineHeights.Add(HomeTypeCore.Utility.ParseFloat(_h));
 
 					}
 				}
@@ -1494,7 +1494,7 @@ public class XMLManager {
 					p.wallLineHeightsOutside = new List<float>();
 					foreach (string _h in (polygon.SelectSingleNode("wallLineHeightsOutside").InnerText).Split(',')) {
 						UnityEngine.Debug.Log("===========>" + _h);
-						p.wallLineHeightsOutside.Add(Utility.ParseFloat(_h));
+						p.wallLineHeightsOutside.Add(HomeTypeCore.Utility.ParseFloat(_h));
 
 					}
 				}
@@ -1503,7 +1503,7 @@ public class XMLManager {
 					p.wallLineHeightsOther = new List<float>();
 					foreach (string _h in (polygon.SelectSingleNode("wallLineHeightsOther").InnerText).Split(',')) {
 						UnityEngine.Debug.Log("===========>" + _h);
-						p.wallLineHeightsOther.Add(Utility.ParseFloat(_h));
+						p.wallLineHeightsOther.Add(HomeTypeCore.Utility.ParseFloat(_h));
 
 					}
 				}
@@ -1571,9 +1571,9 @@ public class XMLManager {
 		for (int i = 0; i < _vs.Length; i++) {
 			string[] _v = _vs[i].Split(',');
 			if (_v.Length == 3) {
-				float x = Utility.ParseFloat(_v[0]);
-				float y = Utility.ParseFloat(_v[1]);
-				float z = Utility.ParseFloat(_v[2]);
+				float x = HomeTypeCore.Utility.ParseFloat(_v[0]);
+				float y = HomeTypeCore.Utility.ParseFloat(_v[1]);
+				float z = HomeTypeCore.Utility.ParseFloat(_v[2]);
 				vsList.Add(new Vector3(x, y, z));
 			}
 		}
@@ -1584,8 +1584,8 @@ public class XMLManager {
 		// The text must hold at least two comma-separated values, or indexing throws.
 		int[] array = new int[2];
 		string[] _strs = s.Split(',');
-		array[0] = (int)Utility.ParseInt(_strs[0]);
-		array[1] = (int)Utility.ParseInt(_strs[1]);
+		array[0] = (int)HomeTypeCore.Utility.ParseInt(_strs[0]);
+		array[1] = (int)HomeTypeCore.Utility.ParseInt(_strs[1]);
 		return array;
 	}
 
@@ -1594,10 +1594,10 @@ public class XMLManager {
 		// The text must hold at least four values: width, height, thick, rise.
 		float[] _array = new float[4];
 		string[] _strs = s.Split(',');
-		_array[0] = Utility.ParseFloat(_strs[0]);
-		_array[1] = Utility.ParseFloat(_strs[1]);
-		_array[2] = Utility.ParseFloat(_strs[2]);
-		_array[3] = Utility.ParseFloat(_strs[3]);
+		_array[0] = HomeTypeCore.Utility.ParseFloat(_strs[0]);
+		_array[1] = HomeTypeCore.Utility.ParseFloat(_strs[1]);
+		_array[2] = HomeTypeCore.Utility.ParseFloat(_strs[2]);
+		_array[3] = HomeTypeCore.Utility.ParseFloat(_strs[3]);
 		return _array;
 	}
 
@@ -1618,9 +1618,9 @@ public class XMLManager {
             // Door and window URLs in config are relative and always get the server prefix. Every
             // listed child is required.
             data.url = Database.server + node.SelectSingleNode("url").InnerText;
-            data.width = Utility.ParseFloat(node.SelectSingleNode("width").InnerText);
-            data.height = Utility.ParseFloat(node.SelectSingleNode("height").InnerText);
-            data.rise = Utility.ParseFloat(node.SelectSingleNode("rise").InnerText);
+            data.width = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("width").InnerText);
+            data.height = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("height").InnerText);
+            data.rise = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("rise").InnerText);
             data.iconMatResource = node.SelectSingleNode("iconMatResource").InnerText;
             data.iconNormal = node.SelectSingleNode("iconNormal").InnerText;
             data.iconActive = node.SelectSingleNode("iconActive").InnerText;
@@ -1651,15 +1651,15 @@ public class XMLManager {
         {
             DefaultDoorAndWindowData data = new DefaultDoorAndWindowData();
             data.url = Database.server + node.SelectSingleNode("stepURL").InnerText;
-            data.width = Utility.ParseFloat(node.SelectSingleNode("stepWidth").InnerText);
-            data.height = Utility.ParseFloat(node.SelectSingleNode("stepHeight").InnerText);
-            data.length = Utility.ParseFloat(node.SelectSingleNode("stepLength").InnerText);
-            data.rise = Utility.ParseFloat(node.SelectSingleNode("stepRise").InnerText);
+            data.width = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("stepWidth").InnerText);
+            data.height = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("stepHeight").InnerText);
+            data.length = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("stepLength").InnerText);
+            data.rise = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("stepRise").InnerText);
             data.url2 = Database.server + node.SelectSingleNode("baseURL").InnerText;
-            data.width2 = Utility.ParseFloat(node.SelectSingleNode("baseWidth").InnerText);
-            data.height2 = Utility.ParseFloat(node.SelectSingleNode("baseHeight").InnerText);
-            data.length2 = Utility.ParseFloat(node.SelectSingleNode("baseLength").InnerText);
-            data.rise2 = Utility.ParseFloat(node.SelectSingleNode("baseRise").InnerText);
+            data.width2 = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("baseWidth").InnerText);
+            data.height2 = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("baseHeight").InnerText);
+            data.length2 = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("baseLength").InnerText);
+            data.rise2 = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("baseRise").InnerText);
             data.iconMatResource = node.SelectSingleNode("iconMatResource").InnerText;
             data.iconNormal = node.SelectSingleNode("iconNormal").InnerText;
             data.iconActive = node.SelectSingleNode("iconActive").InnerText;
@@ -1689,11 +1689,11 @@ public class XMLManager {
             }
 
             // width, length and radius are optional and default to 0.
-            data.width = node.SelectSingleNode("width") == null ? 0.0f : Utility.ParseFloat(node.SelectSingleNode("width").InnerText);
-            data.height = Utility.ParseFloat(node.SelectSingleNode("height").InnerText);
-            data.length = node.SelectSingleNode("length") == null ? 0.0f : Utility.ParseFloat(node.SelectSingleNode("length").InnerText);
-            data.radius = node.SelectSingleNode("radius") == null ? 0.0f : Utility.ParseFloat(node.SelectSingleNode("radius").InnerText);
-            data.rise = Utility.ParseFloat(node.SelectSingleNode("rise").InnerText);
+            data.width = node.SelectSingleNode("width") == null ? 0.0f : HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("width").InnerText);
+            data.height = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("height").InnerText);
+            data.length = node.SelectSingleNode("length") == null ? 0.0f : HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("length").InnerText);
+            data.radius = node.SelectSingleNode("radius") == null ? 0.0f : HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("radius").InnerText);
+            data.rise = HomeTypeCore.Utility.ParseFloat(node.SelectSingleNode("rise").InnerText);
             data.postType = (PostType)Enum.Parse(typeof(PostType), node.SelectSingleNode("type").InnerText);
             data.iconMatResource = node.SelectSingleNode("iconMatResource").InnerText;
             //adjust

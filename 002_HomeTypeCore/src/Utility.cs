@@ -120,7 +120,7 @@ namespace HomeTypeCore
         /// clamped to 1..totlePage. Example: cur=2, total=20, show=3 gives 1..7; cur=19 gives
         /// 14..20.
         /// </summary>
-        public static void GetPageRange(int curPage, int totlePage, int showPage, out int start, out int end)
+        public static void GetPageRange(int curPage, int totlePage, int showPage, ref int start, ref int end)
         {
             int startTag = 0;
             int endTag = 0;
@@ -158,7 +158,7 @@ namespace HomeTypeCore
         /// <param name="ps"></param>
         /// <param name="start"></param>
         /// <returns></returns>
-        public static List<GameObject> SetPageCodes(int curPage, int totlePage, int showPage, GameObject p, GameObject ps, out int start)
+        public static List<GameObject> SetPageCodes(int curPage, int totlePage, int showPage, GameObject p, GameObject ps, ref int start)
         {
             int startTag = 0;
             int endTag = 0;
@@ -1151,10 +1151,10 @@ namespace HomeTypeCore
             return r;
         }
 
-        public static object ParseInt(string s)
+        public static int ParseInt(string s)
         {
             int i;
-            // A failed parse yields 0, boxed as object.
+            // A failed parse yields 0.
             int.TryParse(s, out i);
             return i;
         }

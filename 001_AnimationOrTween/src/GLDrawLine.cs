@@ -1,9 +1,0 @@
-using UnityEngine;
-
-/// <summary>
-/// Holds no members.
-/// </summary>
-public class GLDrawLine
-{
-    
-}

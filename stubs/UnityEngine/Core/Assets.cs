@@ -1,0 +1,117 @@
+// Stand-in for UnityEngine's AssetBundle, AssetBundleCreateRequest, Resources and ScriptableObject (Unity 4.x API surface used by this project).
+// A bundle is the stand-in's own placeholder format: UTF-8 text, first line "AssetBundle", then one "name" or "name:TypeName" line per asset.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public sealed class AssetBundle : Object
+    {
+        readonly List<KeyValuePair<string, Type>> entries = new List<KeyValuePair<string, Type>>();
+        readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        internal static AssetBundle Parse(byte[] bytes)
+        {
+            string[] lines = Encoding.UTF8.GetString(bytes ?? new byte[0]).TrimStart('\uFEFF').Replace("\r", "").Split('\n');
+            if (lines[0].Trim() != "AssetBundle") return null;
+            AssetBundle bundle = new AssetBundle();
+            foreach (string line in lines.Skip(1))
+            {
+                string[] p = line.Trim().Split(':');
+                if (p[0].Length == 0) continue;
+                Type t = p.Length > 1 ? PlayerLoop.FindType(p[1].Trim()) : null;
+                bundle.entries.Add(new KeyValuePair<string, Type>(p[0], t ?? typeof(GameObject)));
+            }
+            return bundle;
+        }
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = Parse(binary) }; }
+
+        public bool Contains(string name) { return entries.Exists(e => e.Key == name); }
+        public Object Load(string name) { int i = entries.FindIndex(e => e.Key == name); return i < 0 ? null : Get(name, entries[i].Value); }
+        public Object Load(string name, Type type) { return Contains(name) ? Get(name, type) : null; }
+        public Object[] LoadAll(Type type)
+        {
+            return entries.Where(e => type.IsAssignableFrom(e.Value)).Select(e => Get(e.Key, e.Value)).ToArray();
+        }
+        public Object[] LoadAll() { return LoadAll(typeof(Object)); }
+        public Object mainAsset { get { return entries.Count == 0 ? null : Get(entries[0].Key, entries[0].Value); } }
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects) foreach (Object o in loaded.Values) DestroyImmediate(o);
+            loaded.Clear();
+            entries.Clear();
+        }
+        Object Get(string name, Type type)
+        {
+            string key = name + ":" + type.FullName;
+            Object o;
+            if (!loaded.TryGetValue(key, out o) || !o) loaded[key] = o = Resources.Blank(type, name);
+            return o;
+        }
+    }
+
+    public sealed class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    public sealed class Resources
+    {
+        internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        // No art is shipped: every path gives a blank placeholder of the requested type (a Material for a path under "Materials", else a GameObject).
+        public static Object Load(string path)
+        {
+            return Load(path, path.IndexOf("Material", StringComparison.OrdinalIgnoreCase) >= 0 ? typeof(Material) : typeof(GameObject));
+        }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = path + ":" + systemTypeInstance.FullName;
+            Object o;
+            if (!cache.TryGetValue(key, out o) || !o) cache[key] = o = Blank(systemTypeInstance, path.Substring(path.LastIndexOf('/') + 1));
+            return o;
+        }
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object[] LoadAll(string path) { return new Object[0]; }
+        public static Object[] LoadAll(string path, Type systemTypeInstance) { return (Object[])Array.CreateInstance(systemTypeInstance, 0); }
+        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+        // A blank asset of the type: GameObjects and components live outside the scene like prefabs.
+        internal static Object Blank(Type type, string name)
+        {
+            Object o;
+            if (type == typeof(Object) || type == typeof(GameObject)) o = new GameObject(name, true);
+            else if (typeof(Component).IsAssignableFrom(type)) o = new GameObject(name, true).AddComponent(type);
+            else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) o = (Object)Activator.CreateInstance(type, true);
+            else
+            {
+                ConstructorInfo c = type.GetConstructors().OrderBy(x => x.GetParameters().Length).First();
+                o = (Object)c.Invoke(c.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            }
+            o.name = name;
+            return o;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+            o.Message("Awake");
+            o.Message("OnEnable");
+            return o;
+        }
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        void Message(string name)
+        {
+            MethodInfo m = GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (m != null) m.Invoke(this, null);
+        }
+    }
+}
