@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using HomeTypeCore;
+using UnityEngine;
+using Xunit;
+
+public class PlumbingAndClippingTests
+{
+    static List<Vector3> Square(float x0, float y0, float x1, float y1)
+    {
+        return new List<Vector3> { new Vector3(x0, y0, 0), new Vector3(x0, y1, 0), new Vector3(x1, y1, 0), new Vector3(x1, y0, 0) };
+    }
+
+    static float Area(List<List<Vector3>> polys)
+    {
+        float a = 0;
+        foreach (List<Vector3> p in polys) a += Mathf.Abs(GeometryLib.GetPolyArea(p.ToArray()));
+        return a;
+    }
+
+    // The page's command reaches the handler named after it through SignalSends and ReceiverItem,
+    // and the handler's reply goes back to the page; while busy the command is dropped.
+    [Fact]
+    public void CommandReachesItsHandlerAndBusyDropsIt()
+    {
+        PlayerLoop.Reset();
+        List<string> replies = new List<string>();
+        Application.onExternalCall = (fn, args) => replies.Add(fn + ":" + args[0]);
+        Database.state = new State();
+        Database.MD5List = new List<string>(); // what the scene's SysInit sets up
+        GameObject manager = new GameObject("Manager");
+        CommScript comm = manager.AddComponent<CommScript>();
+        LoadObjectController loader = manager.AddComponent<LoadObjectController>();
+        comm.sendManager = new SignalSends { receives = new[] { new ReceiverItem { receiver = manager } } };
+        loader.sendComm = new SignalSends { receives = new[] { new ReceiverItem { receiver = manager, action = "SendData" } } };
+
+        Database.state.busy = true;
+        comm.UnityFun("command=GetObjectList");
+        PlayerLoop.RunUntil(() => false, 5);
+        Assert.Empty(replies);
+
+        Database.state.busy = false;
+        comm.UnityFun("command=GetObjectList");
+        Assert.True(PlayerLoop.RunUntil(() => replies.Count > 0, 5));
+        Assert.Equal("GETOBJECTLIST", comm.sendManager.receives[0].action);
+        Assert.Equal("unityExternal:", replies[0]);
+    }
+
+    [Fact]
+    public void TriangulatesAFloorWithAHole()
+    {
+        List<Vector3> floor = Square(0, 0, 10, 10);
+        List<List<Vector3>> holes = new List<List<Vector3>> { Square(3, 3, 6, 6) };
+        List<Vector3> tris = PolyToTriangles.Triangulate(floor, holes);
+        float area = 0;
+        for (int i = 0; i < tris.Count; i += 3) area += Mathf.Abs(GeometryLib.GetTriangleArea(tris[i], tris[i + 1], tris[i + 2]));
+        Assert.Equal(91f, area, 2);
+    }
+
+    [Fact]
+    public void ClipsRoomsThroughBothClipperVersions()
+    {
+        List<Vector3> a = Square(0, 0, 4, 4), b = Square(2, 2, 6, 6);
+        // PolygonOperation goes through PolygonClipperLib (the Clipper 5 calls).
+        Assert.Equal(4f, Area(PolygonOperation.Clip(a, b, PolygonClipperLib.ClipType.ctIntersection, true)), 3);
+        Assert.Equal(28f, Area(PolygonOperation.Clip(a, b, PolygonClipperLib.ClipType.ctUnion, true)), 3);
+        // PL_Polygon goes through ClipperLib (the Clipper 6 calls).
+        Assert.Equal(12f, Area(PL_Polygon.CommCliperSingle(a, b, ClipperLib.ClipType.ctDifference, false)), 3);
+        Assert.Equal(16f, Mathf.Abs(PL_Polygon.GetArea(a)), 3);
+    }
+}
