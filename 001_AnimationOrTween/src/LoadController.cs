@@ -610,7 +610,7 @@ public class LoadController : MonoBehaviour
     private IEnumerator DynamicDeleteAll(bool admin)
     {
         yield return new WaitForEndOfFrame();
-        object[] objs = Utility.GetSceneAllObjects(typeof(GameObject), LayerMask.NameToLayer(LayerName.TargetContainer.ToString()));
+        object[] objs = Database.MD5List.ConvertAll(GameObject.Find).FindAll(g => g != null).ToArray();
         if (objs != null && objs.Length > 0)
         {
             SelectedObject so = new SelectedObject();
@@ -637,7 +637,7 @@ public class LoadController : MonoBehaviour
 
     public void FastDeleteAll(bool admin)
     {
-        object[] objs = Utility.GetSceneAllObjects(typeof(GameObject), LayerMask.NameToLayer(LayerName.TargetContainer.ToString()));
+        object[] objs = Database.MD5List.ConvertAll(GameObject.Find).FindAll(g => g != null).ToArray();
         for (int i = 0; i < objs.Length; i++)
         {
             // Every child of every container is queued for deletion, and the undo record is

@@ -863,7 +863,7 @@ public class NGUICommUIController : MonoBehaviour
 
         // Any reply other than the success code counts as failure. With no reply data the message
         // falls back to a network-fault text.
-        if (jsonManager != null && jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
+        if (jsonManager != null && jsonManager.jsonData != null && jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
         {
             UnityEngine.Debug.Log("成功");
 

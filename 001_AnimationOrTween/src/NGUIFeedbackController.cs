@@ -53,7 +53,7 @@ public class NGUIFeedbackController : MonoBehaviour {
 
     private void Feedback_Callback()
     {
-        if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
+        if (jsonManager.jsonData != null && jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
         {
             Debug.Log("OK");
 

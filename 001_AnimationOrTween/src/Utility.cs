@@ -1107,7 +1107,7 @@ public static class Utility
     {
         // For example, total 10, listLength 4 and pint 8 give max 6, so startIndex is 6 and offset
         // is 2. Past the end, the list stops scrolling and the remainder goes into offset.
-        int max = total - listLength;
+        int max = Mathf.Max(0, total - listLength);
 
         if (pint <= max)
         {

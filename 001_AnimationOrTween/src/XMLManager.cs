@@ -216,7 +216,7 @@ public class XMLManager {
 	//写入场景中所有模型
 	public void GetAllModels(ref XmlDocument doc, XmlElement elementRoot) {
 		//首先获取当前场景，包括风格中的所有模型等
-		object[] datas = Utility.GetSceneAllObjects(typeof(GameObject), LayerMask.NameToLayer(LayerName.SceneObject.ToString()));
+		object[] datas = Database.MD5List.ConvertAll(GameObject.Find).FindAll(g => g != null).ToArray();
 		foreach (GameObject go in datas) {
 			ObjectData data = go.GetComponent<ObjectData>();
 			if (data != null) {

@@ -44,7 +44,9 @@ public partial class VendorServer
             {
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); } catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+                // A request that can't be answered (the client gone, Stop while it is served, a failing trade) is aborted,
+                // so the client sees a network error.
+                ThreadPool.QueueUserWorkItem(_ => { try { Serve(ctx); } catch { try { ctx.Response.Abort(); } catch { } } });
             }
         }) { IsBackground = true }.Start();
         return this;
@@ -104,7 +106,9 @@ public partial class VendorServer
         {
             int eq = pair.IndexOf('=');
             string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
-            form[key] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            string value = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            // A repeated field (the shopping list's modelId, productId) gives its values joined by commas.
+            form[key] = form.ContainsKey(key) ? form[key] + "," + value : value;
         }
         return form;
     }

@@ -11,6 +11,9 @@ namespace AutoUpdate
         {
             connection = new SqliteConnection(connectionString);
             connection.Open();
+            // The connection stays open for the program's life: finalized on the finalizer thread, a pooled one
+            // would go back to the pool while its statements are still being finalized, and the next user crashes.
+            System.GC.SuppressFinalize(connection);
         }
 
         // Runs the statement; the reader holds its rows (none for a statement that returns none).

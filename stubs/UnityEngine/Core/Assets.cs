@@ -75,6 +75,13 @@ namespace UnityEngine
             return o;
         }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        // For the host: a GameObject it built (inactive) becomes the prefab at that path; it leaves the scene as an asset.
+        public static void Add(string path, GameObject prefab)
+        {
+            GameObject.Collect(prefab.transform, g => { g.asset = true; GameObject.scene.Remove(g); PlayerLoop.behaviours.RemoveAll(b => b.go == g); });
+            prefab.self = true;
+            cache[path + ":" + typeof(GameObject).FullName] = prefab;
+        }
         public static Object[] LoadAll(string path) { return new Object[0]; }
         public static Object[] LoadAll(string path, Type systemTypeInstance) { return (Object[])Array.CreateInstance(systemTypeInstance, 0); }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
@@ -93,6 +100,11 @@ namespace UnityEngine
                 ConstructorInfo c = type.GetConstructors().OrderBy(x => x.GetParameters().Length).First();
                 o = (Object)c.Invoke(c.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
             }
+            // Like an asset out of Unity's deserialiser, a project type's public string, array and List fields are empty, not null.
+            if (type.Assembly != typeof(Object).Assembly)
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    if (f.GetValue(o) == null && (f.FieldType == typeof(string) || f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                        f.SetValue(o, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
             o.name = name;
             return o;
         }

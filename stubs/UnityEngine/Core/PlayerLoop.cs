@@ -14,7 +14,8 @@ namespace UnityEngine
         internal static readonly List<Call> invokes = new List<Call>();
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 
-        // One frame: fixed-update waits, Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame waits, destroys, level load.
+        // One frame: fixed-update waits, Start, Update, coroutines, Invoke (so an Invoke(name, 0) made by a resumed coroutine
+        // runs in the same frame, like Unity's delayed calls), LateUpdate, OnGUI, end-of-frame waits, destroys, level load.
         public static void Step()
         {
             GameObject.scene.RemoveAll(g => g.destroyed);
@@ -26,13 +27,13 @@ namespace UnityEngine
             Mouse();
             foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.started && Ready(b)) { b.started = true; b.Call("Start"); }
             Send("Update");
+            Resume(1);
             foreach (Call c in invokes.ToArray())
             {
                 if (!invokes.Contains(c) || c.due > Time.time) continue;
                 if (c.repeat < 0) invokes.Remove(c); else c.due += Math.Max(c.repeat, 0.0001f);
                 if (c.owner) c.owner.Call(c.method); else invokes.Remove(c);
             }
-            Resume(1);
             Send("LateUpdate");
             Send("OnGUI");
             Resume(2);
@@ -41,6 +42,8 @@ namespace UnityEngine
             Application.FinishFrame();
             Input.FinishFrame();
         }
+
+        public static int pendingCoroutines { get { return routines.FindAll(c => !c.done && c.owner).Count; } }
 
         public static bool RunUntil(Func<bool> done, int maxFrames)
         {

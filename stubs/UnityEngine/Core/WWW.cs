@@ -101,7 +101,8 @@ namespace UnityEngine
             }
         }
         public MovieTexture movie { get { return (MovieTexture)Resources.Blank(typeof(MovieTexture), address); } }
-        public AssetBundle assetBundle { get { return AssetBundle.Parse(bytes); } }
+        AssetBundle bundle;
+        public AssetBundle assetBundle { get { return bundle ?? (bundle = AssetBundle.Parse(bytes)); } }
         public void Dispose() { }
     }
 

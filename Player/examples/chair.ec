@@ -1,0 +1,3 @@
+AssetBundle
+chair
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+lamp
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+table
+conchData:ConchData

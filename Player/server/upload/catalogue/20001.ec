@@ -1,0 +1,3 @@
+AssetBundle
+sofa_fabric
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+sofa_leather
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+coffee_table
+conchData:ConchData

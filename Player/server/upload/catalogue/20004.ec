@@ -1,0 +1,3 @@
+AssetBundle
+bed
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+nightstand
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+desk_lamp
+conchData:ConchData

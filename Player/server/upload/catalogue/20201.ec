@@ -1,0 +1,2 @@
+AssetBundle
+sliding_window

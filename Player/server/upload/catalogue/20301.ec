@@ -1,0 +1,2 @@
+AssetBundle
+20301:Material

@@ -1,0 +1,2 @@
+AssetBundle
+skybox_30001:Material

@@ -1,0 +1,2 @@
+AssetBundle
+skybox_30002:Material

@@ -1,0 +1,2 @@
+AssetBundle
+leather:Material

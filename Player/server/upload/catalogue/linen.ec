@@ -1,0 +1,2 @@
+AssetBundle
+linen:Material

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class RenderJobsTests
+{
+    // A plan with one room and its render cameras, as the 3D view saves it.
+    static string Home(int cameras, string renderType)
+    {
+        string camera = "<CameraInfo><position>2,1.5,-1</position><targetPosition>2,1.5,2</targetPosition><rotation>0,0,0,1</rotation><fov>60</fov>"
+            + "<isOrtho>False</isOrtho></CameraInfo>";
+        return "<info scene_version=\"v1.3_1\"><quality><static>640x480</static><pano>300x400</pano><vidio></vidio></quality><layerHeights>2.8</layerHeights>"
+            + "<senenRender count=\"" + cameras + "\" renderType=\"" + renderType + "\">" + string.Concat(System.Linq.Enumerable.Repeat(camera, cameras)) + "</senenRender>"
+            + "<homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\"><polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\">"
+            + "<vs>0,0,0;4,0,0;4,3,0;0,3,0</vs></polygon></homeType></info>";
+    }
+
+    static string Base64(string xml)
+    {
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(xml));
+    }
+
+    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId) and is open in the 3D view, whose camera
+    // controller is there; only its presence matters to the request (it takes the scene from Database.pd), so it is
+    // kept disabled and its Start, which builds the rooms' meshes, doesn't run.
+    static NGUICommUIController SavedAndOpen(VendorServer server)
+    {
+        NGUICommUIController c = Ui.Comm();
+        string home = Home(1, "StaticFrame");
+        Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "我的客厅", "xmlFile", Base64(home))["roomId"].ToString();
+        Assert.True(Database.xmlManager.ParseHomeXML(home));
+        GameObject cam = Host.Child(null, "Camera3D", false);
+        cam.AddComponent<Camera>();
+        CameraViewController view = cam.AddComponent<CameraViewController>();
+        view.storeyList = Ui.Part<UIPopupList>(cam, "Storeys");
+        view.enabled = false;
+        cam.SetActive(true);
+        return c;
+    }
+
+    static NGUISubmitRenderController Submit(NGUICommUIController c)
+    {
+        c.OnRender();
+        Assert.True(PlayerLoop.RunUntil(() => c.ngui_renderSubmit.activeSelf, 100));
+        PlayerLoop.Step();
+        PlayerLoop.Step();
+        return c.ngui_renderSubmit.GetComponent<NGUISubmitRenderController>();
+    }
+
+    [Fact]
+    public void G1RenderRequestIsQueuedWithTheScene()
+    {
+        VendorServer server = Ui.Start();
+        NGUICommUIController c = SavedAndOpen(server);
+        NGUISubmitRenderController submit = Submit(c);
+        Assert.Equal(4, submit.static_quality.transform.childCount);
+        Ui.Click(submit.static_quality.transform.GetChild(3).gameObject);
+        Assert.Equal("1024x768", Database.selStaticQuality);
+        submit.OnSumbit(" 客厅效果图 ", true, true, false, false);
+        Assert.True(PlayerLoop.RunUntil(() => c.ngui_versatileMessage.activeSelf, 100));
+        Assert.Equal("渲染申请提交成功！请等待返回渲染结果。", c.v_message);
+        Assert.Equal(new[] { "1" }, Database.userInfo.curRenderIDs);
+        VendorServer.Rendering r = Assert.Single(server.renderings);
+        Assert.Equal(new object[] { "客厅效果图", "我的客厅", 1, 1 }, new object[] { r.renderingName, r.roomName, r.stills, r.panoramas });
+        string kept = File.ReadAllText(Path.Combine(server.root, "upload", "renderings", "1.xml"));
+        Assert.Contains("renderType=\"StaticFramePanorama\"", kept);
+        Assert.Contains("<static>1024x768</static>", kept);
+
+        // A room the server doesn't hold (retCode 5001), then no server: the message says so and goes back to the form.
+        Database.userInfo.curSaveRoomId = "99";
+        submit = Submit(c);
+        submit.OnSumbit("效果图", true, false, false, false);
+        Assert.True(PlayerLoop.RunUntil(() => c.v_message.Contains("户型不存在"), 100));
+        Assert.Equal(NGUICommUIController.UIState.RenderSubmit, c.v_returnState);
+        server.Stop();
+        submit = Submit(c);
+        submit.OnSumbit("效果图", true, false, false, false);
+        Assert.True(PlayerLoop.RunUntil(() => c.v_message.EndsWith("网络故障。"), 100));
+        Assert.Single(server.renderings);
+    }
+
+    // Render requests sent before the job (G1), for the rooms "户型1".."户型n": the first with 2 cameras, stills and
+    // panoramas; the others with one camera, a still.
+    static VendorServer Rendered(int n)
+    {
+        VendorServer server = Ui.Start();
+        for (int i = 1; i <= n; i++)
+        {
+            string home = Home(i == 1 ? 2 : 1, i == 1 ? "StaticFramePanorama" : "StaticFrame");
+            string roomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "户型" + i, "xmlFile", Base64(home))["roomId"].ToString();
+            Ui.Post(server, "tradeId", "diy3d_addRendering", "roomId", roomId, "renderingName", "效果图" + i, "xmlFile", Base64(home));
+        }
+        return server;
+    }
+
+    [Fact]
+    public void G2PendingRendersArePolledUntilTheirImagesCome()
+    {
+        VendorServer server = Rendered(1);
+        NGUICommUIController c = Ui.Comm();
+        Database.userInfo.curRenderIDs = new List<string> { "1", "77" };
+        // Every 300 s of game time (15000 frames): rendering 1 has images, 77 is unknown to the server (retCode 5004) and stays.
+        Assert.True(PlayerLoop.RunUntil(() => c.showResult, 16000));
+        Assert.True(Database.isNewRenderResult);
+        Assert.Equal(new[] { "77" }, Database.userInfo.curRenderIDs);
+        server.Stop();
+    }
+
+    [Fact]
+    public void G3G4RenderListAndItsStillsAndPanoramas()
+    {
+        VendorServer server = Rendered(5);
+        NGUICommUIController c = Ui.Comm();
+        c.OnRenderBrowse();
+        NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
+        Assert.True(Ui.Lists(browse.listContainer, 4));
+        Assert.Equal(new[] { "户型5", "户型4", "户型3", "户型2" }, Ui.Texts(browse.listContainer, "Title"));
+        Ui.Click(browse.pageContainer.transform.FindChild("2").gameObject);
+        Assert.True(Ui.Lists(browse.listContainer, 1));
+        Transform item = browse.listContainer.transform.GetChild(0);
+        Assert.Equal("户型1", item.FindChild("Title").GetComponent<UILabel>().text);
+        Assert.Null(item.FindChild("Ogg").GetComponent<UIButton>());
+
+        NGUIRenderViewList view = c.ngui_renderStaticAndPano.GetComponent<NGUIRenderViewList>();
+        Ui.Click(item.FindChild("Static").gameObject);
+        Assert.True(PlayerLoop.RunUntil(() => c.ngui_renderStaticAndPano.activeSelf, 100));
+        Assert.True(Ui.Lists(view.listContainer, 2));
+        Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(view.listContainer.GetComponentsInChildren<NGUIStaticObjectImageController>(), i => i.ida.isEnable), 100));
+        Assert.Equal(4, ((Texture2D)view.listContainer.GetComponentInChildren<UITexture>().mainTexture).width);
+
+        view.ReturnToList();
+        Assert.True(Ui.Lists(browse.listContainer, 1));
+        Assert.Equal(new[] { "户型1" }, Ui.Texts(browse.listContainer, "Title"));
+        Ui.Click(browse.listContainer.transform.GetChild(0).FindChild("Pano").gameObject);
+        Assert.True(Ui.Lists(view.listContainer, 2));
+        RenderStaticListInfo pano = view.listContainer.GetComponentInChildren<NGUIStaticObjectImageController>().ida;
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, Array.ConvertAll(pano.pano, f => f.position));
+
+        server.Stop();
+        view.ReturnToList();
+        Assert.True(PlayerLoop.RunUntil(() => browse.noResult, 100));
+        Assert.Equal(0, browse.listContainer.transform.childCount);
+    }
+}

@@ -1,0 +1,275 @@
+using System;
+using System.IO;
+using Ionic.Zip;
+using UnityEngine;
+using Xunit;
+
+// Builds what the host loads for the start-up scenes (Update, Config), the way the player does, against the vendor
+// server stand-in serving a copy of Player/server.
+static class Host
+{
+    public static string Repo(string path)
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "HomeDesign.slnx"))) dir = Path.GetDirectoryName(dir);
+        return Path.Combine(dir, path);
+    }
+
+    static string Temp()
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hd-" + Guid.NewGuid().ToString("N"))).FullName;
+    }
+
+    // A copy of the served folder, so what the jobs upload stays out of the tree.
+    public static string Site()
+    {
+        string src = Repo("Player/server"), dst = Temp();
+        foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(dst, Path.GetRelativePath(src, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(f, to);
+        }
+        return dst;
+    }
+
+    // A fresh install: <app>/Data is the data path; systemInfo.exe beside it writes the machine's id to localInfo.dat.
+    public static string App()
+    {
+        PlayerLoop.Reset();
+        UIRoot.list.Clear();
+        string app = Temp();
+        Application.dataPath = Directory.CreateDirectory(app + "/Data").FullName;
+        PlayerPrefs.filePath = app + "/prefs.txt";
+        File.WriteAllText(app + "/systemInfo.exe", "#!/bin/sh\necho board-0001 > \"$(dirname \"$0\")/localInfo.dat\"\n");
+        File.SetUnixFileMode(app + "/systemInfo.exe", UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        return app;
+    }
+
+    public static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent.transform;
+        go.SetActive(active);
+        return go;
+    }
+
+    public static NGUILoadingController Loading(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name, false);
+        NGUILoadingController l = go.AddComponent<NGUILoadingController>();
+        l.panel = Child(go, "Panel").AddComponent<UISprite>();
+        l.pointer = Child(go, "Pointer").AddComponent<UISprite>();
+        l.message = Child(go, "Message").AddComponent<UILabel>();
+        go.SetActive(true);
+        return l;
+    }
+
+    // The Update scene: ClientInit and its JSonManager, the NGUI root with one panel per state.
+    public static ClientInit UpdateScene()
+    {
+        GameObject root = Child(null, "UI Root");
+        root.AddComponent<UIRoot>();
+        foreach (string s in new[] { "Update", "Login", "Register", "Upgrader", "Timeout", "Close" }) Child(root, s, false);
+        GameObject layout = Child(null, "SpriteLayout");
+        layout.AddComponent<SpriteLayoutManager_Init>().enabled = false;
+        GameObject go = Child(null, "ClientInit", false);
+        go.AddComponent<JSonManager>();
+        ClientInit ci = go.AddComponent<ClientInit>();
+        ci.loading = Loading(root, "UI_Loading");
+        ci.progress = Child(root, "Progress").AddComponent<UISprite>();
+        ci.slm = layout.GetComponent<SpriteLayoutManager_Init>();
+        go.SetActive(true);
+        return ci;
+    }
+
+    public static bool Shows(string state)
+    {
+        return UIRoot.list.Count > 0 && UIRoot.list[0].transform.FindChild(state).gameObject.activeSelf;
+    }
+
+    // The Config scene: Config with its JSonManager, loading bar and timeout panel.
+    public static Config ConfigScene()
+    {
+        GameObject go = Child(null, "Config", false);
+        go.AddComponent<JSonManager>();
+        Config config = go.AddComponent<Config>();
+        config.nguilpc = Loading(go, "Loading");
+        config.timeout = Child(go, "Timeout", false);
+        go.SetActive(true);
+        return config;
+    }
+
+    // Start-up to the Register screen (the licence check refuses), then past it by SuperEnter into Config's chain;
+    // scene builds the scenes after Config.
+    public static bool Boot(VendorServer server, Action<string> scene = null)
+    {
+        App();
+        ClientInit.host = server.url;
+        ClientInit ci = UpdateScene();
+        Application.onLoadLevel = name => { if (name == "Config") ConfigScene(); else if (scene != null) scene(name); };
+        if (!PlayerLoop.RunUntil(() => Shows("Register"), 100000)) return false;
+        ci.SuperEnter();
+        return PlayerLoop.RunUntil(() => Application.loadedLevelName == "UI_Comm", 2000);
+    }
+}
+
+public class StartupJobsTests
+{
+    [Fact]
+    public void A5ConfigChainLoadsTheServersDataAndGoesToUI_Comm()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            Assert.True(Host.Boot(server));
+            Assert.Equal(server.url + "/diy3d/json.html", Database.jsonURL);
+            Assert.Equal("北京市", Database.provinceList["110000"]);
+            Assert.Contains(Database.class_1, c => c.id == "1001");
+            Assert.Equal("110100", Database.cityWeather.city);
+            Assert.Equal(1, Database.nguiDefaultCityIndex);
+            Assert.True(Database.useDefault);
+            Assert.Equal("SharedCubeMap", Database.shareCubemap.name);
+            Assert.Equal(2, Database.defaultDoors.Count);
+            Assert.Equal(server.url + "/upload/unity3d/Browser/Contents/door_1.unity3d", Database.defaultDoors[0].url);
+            Assert.True(Database.isPopProclamation);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void A5AFailingRetCodeStopsTheChainOnTheTimeoutPanel()
+    {
+        string site = Host.Site();
+        string config = Path.Combine(site, "core/upload/unity3d/Browser/config_Client.xml");
+        File.WriteAllText(config, File.ReadAllText(config).Replace(">diy3d_queryAllClass<", ">diy3d_noSuchTrade<"));
+        VendorServer server = new VendorServer(site).Start();
+        try
+        {
+            Assert.False(Host.Boot(server));
+            Assert.Equal("Config", Application.loadedLevelName);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Config>().timeout.activeSelf);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void A2UpdaterUpdateIsDownloadedCheckedAndUnpacked()
+    {
+        string site = Host.Site(), password = Guid.NewGuid().ToString("N"), before = AutoUpdate.Core.zipPassword;
+        Directory.CreateDirectory(site + "/update");
+        using (ZipFile zip = new ZipFile())
+        {
+            zip.Password = password;
+            zip.AddEntry("Update.exe", "new updater");
+            zip.AddEntry("Update_Data/data.txt", "new data");
+            zip.Save(site + "/update/Update_2.zip");
+        }
+        VendorServer server = new VendorServer(site).Start();
+        server.OfferVersion("2", "2.0.0.1", "update/Update_2.zip", true);
+        AutoUpdate.Core.zipPassword = password;
+        try
+        {
+            string app = Host.App();
+            ClientInit.host = server.url;
+            ClientInit ci = Host.UpdateScene();
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Upgrader"), 100000));
+            ci.OnClientUpgrade();
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100));
+            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Temps/Update.exe"));
+            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Update.exe"));
+            Assert.Equal("new data", File.ReadAllText(app + "/Update/Update_Data/data.txt"));
+            Assert.Equal("2.0.0.1", Database.version_help);
+        }
+        finally
+        {
+            AutoUpdate.Core.zipPassword = before;
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void A2AnUnreachableServerShowsTheTimeoutPanel()
+    {
+        Host.App();
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        ClientInit.host = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        ClientInit ci = Host.UpdateScene();
+        Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Timeout"), 100000));
+        Assert.StartsWith(ClientInit.host + "/diy3d/json.html::", ci.errorMessage);
+    }
+
+    [Fact]
+    public void A3RegistrationIsRefusedByTheLicenceCheckAndByTheServer()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            Host.App();
+            ClientInit.host = server.url;
+            ClientInit ci = Host.UpdateScene();
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
+            ci.OnRegister("ABCD-EFGH", "demo", "secret");
+            Assert.Equal("注册码错误，请重新填写！", ci.msg);
+            PlayerLoop.RunUntil(() => false, 10);
+            Assert.Equal("", Application.loadedLevelName);
+
+            // The request the client would send once the licence check passed: the licence server refuses it too.
+            WWWForm form = new WWWForm();
+            form.AddField("tradeId", Database.tradeId_clientRegister);
+            form.AddField("userName", "demo");
+            form.AddField("password", "secret");
+            form.AddField("machineCode", ci.m_Code);
+            form.AddField("license", "ABCD-EFGH");
+            ci.StartCoroutine(ci.GetComponent<JSonManager>().SendRequest(server.url + "/diy3d/json.html", form, ci, "OnCallback_Register"));
+            Assert.True(PlayerLoop.RunUntil(() => ci.msg == "注册码无效，不能注册", 10));
+            Assert.False(Database.userInfo.isLogin);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void A4LoginAnswersForAHeldUserButTheLicenceCheckStillRefuses()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        server.users["demo"] = "secret";
+        try
+        {
+            Host.App();
+            ClientInit.host = server.url;
+            ClientInit ci = Host.UpdateScene();
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
+            JSonManager json = ci.GetComponent<JSonManager>();
+            foreach (string password in new[] { "wrong", "secret" })
+            {
+                WWWForm form = new WWWForm();
+                form.AddField("tradeId", Database.tradeId_clientLogin);
+                form.AddField("userName", "demo");
+                form.AddField("password", password);
+                ci.StartCoroutine(json.SendRequest(server.url + "/diy3d/json.html", form, ci, "OnCallback_Login"));
+                PlayerLoop.RunUntil(() => false, 5);
+            }
+            // The wrong password's retCode gave its message; the right one gave a session the licence check then refused.
+            Assert.Equal("用户名或密码错误", ci.msg);
+            Assert.Equal("0000", json.jsonData["retCode"].ToString());
+            Assert.Equal(32, json.jsonData["jsessionid"].ToString().Length);
+            Assert.False(Database.userInfo.isLogin);
+            Assert.Equal("", Application.loadedLevelName);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}
