@@ -139,6 +139,12 @@ static class Ui
         Lists(view);
         view.sample = Host.Child(view.gameObject, "Sample", false);
         c.ngui_renderStaticAndPano = view.gameObject;
+        NGUIOggController ogg = Panel<NGUIOggController>(root, "RenderOgg");
+        ogg.gameObject.AddComponent<AudioSource>();
+        Part<UITexture>(ogg.gameObject, "Screen");
+        ogg.progressUI = Host.Child(ogg.gameObject, "Progress");
+        foreach (string s in new[] { "LoadPointer", "PlayPointer" }) Part<UISprite>(ogg.progressUI, s);
+        c.ngui_renderOgg = ogg.gameObject;
 
         NGUIBuyManager buy = Panel<NGUIBuyManager>(root, "Buy");
         buy.listContainer = Part<UIGrid>(buy.gameObject, "List").gameObject;

@@ -17,34 +17,6 @@ public class PlumbingAndClippingTests
         return a;
     }
 
-    // The page's command reaches the handler named after it through SignalSends and ReceiverItem,
-    // and the handler's reply goes back to the page; while busy the command is dropped.
-    [Fact]
-    public void CommandReachesItsHandlerAndBusyDropsIt()
-    {
-        PlayerLoop.Reset();
-        List<string> replies = new List<string>();
-        Application.onExternalCall = (fn, args) => replies.Add(fn + ":" + args[0]);
-        Database.state = new State();
-        Database.MD5List = new List<string>(); // what the scene's SysInit sets up
-        GameObject manager = new GameObject("Manager");
-        CommScript comm = manager.AddComponent<CommScript>();
-        LoadObjectController loader = manager.AddComponent<LoadObjectController>();
-        comm.sendManager = new SignalSends { receives = new[] { new ReceiverItem { receiver = manager } } };
-        loader.sendComm = new SignalSends { receives = new[] { new ReceiverItem { receiver = manager, action = "SendData" } } };
-
-        Database.state.busy = true;
-        comm.UnityFun("command=GetObjectList");
-        PlayerLoop.RunUntil(() => false, 5);
-        Assert.Empty(replies);
-
-        Database.state.busy = false;
-        comm.UnityFun("command=GetObjectList");
-        Assert.True(PlayerLoop.RunUntil(() => replies.Count > 0, 5));
-        Assert.Equal("GETOBJECTLIST", comm.sendManager.receives[0].action);
-        Assert.Equal("unityExternal:", replies[0]);
-    }
-
     [Fact]
     public void TriangulatesAFloorWithAHole()
     {

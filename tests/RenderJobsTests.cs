@@ -83,13 +83,13 @@ public class RenderJobsTests
     }
 
     // Render requests sent before the job (G1), for the rooms "户型1".."户型n": the first with 2 cameras, stills and
-    // panoramas; the others with one camera, a still.
-    static VendorServer Rendered(int n)
+    // panoramas (or the render types given); the others with one camera, a still.
+    static VendorServer Rendered(int n, string first = "StaticFramePanorama")
     {
         VendorServer server = Ui.Start();
         for (int i = 1; i <= n; i++)
         {
-            string home = Home(i == 1 ? 2 : 1, i == 1 ? "StaticFramePanorama" : "StaticFrame");
+            string home = Home(i == 1 ? 2 : 1, i == 1 ? first : "StaticFrame");
             string roomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "户型" + i, "xmlFile", Base64(home))["roomId"].ToString();
             Ui.Post(server, "tradeId", "diy3d_addRendering", "roomId", roomId, "renderingName", "效果图" + i, "xmlFile", Base64(home));
         }
@@ -143,5 +143,34 @@ public class RenderJobsTests
         view.ReturnToList();
         Assert.True(PlayerLoop.RunUntil(() => browse.noResult, 100));
         Assert.Equal(0, browse.listContainer.transform.childCount);
+    }
+
+    [Fact]
+    public void G5RenderVideoPlaysFromTheList()
+    {
+        VendorServer server = Rendered(1, "Animation");
+        NGUICommUIController c = Ui.Comm();
+        c.OnRenderBrowse();
+        NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
+        Assert.True(Ui.Lists(browse.listContainer, 1));
+        Transform item = browse.listContainer.transform.GetChild(0);
+        Assert.Null(item.FindChild("Static").GetComponent<UIButton>());
+        Ui.Click(item.FindChild("Ogg").gameObject);
+        Assert.True(PlayerLoop.RunUntil(() => c.ngui_renderOgg.activeSelf, 100));
+        Assert.Equal(new object[] { server.url + "/upload/render/video.ogg", 10f }, new object[] { NGUIOggController.oggPath, NGUIOggController.oggLength });
+        NGUIOggController ogg = c.ngui_renderOgg.GetComponent<NGUIOggController>();
+        UITexture screen = ogg.transform.FindChild("Screen").GetComponent<UITexture>();
+        Assert.True(PlayerLoop.RunUntil(() => screen.mainTexture is MovieTexture, 100));
+        MovieTexture movie = (MovieTexture)screen.mainTexture;
+        Assert.Equal(NGUIOggController.oggPath, movie.name);
+        AudioSource au = ogg.GetComponent<AudioSource>();
+        Assert.True(movie.isPlaying && movie.loop && au.isPlaying && au.loop);
+        Assert.Same(movie.audioClip, au.clip);
+        PlayerLoop.Step();
+        Assert.Equal(450, ogg.progressUI.transform.FindChild("LoadPointer").GetComponent<UISprite>().width);
+        ogg.ReturnToList();
+        Assert.True(Ui.Lists(browse.listContainer, 1));
+        Assert.Null(screen.mainTexture);
+        server.Stop();
     }
 }

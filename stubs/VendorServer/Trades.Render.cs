@@ -1,7 +1,8 @@
 // Stand-in for the vendor's cloud render trades: submit a render request for a saved room, the list of my requests,
 // and the still and panorama images of one. The stand-in is its own render farm: a request is done when it is
 // submitted, with one still and/or one six-face panorama per camera of the XML's <senenRender> (renderType
-// StaticFrame/Panorama/Animation), the images being the placeholders under upload/render/ in the served folder.
+// StaticFrame/Panorama/Animation; Animation adds a 10 s video, listed as videoOggUrl/videoOggLength), the images and
+// the video being the placeholders under upload/render/ in the served folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

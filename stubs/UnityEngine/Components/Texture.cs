@@ -231,7 +231,10 @@ namespace UnityEngine
     {
         public bool loop;
         public bool isPlaying { get; private set; }
-        public bool isReadyToPlay { get { return true; } }
+        // A streamed movie is ready from the frame after its WWW was made, with the download finished.
+        internal WWW stream;
+        readonly int made = Time.frameCount;
+        public bool isReadyToPlay { get { return stream == null || Time.frameCount > made && stream.Finish(); } }
         public AudioClip audioClip = new AudioClip();
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }

@@ -100,7 +100,15 @@ namespace UnityEngine
                 return t;
             }
         }
-        public MovieTexture movie { get { return (MovieTexture)Resources.Blank(typeof(MovieTexture), address); } }
+        public MovieTexture movie
+        {
+            get
+            {
+                MovieTexture m = (MovieTexture)Resources.Blank(typeof(MovieTexture), address);
+                m.stream = this;
+                return m;
+            }
+        }
         AssetBundle bundle;
         public AssetBundle assetBundle { get { return bundle ?? (bundle = AssetBundle.Parse(bytes)); } }
         public void Dispose() { }
