@@ -5,7 +5,7 @@ using Xunit;
 
 public class HomeTypeCoreTests
 {
-    static List<Vector3> Square(float x0, float y0, float x1, float y1)
+    internal static List<Vector3> Square(float x0, float y0, float x1, float y1)
     {
         return new List<Vector3> { new Vector3(x0, y0, 0), new Vector3(x0, y1, 0), new Vector3(x1, y1, 0), new Vector3(x1, y0, 0) };
     }

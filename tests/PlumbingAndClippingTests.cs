@@ -5,11 +5,6 @@ using Xunit;
 
 public class PlumbingAndClippingTests
 {
-    static List<Vector3> Square(float x0, float y0, float x1, float y1)
-    {
-        return new List<Vector3> { new Vector3(x0, y0, 0), new Vector3(x0, y1, 0), new Vector3(x1, y1, 0), new Vector3(x1, y0, 0) };
-    }
-
     static float Area(List<List<Vector3>> polys)
     {
         float a = 0;
@@ -20,8 +15,8 @@ public class PlumbingAndClippingTests
     [Fact]
     public void TriangulatesAFloorWithAHole()
     {
-        List<Vector3> floor = Square(0, 0, 10, 10);
-        List<List<Vector3>> holes = new List<List<Vector3>> { Square(3, 3, 6, 6) };
+        List<Vector3> floor = HomeTypeCoreTests.Square(0, 0, 10, 10);
+        List<List<Vector3>> holes = new List<List<Vector3>> { HomeTypeCoreTests.Square(3, 3, 6, 6) };
         List<Vector3> tris = PolyToTriangles.Triangulate(floor, holes);
         float area = 0;
         for (int i = 0; i < tris.Count; i += 3) area += Mathf.Abs(GeometryLib.GetTriangleArea(tris[i], tris[i + 1], tris[i + 2]));
@@ -31,7 +26,7 @@ public class PlumbingAndClippingTests
     [Fact]
     public void ClipsRoomsThroughBothClipperVersions()
     {
-        List<Vector3> a = Square(0, 0, 4, 4), b = Square(2, 2, 6, 6);
+        List<Vector3> a = HomeTypeCoreTests.Square(0, 0, 4, 4), b = HomeTypeCoreTests.Square(2, 2, 6, 6);
         // PolygonOperation goes through PolygonClipperLib (the Clipper 5 calls).
         Assert.Equal(4f, Area(PolygonOperation.Clip(a, b, PolygonClipperLib.ClipType.ctIntersection, true)), 3);
         Assert.Equal(28f, Area(PolygonOperation.Clip(a, b, PolygonClipperLib.ClipType.ctUnion, true)), 3);
