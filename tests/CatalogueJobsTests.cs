@@ -4,64 +4,15 @@ using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
-// What the host loads for the jobs of the catalogue, render, shop and notice panels, against the vendor server
-// stand-in: the NGUI prefabs of Resources and the UI roots with the project's controllers, built inactive and then
-// switched on, so each controller's Awake sees its inspector fields set, like a scene load.
+// Helpers of the UI jobs, which run in the Player's scenes against the vendor server stand-in.
 static class Ui
 {
-    // Start-up (Config's chain fills Database from the server) up to UI_Comm, and the prefabs the lists use.
+    // Start-up (Config's chain fills Database from the server) up to UI_Comm and HomeDesign.
     public static VendorServer Start()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         Assert.True(Host.Boot(server));
-        Prefab("UI_Product", p =>
-        {
-            Part<UITexture>(p, "Icon");
-            Part<UILabel>(p, "Title");
-            Part<UITexture>(p, "DragIcon").gameObject.AddComponent<NGUIDargController>();
-        });
-        foreach (string s in new[] { "UI_PageCode", "UI_PageCodeSelect" }) Prefab(s, p => { p.AddComponent<UIButton>(); Part<UILabel>(p, "Label"); });
-        Prefab("UI_PageGoto", p => { Part<UIButton>(p, "Button"); Part<UILabel>(p, "Num"); Part<UIInput>(p, "Page"); });
-        Prefab("UI_RenderItem", p =>
-        {
-            Part<UILabel>(p, "Title");
-            Part<UILabel>(p, "Time");
-            foreach (string b in new[] { "Ogg", "Static", "Pano" })
-            {
-                Part<UISprite>(p, b).spriteName = "button_" + b;
-                p.transform.FindChild(b).gameObject.AddComponent<TweenColor>();
-            }
-        });
-        Prefab("UI_RenderStitc", p => { p.AddComponent<UITexture>(); p.AddComponent<UIButton>(); Part<UIButton>(p, "Zoom"); });
-        Prefab("UI_BuyList", p =>
-        {
-            foreach (string l in new[] { "Brand", "ProductName", "Price", "ProductId", "LabelNumber", "LabelArea" }) Part<UILabel>(p, l);
-            Part<UIInput>(p, "Number");
-            Part<UIInput>(p, "Area");
-            Part<UIToggle>(p, "Select");
-            Part<UIButton>(p, "Del");
-            Part<UITexture>(p, "Texture");
-        });
-        Prefab("UI_ProclamationItem", p =>
-        {
-            p.AddComponent<UIButton>();
-            foreach (string l in new[] { "Title", "Time", "Id" }) Part<UILabel>(p, l);
-            Part<UISprite>(p, "Icon").spriteName = "公告";
-        });
-        Prefab("RadioButton", p => { p.AddComponent<UIToggle>(); Part<UILabel>(p, "Label"); });
         return server;
-    }
-
-    static void Prefab(string path, Action<GameObject> build)
-    {
-        GameObject go = Host.Child(null, path, false);
-        build(go);
-        Resources.Add(path, go);
-    }
-
-    public static T Part<T>(GameObject parent, string name, bool active = true) where T : Component
-    {
-        return Host.Child(parent, name, active).AddComponent<T>();
     }
 
     public static List<string> Texts(GameObject list, string label)
@@ -93,105 +44,20 @@ static class Ui
             return LitJson.JsonMapper.ToObject(http.PostAsync(server.url + "/diy3d/json.html", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result);
     }
 
-    static T Panel<T>(GameObject root, string name) where T : Component
-    {
-        return Part<T>(root, name, false);
-    }
-
-    static void Lists(NGUIListMaker list)
-    {
-        list.listContainer = Part<UIGrid>(list.gameObject, "List").gameObject;
-        list.pageContainer = Part<UITable>(list.gameObject, "Pages").gameObject;
-    }
-
-    // The UI_Comm scene ("UI_Comm_Root", kept across levels): NGUICommUIController with its JSonManager, camera, loading
-    // bar and file panel, one inactive panel per state of these jobs, and NGUIDetectRenderResult with its JSonManager.
-    // Its Start loads HomeDesign, which holds nothing these jobs use.
+    // The UI_Comm scene's controller, after start-up.
     public static NGUICommUIController Comm()
     {
-        GameObject root = Host.Child(null, "UI_Comm_Root", false);
-        root.AddComponent<JSonManager>();
-        NGUICommUIController c = root.AddComponent<NGUICommUIController>();
-        root.AddComponent<NGUIDetectRenderResult>();
-        Part<JSonManager>(root, "DetectRender");
-        c.uiCamera = Part<Camera>(root, "Camera").gameObject.AddComponent<UICamera>();
-        c.loading = Host.Loading(root, "Loading");
-        c.ngui_filePanel = Part<UIGrid>(root, "FilePanel").gameObject;
-        c.ngui_background = Host.Child(root, "Background", false);
-        c.ngui_versatileMessage = Panel<NGUIVMController>(root, "VersatileMessage").gameObject;
-        c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;
-        NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
-        Lists(notices);
-        c.ngui_SystemNotice = notices.gameObject;
-
-        NGUISubmitRenderController submit = Panel<NGUISubmitRenderController>(root, "RenderSubmit");
-        submit.radioButton = (GameObject)Resources.Load("RadioButton");
-        submit.static_quality = Part<UIPanel>(submit.gameObject, "static_quality");
-        submit.pano_quality = Part<UIPanel>(submit.gameObject, "pano_quality");
-        submit.vidio_quality = Part<UIPanel>(submit.gameObject, "vidio_quality");
-        foreach (UIPanel p in submit.gameObject.GetComponentsInChildren<UIPanel>(true)) p.gameObject.AddComponent<UITable>();
-        c.ngui_renderSubmit = submit.gameObject;
-        NGUIRenderListController browse = Panel<NGUIRenderListController>(root, "RenderBrowse");
-        browse.listContainer = Part<UIGrid>(browse.gameObject, "List").gameObject;
-        browse.pageContainer = Part<UITable>(browse.gameObject, "Pages").gameObject;
-        c.ngui_renderBrowse = browse.gameObject;
-        NGUIRenderViewList view = Panel<NGUIRenderViewList>(root, "RenderStaticAndPano");
-        Lists(view);
-        view.sample = Host.Child(view.gameObject, "Sample", false);
-        c.ngui_renderStaticAndPano = view.gameObject;
-        NGUIOggController ogg = Panel<NGUIOggController>(root, "RenderOgg");
-        ogg.gameObject.AddComponent<AudioSource>();
-        Part<UITexture>(ogg.gameObject, "Screen");
-        ogg.progressUI = Host.Child(ogg.gameObject, "Progress");
-        foreach (string s in new[] { "LoadPointer", "PlayPointer" }) Part<UISprite>(ogg.progressUI, s);
-        c.ngui_renderOgg = ogg.gameObject;
-
-        NGUIBuyManager buy = Panel<NGUIBuyManager>(root, "Buy");
-        buy.listContainer = Part<UIGrid>(buy.gameObject, "List").gameObject;
-        buy.scrollView = Part<UIScrollView>(buy.gameObject, "View");
-        buy.bar = Part<UIScrollBar>(buy.gameObject, "Bar");
-        buy.totalNumber = Part<UILabel>(buy.gameObject, "TotalNumber");
-        buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
-        buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
-        c.ngui_buy = buy.gameObject;
-        root.SetActive(true);
         PlayerLoop.Step();
-        return c;
+        return UnityEngine.Object.FindObjectOfType<NGUICommUIController>();
     }
 
-    // The 3D view's catalogue ("UI_View_Root", with its JSonManager): the left panel with the class popups, the product
-    // list and the material list, and the product description pop-up.
+    // The 3D view's catalogue: the 3dView scene loaded after start-up.
     public static NGUI3DLeftPanelController Catalogue()
     {
-        GameObject root = Host.Child(null, "UI_View_Root", false);
-        root.AddComponent<JSonManager>();
-        NGUIDescribeController dc = root.AddComponent<NGUIDescribeController>();
-        dc.camera = Part<Camera>(root, "Camera");
-        UICamera.current = dc.camera.gameObject.AddComponent<UICamera>();
-        dc.panel = Host.Child(root, "Describe", false);
-        foreach (string l in new[] { "Title", "Price", "Spec", "Describe" }) Part<UILabel>(dc.panel, l);
-        Part<UIButton>(dc.panel, "Button1");
-        Part<UIButton>(dc.panel, "Button2").onClick.Add(new EventDelegate(dc, "OnBuy"));
-
-        GameObject left = Host.Child(root, "LeftPanel");
-        NGUI3DLeftPanelController lp = left.AddComponent<NGUI3DLeftPanelController>();
-        NGUIClassShowController cs = left.AddComponent<NGUIClassShowController>();
-        lp.commLoadingProduct = Host.Loading(left, "Loading");
-        cs.popList_1 = Part<UIPopupList>(left, "PopList1");
-        Part<UILabel>(cs.popList_1.gameObject, "Label");
-        cs.popList_2 = Part<UIPopupList>(left, "PopList2");
-        lp.switchTitle = Part<UIToggle>(left, "TitleButton");
-        NGUIProductsListController pl = Part<NGUIProductsListController>(left, "Products");
-        lp.productPanel = Host.Child(pl.gameObject, "ProductPanel");
-        pl.listContainer = Part<UIGrid>(lp.productPanel, "List").gameObject;
-        pl.pageContainer = Part<UITable>(lp.productPanel, "Pages").gameObject;
-        NGUIMaterialsListController ml = Part<NGUIMaterialsListController>(left, "Materials", false);
-        lp.materialPanel = ml.gameObject;
-        ml.listContainer = Part<UIGrid>(ml.gameObject, "List").gameObject;
-        ml.pageContainer = Part<UITable>(ml.gameObject, "Pages").gameObject;
-        root.SetActive(true);
+        Application.LoadLevel("3dView");
         PlayerLoop.Step();
-        return lp;
+        PlayerLoop.Step();
+        return UnityEngine.Object.FindObjectOfType<NGUI3DLeftPanelController>();
     }
 }
 

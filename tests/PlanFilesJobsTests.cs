@@ -14,98 +14,16 @@ public class PlanFilesJobsTests
     NGUISaveAsWindow saveAs;
     NGUISelectHomeTypeWindow open;
 
-    static T Part<T>(GameObject parent, string name) where T : Component
-    {
-        return Host.Child(parent, name).AddComponent<T>();
-    }
-
-    static NGUIProvinceCityAreaController Places(GameObject window)
-    {
-        NGUIProvinceCityAreaController pca = window.AddComponent<NGUIProvinceCityAreaController>();
-        pca.pList = Part<UIPopupList>(window, "Province");
-        pca.cList = Part<UIPopupList>(window, "City");
-        pca.aList = Part<UIPopupList>(window, "Area");
-        pca.pList.onChange.Add(new EventDelegate(pca, "OnSelectProvince"));
-        pca.cList.onChange.Add(new EventDelegate(pca, "OnSelectCity"));
-        pca.aList.onChange.Add(new EventDelegate(pca, "OnSelectArea"));
-        return pca;
-    }
-
-    // UI_Comm as the player builds it: the shared top layer with its JSonManager, UI camera and pop-up windows.
-    void UIComm()
-    {
-        GameObject root = Host.Child(null, "UI_Comm_Root", false);
-        root.AddComponent<JSonManager>();
-        comm = root.AddComponent<NGUICommUIController>();
-        GameObject cam = Host.Child(root, "Camera");
-        cam.AddComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("UI_Screen");
-        comm.uiCamera = cam.AddComponent<UICamera>();
-        comm.viewRenderPivot = Host.Child(null, "ViewRenderPivot");
-        comm.panoContainer = Host.Child(null, "PanoContainer");
-        comm.loading = Host.Loading(root, "Loading");
-        comm.ngui_filePanel = Host.Child(root, "FilePanel");
-        comm.ngui_filePanel.AddComponent<UIGrid>();
-        comm.ngui_background = Host.Child(root, "Background", false);
-        comm.ngui_versatileMessage = Host.Child(root, "VersatileMessage", false);
-
-        GameObject w = comm.ngui_saveAs = Host.Child(root, "SaveAs", false);
-        saveAs = w.AddComponent<NGUISaveAsWindow>();
-        Places(w);
-        foreach (string p in new[] { "PanelNormal", "PanelWait", "PanelSucceed", "PanelFail" }) Host.Child(w, p, false);
-        saveAs.roomType = Part<UIPanel>(w, "PanelRoomType");
-        saveAs.roomStyle = Part<UIPanel>(w, "PanelRoomStyle");
-        saveAs.roomSpace = Part<UIPanel>(w, "PanelRoomSpace");
-        saveAs.authority = Part<UIPanel>(w, "PanelRoomAuthority");
-        foreach (UIPanel p in w.GetComponentsInChildren<UIPanel>(true)) p.gameObject.AddComponent<UITable>();
-        saveAs.radioButton = Host.Child(w, "RadioButton");
-        saveAs.radioButton.AddComponent<UIToggle>();
-        Part<UILabel>(saveAs.radioButton, "Label");
-
-        w = comm.ngui_open = Host.Child(root, "Open", false);
-        open = w.AddComponent<NGUISelectHomeTypeWindow>();
-        Places(w);
-        open.typeList = Part<UIPopupList>(w, "Type");
-        open.styleList = Part<UIPopupList>(w, "Style");
-        open.spaceList = Part<UIPopupList>(w, "Space");
-        open.my = Part<UIToggle>(w, "ToggleMyself");
-        open.all = Part<UIToggle>(w, "ToggleAll");
-        open.deleteFileButton = Host.Child(w, "Delete");
-        open.listContainer = Part<UIGrid>(w, "List").gameObject;
-        open.pageContainer = Part<UITable>(w, "Pages").gameObject;
-        open.addressInput = Part<UIInput>(w, "Address");
-        open.keyInput = Part<UIInput>(w, "Keyword");
-        open.panelNormal = Host.Child(w, "PanelNormal");
-        open.panelDelete = Host.Child(w, "PanelDelete", false);
-        GameObject item = (GameObject)Resources.Load("UI_RoomType");
-        item.AddComponent<UIToggle>();
-        item.AddComponent<NGUIAutoLoad>();
-        root.SetActive(true);
-    }
-
-    // The scenes after Config: UI_Comm; of HomeDesign and 3dView their pop-up UI camera, of 3dView its toolbar.
-    void Scenes(string name)
-    {
-        if (name == "UI_Comm") UIComm();
-        if (name != "UI_Comm") Host.Child(null, "PopupCamera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
-        if (name != "3dView") return;
-        GameObject go = Host.Child(null, "View3dUI", false);
-        View3dUIController view = go.AddComponent<View3dUIController>();
-        GameObject bar = Host.Child(go, "Progress", false);
-        bar.AddComponent<tk2dSprite>();
-        Host.Child(bar, "LoadProgress").AddComponent<tk2dSlicedSprite>();
-        view.lpc = bar.AddComponent<LoadProgressController>();
-        view.signalSends = new SignalSends { receives = new ReceiverItem[0] };
-        go.SetActive(true);
-        Database.MD5List = new System.Collections.Generic.List<string>(); // as CameraViewController.Awake (no models placed)
-    }
-
     // Start-up, a plan opened in the 3D view (parsed and the scene loaded, as View3dUIController.OnOpen does), then
     // saved as a new room from the save-as window.
     VendorServer SavedAs(string name)
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
-        Assert.True(Host.Boot(server, Scenes));
+        Assert.True(Host.Boot(server));
         PlayerLoop.RunUntil(() => false, 3);
+        comm = Ui.Comm();
+        saveAs = comm.ngui_saveAs.GetComponent<NGUISaveAsWindow>();
+        open = comm.ngui_open.GetComponent<NGUISelectHomeTypeWindow>();
         Assert.True(Database.xmlManager.ParseHomeXML(Plan));
         Application.LoadLevel("3dView");
         PlayerLoop.RunUntil(() => false, 2);
@@ -163,9 +81,7 @@ public class PlanFilesJobsTests
     // Opens the save's "my rooms" list from the open window ("all rooms" in the menu, then its "my rooms" toggle).
     void MyRooms()
     {
-        UIPopupList menu = Part<UIPopupList>(Host.Child(null, "OpenMenu"), "Popup");
-        menu.value = "全部房间";
-        comm.OnOpenChange(menu.gameObject);
+        GameObject.Find("UI_Comm_Root/Topmenu/OpenMenu").GetComponent<UIPopupList>().value = "全部房间";
         PlayerLoop.RunUntil(() => open.gameObject.activeInHierarchy, 5);
         open.my.value = true;
         open.OnTypeChange(open.my.gameObject);

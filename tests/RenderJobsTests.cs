@@ -32,10 +32,10 @@ public class RenderJobsTests
         string home = Home(1, "StaticFrame");
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "我的客厅", "xmlFile", Base64(home))["roomId"].ToString();
         Assert.True(Database.xmlManager.ParseHomeXML(home));
-        GameObject cam = Host.Child(null, "Camera3D", false);
+        GameObject cam = Scenes.Child(null, "Camera3D", false);
         cam.AddComponent<Camera>();
         CameraViewController view = cam.AddComponent<CameraViewController>();
-        view.storeyList = Ui.Part<UIPopupList>(cam, "Storeys");
+        view.storeyList = Scenes.Part<UIPopupList>(cam, "Storeys");
         view.enabled = false;
         cam.SetActive(true);
         return c;

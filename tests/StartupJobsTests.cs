@@ -33,54 +33,15 @@ static class Host
         return dst;
     }
 
-    // A fresh install: <app>/Data is the data path; systemInfo.exe beside it writes the machine's id to localInfo.dat.
+    // A fresh install (the Player's), with the Player's scenes.
     public static string App()
     {
         PlayerLoop.Reset();
         UIRoot.list.Clear();
         string app = Temp();
-        Application.dataPath = Directory.CreateDirectory(app + "/Data").FullName;
-        PlayerPrefs.filePath = app + "/prefs.txt";
-        File.WriteAllText(app + "/systemInfo.exe", "#!/bin/sh\necho board-0001 > \"$(dirname \"$0\")/localInfo.dat\"\n");
-        File.SetUnixFileMode(app + "/systemInfo.exe", UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        Desktop.Install(app);
+        Scenes.Install();
         return app;
-    }
-
-    public static GameObject Child(GameObject parent, string name, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
-        go.SetActive(active);
-        return go;
-    }
-
-    public static NGUILoadingController Loading(GameObject parent, string name)
-    {
-        GameObject go = Child(parent, name, false);
-        NGUILoadingController l = go.AddComponent<NGUILoadingController>();
-        l.panel = Child(go, "Panel").AddComponent<UISprite>();
-        l.pointer = Child(go, "Pointer").AddComponent<UISprite>();
-        l.message = Child(go, "Message").AddComponent<UILabel>();
-        go.SetActive(true);
-        return l;
-    }
-
-    // The Update scene: ClientInit and its JSonManager, the NGUI root with one panel per state.
-    public static ClientInit UpdateScene()
-    {
-        GameObject root = Child(null, "UI Root");
-        root.AddComponent<UIRoot>();
-        foreach (string s in new[] { "Update", "Login", "Register", "Upgrader", "Timeout", "Close" }) Child(root, s, false);
-        GameObject layout = Child(null, "SpriteLayout");
-        layout.AddComponent<SpriteLayoutManager_Init>().enabled = false;
-        GameObject go = Child(null, "ClientInit", false);
-        go.AddComponent<JSonManager>();
-        ClientInit ci = go.AddComponent<ClientInit>();
-        ci.loading = Loading(root, "UI_Loading");
-        ci.progress = Child(root, "Progress").AddComponent<UISprite>();
-        ci.slm = layout.GetComponent<SpriteLayoutManager_Init>();
-        go.SetActive(true);
-        return ci;
     }
 
     public static bool Shows(string state)
@@ -88,29 +49,23 @@ static class Host
         return UIRoot.list.Count > 0 && UIRoot.list[0].transform.FindChild(state).gameObject.activeSelf;
     }
 
-    // The Config scene: Config with its JSonManager, loading bar and timeout panel.
-    public static Config ConfigScene()
+    // The Update scene, as the boot scene loads it, against host.
+    public static ClientInit UpdateScene(string host)
     {
-        GameObject go = Child(null, "Config", false);
-        go.AddComponent<JSonManager>();
-        Config config = go.AddComponent<Config>();
-        config.nguilpc = Loading(go, "Loading");
-        config.timeout = Child(go, "Timeout", false);
-        go.SetActive(true);
-        return config;
+        ClientInit.host = host;
+        Scenes.Build("Update");
+        return UnityEngine.Object.FindObjectOfType<ClientInit>();
     }
 
-    // Start-up to the Register screen (the licence check refuses), then past it by SuperEnter into Config's chain;
-    // scene builds the scenes after Config.
-    public static bool Boot(VendorServer server, Action<string> scene = null)
+    // Start-up to the Register screen (the licence check refuses), then past it by SuperEnter into Config's chain,
+    // up to UI_Comm (which loads HomeDesign).
+    public static bool Boot(VendorServer server)
     {
         App();
-        ClientInit.host = server.url;
-        ClientInit ci = UpdateScene();
-        Application.onLoadLevel = name => { if (name == "Config") ConfigScene(); else if (scene != null) scene(name); };
+        ClientInit ci = UpdateScene(server.url);
         if (!PlayerLoop.RunUntil(() => Shows("Register"), 100000)) return false;
         ci.SuperEnter();
-        return PlayerLoop.RunUntil(() => Application.loadedLevelName == "UI_Comm", 2000);
+        return PlayerLoop.RunUntil(() => Application.loadedLevelName == "HomeDesign", 2000);
     }
 }
 
@@ -177,8 +132,7 @@ public class StartupJobsTests
         try
         {
             string app = Host.App();
-            ClientInit.host = server.url;
-            ClientInit ci = Host.UpdateScene();
+            ClientInit ci = Host.UpdateScene(server.url);
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Upgrader"), 100000));
             ci.OnClientUpgrade();
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100));
@@ -200,9 +154,9 @@ public class StartupJobsTests
         Host.App();
         System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         probe.Start();
-        ClientInit.host = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        string host = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        ClientInit ci = Host.UpdateScene();
+        ClientInit ci = Host.UpdateScene(host);
         Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Timeout"), 100000));
         Assert.StartsWith(ClientInit.host + "/diy3d/json.html::", ci.errorMessage);
     }
@@ -214,8 +168,7 @@ public class StartupJobsTests
         try
         {
             Host.App();
-            ClientInit.host = server.url;
-            ClientInit ci = Host.UpdateScene();
+            ClientInit ci = Host.UpdateScene(server.url);
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
             ci.OnRegister("ABCD-EFGH", "demo", "secret");
             Assert.Equal("注册码错误，请重新填写！", ci.msg);
@@ -247,8 +200,7 @@ public class StartupJobsTests
         try
         {
             Host.App();
-            ClientInit.host = server.url;
-            ClientInit ci = Host.UpdateScene();
+            ClientInit ci = Host.UpdateScene(server.url);
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
             JSonManager json = ci.GetComponent<JSonManager>();
             foreach (string password in new[] { "wrong", "secret" })

@@ -11,8 +11,19 @@ public class EventDelegate
     public class Parameter
     {
         public UnityEngine.Object obj;
+        // The member of obj whose value is passed, read when the delegate runs (e.g. an input's "value").
+        public string field;
         object mValue;
-        public object value { get { return mValue ?? obj; } set { mValue = value; } }
+        public object value
+        {
+            get
+            {
+                if (mValue != null || obj == null || @field == null) return mValue ?? obj;
+                PropertyInfo p = obj.GetType().GetProperty(@field);
+                return p != null ? p.GetValue(obj) : obj.GetType().GetField(@field).GetValue(obj);
+            }
+            set { mValue = value; }
+        }
     }
 
     MonoBehaviour mTarget;
