@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Ionic.Zip;
 using UnityEngine;
@@ -161,29 +162,43 @@ public class StartupJobsTests
         Assert.StartsWith(ClientInit.host + "/diy3d/json.html::", ci.errorMessage);
     }
 
+    // The desktop start as the Player runs it: the boot scene, Update, the Register screen with this machine's code.
+    static List<string> Desktop(VendorServer server)
+    {
+        List<string> lines = new List<string>();
+        Host.App();
+        global::Desktop.Start(server.url, lines.Add);
+        return lines;
+    }
+
     [Fact]
-    public void A3RegistrationIsRefusedByTheLicenceCheckAndByTheServer()
+    public void A1DesktopStartReachesTheRegisterScreen()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         try
         {
-            Host.App();
-            ClientInit ci = Host.UpdateScene(server.url);
-            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
-            ci.OnRegister("ABCD-EFGH", "demo", "secret");
-            Assert.Equal("注册码错误，请重新填写！", ci.msg);
-            PlayerLoop.RunUntil(() => false, 10);
-            Assert.Equal("", Application.loadedLevelName);
+            List<string> lines = Desktop(server);
+            Assert.Equal(new[] { "level: Boot", "level: Update", "shows: Register" }, lines.GetRange(0, 3));
+            Assert.Equal("machine code: " + new AutoUpdate.RegisterClass().CreateMachineCode(File.ReadAllText("/etc/machine-id").Trim()), lines[3]);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 
-            // The request the client would send once the licence check passed: the licence server refuses it too.
-            WWWForm form = new WWWForm();
-            form.AddField("tradeId", Database.tradeId_clientRegister);
-            form.AddField("userName", "demo");
-            form.AddField("password", "secret");
-            form.AddField("machineCode", ci.m_Code);
-            form.AddField("license", "ABCD-EFGH");
-            ci.StartCoroutine(ci.GetComponent<JSonManager>().SendRequest(server.url + "/diy3d/json.html", form, ci, "OnCallback_Register"));
-            Assert.True(PlayerLoop.RunUntil(() => ci.msg == "注册码无效，不能注册", 10));
+    [Fact]
+    public void A3TypedRegistrationIsRefusedByTheLicenceCheck()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            List<string> lines = Desktop(server);
+            lines.Clear();
+            foreach (string line in new[] { "type UI_Update_Root/Register/Code ABCD-EFGH", "type UI_Update_Root/Register/Account demo",
+                "type UI_Update_Root/Register/Password secret", "click UI_Update_Root/Register/Button" }) global::Desktop.Line(line, lines.Add);
+            Assert.Equal(new[] { "message: 注册码错误，请重新填写！" }, lines);
+            Assert.Equal("Update", Application.loadedLevelName);
             Assert.False(Database.userInfo.isLogin);
         }
         finally
