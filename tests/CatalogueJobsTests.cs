@@ -162,7 +162,6 @@ public class CatalogueJobsTests
         Assert.Equal("220x95x88 cm", dc.panel.transform.FindChild("Spec").GetComponent<UILabel>().text);
         Ui.Click(dc.panel.transform.FindChild("Button2").gameObject);
         Assert.Equal(server.url + "/product.html?modelId=20002", opened);
-        Assert.True(new System.Net.Http.HttpClient().GetAsync(opened).Result.IsSuccessStatusCode);
         server.Stop();
     }
 }

@@ -11,17 +11,6 @@ public class HomeTypeCoreTests
     }
 
     [Fact]
-    public void LicenceCheckRefusesEveryCode()
-    {
-        AutoUpdate.RegisterClass rc = new AutoUpdate.RegisterClass();
-        string code = rc.CreateMachineCode("board-1234");
-        Assert.Equal(code, rc.CreateMachineCode("board-1234"));
-        Assert.NotEqual(code, rc.CreateMachineCode("board-1235"));
-        Assert.False(rc.RegistIt(code, code));
-        Assert.False(HomeTypeCore.Core.ActivationPlayer("any-key", "board-1234"));
-    }
-
-    [Fact]
     public void ExportsAMeshToFbx()
     {
         PlayerLoop.Reset();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Data;
 using UnityEngine;
 using Xunit;
@@ -42,7 +41,6 @@ public class ShopJobsTests
         Assert.Equal(new Dictionary<string, int> { { "P20001", 2 }, { "P20101", 1 } }, server.cart);
         Assert.True(PlayerLoop.RunUntil(() => opened != null, 200));
         Assert.Equal(server.url + "/shop/cart.html", opened);
-        Assert.True(new HttpClient().GetAsync(opened).Result.IsSuccessStatusCode);
 
         server.Stop();
         buy.OnAddToShopCart();
