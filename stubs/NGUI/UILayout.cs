@@ -2,18 +2,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+// The stand-in's own base of UIGrid and UITable (not an NGUI type): children are laid out on Start and when
+// repositionNow is set.
+public abstract class UILayoutContainer : UIWidgetContainer
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool sorted;
     public bool hideInactive = true;
     public bool repositionNow;
@@ -30,8 +22,23 @@ public class UIGrid : MonoBehaviour
         Reposition();
     }
 
+    public abstract void Reposition();
+}
+
+public class UIGrid : UILayoutContainer
+{
+    public enum Arrangement
+    {
+        Horizontal,
+        Vertical,
+    }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
     // Cells run along the arrangement, maxPerLine (0: no limit) to a line, lines going down or right.
-    public void Reposition()
+    public override void Reposition()
     {
         int x = 0, y = 0;
         foreach (Transform t in NGUITools.GetChildList(transform, !hideInactive, sorted))
@@ -49,29 +56,13 @@ public class UIGrid : MonoBehaviour
     }
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UILayoutContainer
 {
     public int columns;
     public Vector2 padding = Vector2.zero;
-    public bool sorted;
-    public bool hideInactive = true;
-    public bool repositionNow;
-
-    protected void Start()
-    {
-        Reposition();
-    }
-
-    protected void Update()
-    {
-        if (!repositionNow) return;
-        repositionNow = false;
-        Reposition();
-    }
-
     // Children fill rows of `columns` cells (0: one row) going down; a column is as wide as its widest child,
     // a row as high as its highest, each cell padded on every side.
-    public void Reposition()
+    public override void Reposition()
     {
         List<Transform> children = NGUITools.GetChildList(transform, !hideInactive, sorted);
         int cols = columns > 0 ? columns : Mathf.Max(1, children.Count);
