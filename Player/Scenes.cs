@@ -10,6 +10,7 @@ public static partial class Scenes
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
     {
         { "Boot", Boot }, { "Update", Update }, { "Config", Config }, { "UI_Comm", Comm }, { "HomeDesign", HomeDesign }, { "3dView", View3d },
+        { "Exporter", Exporter },
     };
 
     // Called with each scene's name once it is built (the Player prints it).

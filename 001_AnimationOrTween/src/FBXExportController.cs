@@ -224,9 +224,9 @@ public class FBXExportController : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 	    List<MeshFilter> planes = new List<MeshFilter>();
-        CameraViewController cvc = (CameraViewController)FindObjectOfType(typeof(CameraViewController));
-        // This throws if no CameraViewController exists in the scene. Each hole light outline in
-        // every model becomes one plane.
+        SceneModelController cvc = (SceneModelController)FindObjectOfType(typeof(SceneModelController));
+        // The models are the ones the exporter's SceneModelController built. Each hole light outline
+        // in every model becomes one plane.
         foreach (Model3D m3d in cvc.model3ds)
         {
             foreach (Vector3[] vs in m3d.holeVrayLights)
@@ -267,9 +267,10 @@ public class FBXExportController : MonoBehaviour
         Database.exportMessage = "CompleteContent: " + string.Join(",", completeContent.ToArray()) + " Time = " + (Time.time - sTime);
         if (completeContent.Count == completeNum)
         {
-            // The "Next" event is raised here only when XmlToFbx returns false. When it returns
-            // true, nothing in this method advances the batch.
+            // The "Next" event is raised here when XmlToFbx returns false. When it returns true, the
+            // rendering's status is sent first, and its callback raises "Next".
             if (!HomeTypeCore.FbxExporter.XmlToFbx(path, name, homeDoc)) OnExportEvent("Next");
+            else StartCoroutine(UpdateRenderingStatus());
         }
     }
 	

@@ -22,7 +22,7 @@ public class SceneModelController : MonoBehaviour {
     {
         this.commScript = (CommScript)FindObjectOfType(typeof(CommScript));
 
-        // Creation-complete notifications only log a marker; nothing else depends on them.
+        // Creation-complete notifications start the export of the house just built.
         this.commScript.ModifyEvent += new CommScript.ModifyEventHandler(OnCreateComplete);
 
 
@@ -122,6 +122,7 @@ public class SceneModelController : MonoBehaviour {
 	public void OnCreateComplete(object sender , string info)
 	{
 		Debug.Log("@@@@@@######*************");
+		StartCoroutine(PreScene());
 	}
 	
 	IEnumerator PreScene()

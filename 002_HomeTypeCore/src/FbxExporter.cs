@@ -88,7 +88,7 @@ namespace HomeTypeCore
                 curLayer = 1;
                 lastLayer = 1;
                 parentLayer = 0;
-                _doc.Save("E:/tem.xml");
+                _doc.Save(Path.Combine(path, "tem.xml"));
 
                 DirectoryInfo di = new DirectoryInfo(Application.dataPath);
                 string pan = di.FullName.Substring(0,1);

@@ -3,6 +3,8 @@
 // submitted, with one still and/or one six-face panorama per camera of the XML's <senenRender> (renderType
 // StaticFrame/Panorama/Animation; Animation adds a 10 s video, listed as videoOggUrl/videoOggLength), the images and
 // the video being the placeholders under upload/render/ in the served folder.
+// The render farm's side (its exporter, with the farm's password): the renderings that wait for export are the kept
+// requests under upload/renderings/, those of earlier runs too, whose status the farm hasn't sent back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +22,9 @@ public partial class VendorServer
 
     // The render requests, oldest first; each one's XML is kept at upload/renderings/<renderingId>.xml.
     public readonly List<Rendering> renderings = new List<Rendering>();
+    // The farm's password, and the status it sent back for each rendering (updateRenderingStatus).
+    public string farmPassword = "render-farm";
+    public readonly Dictionary<string, string> renderingStatus = new Dictionary<string, string>();
 
     partial void RegisterRenderTrades()
     {
@@ -101,6 +106,48 @@ public partial class VendorServer
             }
             return Paged("solidImageList", list, form);
         };
+        trades["diy3d_queryPendingRendering"] = form =>
+        {
+            if (FormValue(form, "password") != farmPassword) return Fail("6001", "密码错误");
+            JsonData list = JsonArray();
+            foreach (string id in KeptRenderings())
+            {
+                if (renderingStatus.ContainsKey(id)) continue;
+                Rendering r = renderings.Find(x => x.renderingId == id) ?? new Rendering
+                {
+                    renderingName = id, roomId = "", roomName = "",
+                    addTime = File.GetLastWriteTime(Path.Combine(root, "upload", "renderings", id + ".xml")).ToString("yyyy-MM-dd HH:mm:ss"),
+                };
+                JsonData item = new JsonData();
+                item["renderingId"] = id;
+                item["renderingName"] = r.renderingName;
+                item["renderingXmlFile"] = url + "/upload/renderings/" + id + ".xml";
+                item["roomId"] = r.roomId;
+                item["roomName"] = r.roomName;
+                item["addTime"] = r.addTime;
+                item["userId"] = "1"; // the trades get no session: every request is the one account's
+                list.Add(item);
+            }
+            JsonData reply = Ok();
+            reply["renderingList"] = list;
+            return reply;
+        };
+        trades["diy3d_updateRenderingStatus"] = form =>
+        {
+            if (FormValue(form, "password") != farmPassword) return Fail("6001", "密码错误");
+            if (!KeptRenderings().Contains(FormValue(form, "renderingId"))) return Fail("5004", "渲染不存在");
+            renderingStatus[FormValue(form, "renderingId")] = FormValue(form, "status");
+            return Ok();
+        };
+    }
+
+    // The ids of the requests kept under upload/renderings/, in order.
+    List<string> KeptRenderings()
+    {
+        string dir = Path.Combine(root, "upload", "renderings");
+        List<string> ids = Directory.Exists(dir) ? new List<string>(Array.ConvertAll(Directory.GetFiles(dir, "*.xml"), Path.GetFileNameWithoutExtension)) : new List<string>();
+        ids.Sort((a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
+        return ids;
     }
 
     // A rendered image (a panorama face when position >= 0): the placeholders of the served folder.
