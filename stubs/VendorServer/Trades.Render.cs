@@ -56,6 +56,7 @@ public partial class VendorServer
             };
             File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(root, "upload", "renderings")).FullName, r.renderingId + ".xml"), xml);
             renderings.Add(r);
+            renderingStatus.Remove(r.renderingId); // a kept request of an earlier run with that id is replaced
             JsonData reply = Ok();
             reply["renderingId"] = r.renderingId;
             return reply;
