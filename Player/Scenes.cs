@@ -113,6 +113,7 @@ public static partial class Scenes
         });
         Prefab("RadioButton", p => { p.AddComponent<UIToggle>(); Part<UILabel>(p, "Label"); });
         Prefab("UI_RoomType", p => { p.AddComponent<UIToggle>(); p.AddComponent<NGUIAutoLoad>(); });
+        Prefab("UI_MeasureText", p => p.AddComponent<UILabel>());
     }
 
     // The boot scene: NGUISetFullScreen with the sprite it shows on a screen below 1024x768.

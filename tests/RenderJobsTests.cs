@@ -23,7 +23,7 @@ public class RenderJobsTests
         return Convert.ToBase64String(Encoding.UTF8.GetBytes(xml));
     }
 
-    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId) and is open in the 3D view, whose camera
+    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId), opened in the editor and in the 3D view, whose camera
     // controller is there; only its presence matters to the request (it takes the scene from Database.pd), so it is
     // kept disabled and its Start, which builds the rooms' meshes, doesn't run.
     static NGUICommUIController SavedAndOpen(VendorServer server)
@@ -32,6 +32,8 @@ public class RenderJobsTests
         string home = Home(1, "StaticFrame");
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "我的客厅", "xmlFile", Base64(home))["roomId"].ToString();
         Assert.True(Database.xmlManager.ParseHomeXML(home));
+        Application.LoadLevel("HomeDesign");
+        PlayerLoop.RunUntil(() => false, 3);
         GameObject cam = Scenes.Child(null, "Camera3D", false);
         cam.AddComponent<Camera>();
         CameraViewController view = cam.AddComponent<CameraViewController>();

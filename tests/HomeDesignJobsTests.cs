@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using HomeTypeCore;
+using UnityEngine;
+using Xunit;
+
+// Jobs C1-C15 and PRELOADHOMETYPE: the floor-plan editor of the HomeDesign scene the Player builds, after the start-up
+// of StartupJobsTests, driven by the mouse and keys (plan points projected through the design camera) and its NGUI
+// widgets.
+public class HomeDesignJobsTests
+{
+    CameraDesignController cdc;
+    Vector3 o;
+
+    // Start-up to the editor; the pending notice closed; o: a plan point left below the view's centre.
+    VendorServer Editor()
+    {
+        VendorServer server = Ui.Start();
+        Ui.Comm().OnCloseWindow();
+        PlayerLoop.RunUntil(() => false, 3);
+        cdc = Object.FindObjectOfType<CameraDesignController>();
+        o = new Vector3(Mathf.Round(cdc.transform.position.x) - 2, Mathf.Round(cdc.transform.position.y) - 2, 0);
+        return server;
+    }
+
+    void Move(Vector3 plan)
+    {
+        Input.mousePosition = cdc.camera.WorldToScreenPoint(o + plan);
+        PlayerLoop.Step();
+    }
+
+    void Click(Vector3 plan, int button = 0)
+    {
+        Move(plan);
+        Input.SetMouseButton(button, true);
+        PlayerLoop.Step();
+        Input.SetMouseButton(button, false);
+        PlayerLoop.Step();
+    }
+
+    static void Press(string path)
+    {
+        UICamera.Notify(GameObject.Find(path), "OnClick", null);
+        PlayerLoop.Step();
+    }
+
+    // A 4 m x 3 m room drawn with the straight brush: four corners, then the first again to close it.
+    Polygon Room()
+    {
+        Press("Room/brushStraight_0");
+        foreach (Vector3 p in new[] { Vector3.zero, new Vector3(4, 0), new Vector3(4, 3), new Vector3(0, 3), Vector3.zero }) Click(p);
+        return cdc.polygons[cdc.polygons.Count - 1];
+    }
+
+    [Fact]
+    public void C1EditorLoadsAndReportsToTheHost()
+    {
+        List<string> calls = new List<string>();
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            Host.App();
+            Application.onExternalCall = (f, a) => calls.Add(a[0].ToString());
+            Host.UpdateScene(server.url);
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100000));
+            Object.FindObjectOfType<ClientInit>().SuperEnter();
+            Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "HomeDesign", 2000));
+            PlayerLoop.RunUntil(() => false, 3);
+            Camera cam = Object.FindObjectOfType<CameraDesignController>().camera;
+            Assert.Contains("Complete_Initialization", calls);
+            Assert.Empty(Object.FindObjectOfType<CameraDesignController>().polygons);
+            Assert.Equal((int)(Screen.height / (2 * cam.orthographicSize)), GameObject.Find("Rule/Sprite").GetComponent<UISprite>().width);
+            Assert.True(Ui.Comm().ngui_SystemNotice.activeSelf);
+            Assert.Equal("第一层", GameObject.Find("Build/List").GetComponent<UIPopupList>().value);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C3StraightBrushClosesARoom()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Assert.True(p.isLoop);
+            Assert.Equal(12f, Mathf.Abs(p.area), 3);
+            Assert.Equal(4, p.vs.Count);
+            foreach (Vector3 v in new[] { o, o + new Vector3(4, 0), o + new Vector3(4, 3), o + new Vector3(0, 3) }) Assert.Contains(v, p.vs);
+            // The free brush: the third corner snaps to the second's x, a click within the loop threshold of the first closes it.
+            Press("Room/brushFree_0");
+            foreach (Vector3 v in new[] { new Vector3(6, 0), new Vector3(8, 0), new Vector3(8.06f, 2), new Vector3(6, 2), new Vector3(6.1f, 0.1f) }) Click(v);
+            Assert.Equal(2, cdc.polygons.Count);
+            p = cdc.polygons[1];
+            Assert.True(p.isLoop);
+            Assert.Contains(o + new Vector3(8, 2), p.vs);
+            Assert.Equal(4f, Mathf.Abs(p.area), 3);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}
