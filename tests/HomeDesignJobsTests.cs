@@ -28,8 +28,10 @@ public class HomeDesignJobsTests
         PlayerLoop.Step();
     }
 
+    // A click, a third of a second after the last (two within 0.3 s on a wall are a double click).
     void Click(Vector3 plan, int button = 0)
     {
+        PlayerLoop.RunUntil(() => false, 16);
         Move(plan);
         Input.SetMouseButton(button, true);
         PlayerLoop.Step();
@@ -97,6 +99,93 @@ public class HomeDesignJobsTests
             Assert.True(p.isLoop);
             Assert.Contains(o + new Vector3(8, 2), p.vs);
             Assert.Equal(4f, Mathf.Abs(p.area), 3);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C2EachToolSetsTheOperationAndItsDefault()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Press("Door/door_1");
+            Assert.Equal(DesginOps.door, CameraDesignController.currentOperate);
+            Assert.Equal(Database.defaultDoors[1].width, CameraDesignController.curDWProperty.width);
+            Press("Window/window_0");
+            Assert.Equal(DesginOps.window, CameraDesignController.currentOperate);
+            Assert.Equal(Database.defaultWindows[0].url, CameraDesignController.curDWProperty.modelurl);
+            Press("Stairs/stairs_0");
+            Assert.Equal(DesginOps.stairs, CameraDesignController.currentOperate);
+            Assert.Equal((int)(Database.layerHeights[0] / Database.defaultStairs[0].rise), CameraDesignController.curDWProperty.tilingNum);
+            Press("Label/label_2");
+            Assert.Equal("LabelMaterial_2", CameraDesignController.curDWProperty.iconMatResource);
+            Press("Post/post_1");
+            Assert.Equal(DesginOps.post, CameraDesignController.currentOperate);
+            Assert.Equal(PostType.circular, CameraDesignController.curDWProperty.postType);
+            Assert.True(GameObject.Find("Post/post_1").GetComponent<UIToggle>().value);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C4ARoomTemplateDroppedBecomesItsPolygon()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Press("Room/dragHome_Home12");
+            Move(new Vector3(3, 3));
+            Click(new Vector3(3, 3));
+            Polygon p = Assert.Single(cdc.polygons);
+            Assert.True(p.isLoop);
+            Assert.Equal(6, p.vs.Count);
+            Assert.Equal(12f, Mathf.Abs(p.area), 3);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C5DoorsWindowsStairsLabelsAndPosts()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Click(new Vector3(2, 0));
+            Assert.Equal(ElementType.line, CameraDesignController.selected.type);
+            Press("Door/door_0");
+            Click(new Vector3(1.5f, 0));
+            HoleData door = Assert.Single(p.holes);
+            Assert.Equal(Database.defaultDoors[0].width, (door.holeP1 - door.holeP0).magnitude, 3);
+            Click(new Vector3(3.2f, 0), 1);
+            Click(new Vector3(3.2f, 0));
+            Press("Window/window_0");
+            Click(new Vector3(3.2f, 0));
+            Assert.Equal(2, p.holes.Count);
+            Press("Stairs/stairs_0");
+            Click(new Vector3(2, 1.5f));
+            Assert.Single(p.stairsData);
+            Press("Label/label_1");
+            Click(new Vector3(1, 2));
+            Assert.Single(p.labelData);
+            Press("Post/post_0");
+            Click(new Vector3(8, 1));
+            Press("Post/post_1");
+            Click(new Vector3(8, 3));
+            Assert.Equal(3, cdc.polygons.Count);
+            Assert.True(cdc.polygons[1].isPost && cdc.polygons[2].isPost);
+            Assert.True(cdc.polygons[1].vs[2] - cdc.polygons[1].vs[0] == new Vector3(0.4f, 0.4f));
+            Assert.Equal(Database.postSubdivision, cdc.polygons[2].vs.Count);
         }
         finally
         {

@@ -36,13 +36,17 @@ namespace HomeTypeCore
         WallLineObj, WallModel, Windows, buildLayer, ceiling, floorMeshC, object3DLayer, prefab, wallCeiling
     }
 
-    // Plan-editor tool modes (CameraDesignController.currentOperate, parsed from toggle names).
+    // Plan-editor tool modes (CameraDesignController.currentOperate, parsed from toggle names). The editor's select
+    // mode is set as selectObject (ClearOp) and Selecting (the select toggle) and tested as selectObject (Update) and
+    // Select (ElementController); its move mode is set as Moving and handled as camera; ClearOp's none is the Empty
+    // the tool panels wait for.
     public enum DesginOps
     {
-        Empty, none, camera, selectObject, Select, Selecting, Move, Moving, brushStraight, brushFree, door, window,
+        Empty, camera, selectObject, brushStraight, brushFree, door, window,
         dragHome, Stairs, Label, Post, Hole, HoleModify, Balcony, Texture, AddRoom, AmendRoom, HomeType,
         DisplayWindow, ExtendLine, LeftUp, TYPE_HOME_STENCILEDIT,
-        stairs = Stairs, label = Label, post = Post
+        stairs = Stairs, label = Label, post = Post, none = Empty, Select = selectObject, Selecting = selectObject,
+        Move = camera, Moving = camera
     }
 
     // Plan-editor undo kinds; MOVE (a rotation with an angle) and Move (an offset) are different entries.
