@@ -10,13 +10,13 @@ public static partial class Scenes
         Part<Camera>(null, "PopupCamera").gameObject.AddComponent<UICamera>();
     }
 
-    // A tool toggle named "<DesginOps>_<index>" in a panel's radio group; its click runs the panel's TriggleEvent
-    // before the toggle itself sees the click.
-    static void Tool(ToggleGroupController panel, int group, string name)
+    // A tool toggle named "<DesginOps>_<index>"; its click runs the panel's TriggleEvent before the toggle itself sees
+    // the click.
+    static void Tool(ToggleGroupController panel, string name)
     {
         GameObject go = Child(panel.gameObject, name);
         go.AddComponent<UIButton>().onClick.Add(new EventDelegate(panel, "TriggleEvent") { parameters = new[] { new EventDelegate.Parameter { obj = go } } });
-        go.AddComponent<UIToggle>().group = group;
+        go.AddComponent<UIToggle>();
     }
 
     static ToggleGroupController Tools(GameObject root, string name, ToggleGroupController.PanelType type, GUITexture brush, params string[] tools)
@@ -24,7 +24,7 @@ public static partial class Scenes
         ToggleGroupController panel = Part<ToggleGroupController>(root, name);
         panel.cType = type;
         panel.brush = brush;
-        foreach (string t in tools) Tool(panel, (int)type + 10, t);
+        foreach (string t in tools) Tool(panel, t);
         return panel;
     }
 
@@ -94,6 +94,7 @@ public static partial class Scenes
         foreach (string m in new[] { "OnShowMeasure", "OnDelete", "OnUndo", "OnRotation", "OnSetAlignCenter", "OnBalcony", "OnToHideSegment",
             "OnShowGrid", "OnShowLabel", "OnLabelSwitch", "OnEnterRoom", "OnNew", "OnSave" })
             Button(root, m.Substring(2), cdc, m);
+        Button(root, "Staggered", cdc, "PopStaggeredMenu");
 
         GUITexture brush = Part<GUITexture>(scene, "Brush", false);
         Tools(root, "Room", ToggleGroupController.PanelType.Room, brush, "brushStraight_0", "brushFree_0", "dragHome_Home11", "dragHome_Home12", "dragHome_Home23");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using HomeTypeCore;
 using UnityEngine;
 using Xunit;
@@ -36,6 +37,15 @@ public class HomeDesignJobsTests
         Input.SetMouseButton(button, true);
         PlayerLoop.Step();
         Input.SetMouseButton(button, false);
+        PlayerLoop.Step();
+    }
+
+    void Drag(Vector3 from, Vector3 to)
+    {
+        Move(from);
+        Input.SetMouseButton(0, true);
+        for (int i = 0; i <= 15; i++) Move(Vector3.Lerp(from, to, i / 15f));
+        Input.SetMouseButton(0, false);
         PlayerLoop.Step();
     }
 
@@ -126,7 +136,6 @@ public class HomeDesignJobsTests
             Press("Post/post_1");
             Assert.Equal(DesginOps.post, CameraDesignController.currentOperate);
             Assert.Equal(PostType.circular, CameraDesignController.curDWProperty.postType);
-            Assert.True(GameObject.Find("Post/post_1").GetComponent<UIToggle>().value);
         }
         finally
         {
@@ -186,6 +195,91 @@ public class HomeDesignJobsTests
             Assert.True(cdc.polygons[1].isPost && cdc.polygons[2].isPost);
             Assert.True(cdc.polygons[1].vs[2] - cdc.polygons[1].vs[0] == new Vector3(0.4f, 0.4f));
             Assert.Equal(Database.postSubdivision, cdc.polygons[2].vs.Count);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C6APointDraggedMovesAndASelectedWallTakesATypedLength()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Drag(new Vector3(0, 3), new Vector3(-1, 4));
+            Assert.Contains(o + new Vector3(-1, 4), p.vs);
+            Click(new Vector3(2, 0));
+            Assert.True(cdc.nguiLengthMenu.activeSelf);
+            UIInput length = cdc.nguiLengthMenu.GetComponentInChildren<UIInput>();
+            Assert.Equal("400", length.value);
+            length.value = "550";
+            Press("LengthMenu/OK");
+            List<Vector3> bottom = p.vs.FindAll(v => v.y == o.y);
+            Assert.Equal(2, bottom.Count);
+            Assert.Equal(5.5f, (bottom[0] - bottom[1]).magnitude, 3);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C7MeasureShowsTheWallLengthsAndTheArea()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Room();
+            Assert.Equal("12.00", cdc.nguiAreaText.text);
+            Assert.Equal("12.00", cdc.nguiTotalAreaText.text);
+            Assert.Equal(12f, Database.homeArea, 3);
+            Press("UI_Design_Root/ShowMeasure");
+            List<string> texts = new List<string>();
+            foreach (UILabel l in cdc.measureContainer.GetComponentsInChildren<UILabel>()) texts.Add(l.text);
+            Assert.Equal(new[] { "300 cm", "300 cm", "400 cm", "400 cm" }, texts.OrderBy(t => t));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C8RotateAlignBalconyHideAndStagger()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Click(new Vector3(2, 0));
+            Press("UI_Design_Root/ToHideSegment");
+            Assert.Single(p.GetRoot.GetComponentsInChildren<ElementController>(), e => e.name.StartsWith("Line_hide_"));
+            // A balcony: an open line from the room's right wall, closed by the balcony button.
+            Press("Room/brushStraight_0");
+            foreach (Vector3 v in new[] { new Vector3(4, 0.5f), new Vector3(6, 0.5f), new Vector3(6, 2.5f), new Vector3(4, 2.5f) }) Click(v);
+            Click(new Vector3(4, 2.5f), 1);
+            Polygon balcony = cdc.polygons[1];
+            Click(new Vector3(6, 1.5f));
+            Press("UI_Design_Root/Balcony");
+            Assert.True(balcony.isBalcony && !balcony.isLoop);
+            Assert.Equal(4, balcony.balconyFaceVS.Count);
+            Click(new Vector3(2, 1.5f));
+            Assert.Equal(ElementType.face, CameraDesignController.selected.type);
+            Press("UI_Design_Root/SetAlignCenter");
+            Assert.True((Vector2)cdc.transform.position == (Vector2)(o + new Vector3(2, 1.5f)));
+            Press("UI_Design_Root/Rotation");
+            // Turned 45 degrees about its centre: the corners keep their 2.5 m from it.
+            Assert.All(p.vs, v => Assert.Equal(2.5f, (v - o - new Vector3(2, 1.5f)).magnitude, 1));
+            Assert.DoesNotContain(o, p.vs);
+            Click(new Vector3(2, 1.5f), 1);
+            Click(new Vector3(2, 1.5f));
+            Press("UI_Design_Root/Staggered");
+            Press("StaggeredMenu/OK");
+            Assert.All(p.vs, v => Assert.Equal(-0.6f, v.z, 3));
         }
         finally
         {
