@@ -49,6 +49,16 @@ public class HomeDesignJobsTests
         PlayerLoop.Step();
     }
 
+    static void Key(KeyCode key, bool held = false)
+    {
+        Input.SetKey(KeyCode.LeftControl, held);
+        Input.SetKey(key, true);
+        PlayerLoop.Step();
+        Input.SetKey(key, false);
+        PlayerLoop.Step();
+        Input.SetKey(KeyCode.LeftControl, false);
+    }
+
     static void Press(string path)
     {
         UICamera.Notify(GameObject.Find(path), "OnClick", null);
@@ -280,6 +290,31 @@ public class HomeDesignJobsTests
             Press("UI_Design_Root/Staggered");
             Press("StaggeredMenu/OK");
             Assert.All(p.vs, v => Assert.Equal(-0.6f, v.z, 3));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C9DeleteAndUndo()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Click(new Vector3(2, 1.5f));
+            Key(KeyCode.Delete);
+            Assert.Empty(cdc.polygons);
+            Key(KeyCode.Z, true);
+            p = Assert.Single(cdc.polygons);
+            Assert.Equal(12f, Mathf.Abs(p.area), 3);
+            Click(new Vector3(4, 3));
+            Assert.Equal(ElementType.point, CameraDesignController.selected.type);
+            Press("UI_Design_Root/Delete");
+            Assert.Equal(3, p.vs.Count);
+            Assert.DoesNotContain(o + new Vector3(4, 3), p.vs);
         }
         finally
         {

@@ -49,12 +49,17 @@ namespace HomeTypeCore
         Move = camera, Moving = camera
     }
 
-    // Plan-editor undo kinds; MOVE (a rotation with an angle) and Move (an offset) are different entries.
+    // Plan-editor undo kinds; MOVE (a rotation with an angle) and Move (an offset) are different entries. The editor
+    // pushes each step under its own name and DesignUndo undoes it under the name of its undo, with the data that
+    // push records: a new polygon or a dropped template (NEW, DRAGHOME) is removed, an added point (ADDPOINT) taken
+    // off the end, a closing (POINTEND) reopened, a deleted point, line or room (DELETEPOINT, DELETeLINE, DeletePoly)
+    // put back, a changed length (MODLEN) and a rotation (MOVE) restored, a placed door or window (DOOR) removed.
     public enum DesignOperateType
     {
-        NEW, ADDPOINT, POINTEND, DELETEPOINT, DELETeLINE, DeletePoly, MODLEN, MOVE, DOOR, DRAGHOME,
         AddPolygon, DeletePolygon, PastePolygon, AddLine, CloseLine, CloseLoop, RemoveLastPoint, RemovePoint,
-        RemoveLine, MovePoint, MoveLine, Move, Rotate, RemoveHole, ChangeDoorDirction, ChangeWindowRate, ChangeIsLoop
+        RemoveLine, MovePoint, MoveLine, Move, Rotate, RemoveHole, ChangeDoorDirction, ChangeWindowRate, ChangeIsLoop,
+        NEW = AddPolygon, DRAGHOME = AddPolygon, ADDPOINT = RemoveLastPoint, POINTEND = CloseLoop, DELETEPOINT = AddLine,
+        DELETeLINE = RemoveLine, DeletePoly = PastePolygon, MODLEN = MoveLine, MOVE = Rotate, DOOR = RemoveHole
     }
 
     // Door swing: one in/out bit and one hinge-side bit (ElementController swaps only the in/out bit); bit 2 (OUT)
