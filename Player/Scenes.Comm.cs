@@ -143,6 +143,11 @@ public static partial class Scenes
         buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
         buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
         c.ngui_buy = buy.gameObject;
+        NGUISweepInfoController sweep = Panel<NGUISweepInfoController>(root, "SweepInfo");
+        sweep.label = Part<UILabel>(sweep.gameObject, "Label");
+        sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
+        sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
+        c.ngui_sweepInfo = sweep.gameObject;
         root.SetActive(true);
     }
 }

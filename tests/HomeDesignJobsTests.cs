@@ -321,4 +321,62 @@ public class HomeDesignJobsTests
             server.Stop();
         }
     }
+
+    [Fact]
+    public void C10StoreysAddedSwitchedHeightClampedAndDeleted()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Room();
+            Press("Build/Add");
+            Assert.Equal(1, Database.curBuildLayer);
+            Assert.Equal("共二层", GameObject.Find("Build/Total").GetComponent<UILabel>().text);
+            Assert.Equal(2, cdc.polygons.Count);
+            Assert.Equal(1, cdc.polygons[1].buildLayer);
+            UIInput height = GameObject.Find("Build/Height").GetComponent<UIInput>();
+            height.value = "9";
+            Press("Build/Submit");
+            Assert.Equal("5.50", height.value);
+            height.value = "1";
+            Assert.Equal(2.2f, Database.layerHeights[1]);
+            GameObject.Find("Build/List").GetComponent<UIPopupList>().value = "第一层";
+            Assert.Equal(0, Database.curBuildLayer);
+            Assert.Equal("2.80", height.value);
+            for (int i = 0; i < 9; i++) Press("Build/Add");
+            Assert.Equal(Database.layerLimit, Database.layerHeights.Count);
+            Assert.Equal("本系统只支持10层！", Ui.Comm().v_message);
+            Press("Build/Delete");
+            Assert.Equal(Database.layerLimit - 1, Database.layerHeights.Count);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C11GridAndLabelsShownAndHidden()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Press("Label/label_1");
+            Click(new Vector3(1, 2));
+            GameObject label = p.GetRoot.transform.FindChild("Label_" + p.id).gameObject;
+            Press("UI_Design_Root/ShowLabel");
+            Assert.False(label.activeSelf);
+            Press("UI_Design_Root/ShowLabel");
+            Assert.True(label.activeSelf);
+            Press("UI_Design_Root/ShowGrid");
+            Assert.False(cdc.showGrid);
+            Press("UI_Design_Root/ShowGrid");
+            Assert.True(cdc.showGrid);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }
