@@ -148,6 +148,14 @@ public static partial class Scenes
         sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
         sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
         c.ngui_sweepInfo = sweep.gameObject;
+        NGUIImportPictureController import = Panel<NGUIImportPictureController>(root, "ImportPicture");
+        import.previewTexture = c.ngui_Preview = Part<UITexture>(import.gameObject, "Preview");
+        import.listContainer = Part<UIGrid>(import.gameObject, "List").gameObject;
+        import.scrollView = Part<UIScrollView>(import.gameObject, "View");
+        import.bar = Part<UIScrollBar>(import.gameObject, "Bar");
+        Button(import.gameObject, "Return", import, "OnReturnDirectories");
+        Button(import.gameObject, "OK", import, "OnSelectPicture");
+        c.ngui_importPicture = import.gameObject;
         root.SetActive(true);
     }
 }

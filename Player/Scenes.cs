@@ -114,6 +114,7 @@ public static partial class Scenes
         Prefab("RadioButton", p => { p.AddComponent<UIToggle>(); Part<UILabel>(p, "Label"); });
         Prefab("UI_RoomType", p => { p.AddComponent<UIToggle>(); p.AddComponent<NGUIAutoLoad>(); });
         Prefab("UI_MeasureText", p => p.AddComponent<UILabel>());
+        Prefab("Icon_Directory", p => { p.AddComponent<UIEventListener>(); p.AddComponent<NGUIListItemInfo>(); Part<UISprite>(p, "Icon"); Part<UILabel>(p, "Label"); });
     }
 
     // The boot scene: NGUISetFullScreen with the sprite it shows on a screen below 1024x768.

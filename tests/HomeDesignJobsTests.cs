@@ -369,13 +369,48 @@ public class HomeDesignJobsTests
             Assert.False(label.activeSelf);
             Press("UI_Design_Root/ShowLabel");
             Assert.True(label.activeSelf);
+            bool grid = cdc.showGrid;
             Press("UI_Design_Root/ShowGrid");
-            Assert.False(cdc.showGrid);
+            Assert.Equal(!grid, cdc.showGrid);
             Press("UI_Design_Root/ShowGrid");
-            Assert.True(cdc.showGrid);
+            Assert.Equal(grid, cdc.showGrid);
         }
         finally
         {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C12ATracingPictureIsChosenCopiedShownAndHidden()
+    {
+        string dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plan-" + System.Guid.NewGuid().ToString("N"))).FullName;
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "plan.png"), new Texture2D(1000, 600).EncodeToPNG());
+        VendorServer server = Editor();
+        try
+        {
+            Press("UI_Design_Root/ImportPicture");
+            NGUIImportPictureController browser = Ui.Comm().ngui_importPicture.GetComponent<NGUIImportPictureController>();
+            Assert.True(browser.gameObject.activeSelf);
+            System.Func<string, GameObject> item = name => browser.listContainer.GetComponentsInChildren<UILabel>().First(l => l.text == name).transform.parent.gameObject;
+            foreach (string part in new[] { System.IO.Path.GetPathRoot(dir) }.Concat(dir.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries)))
+                UICamera.Notify(item(part), "OnDoubleClick", null);
+            UICamera.Notify(item("plan.png"), "OnClick", null);
+            PlayerLoop.RunUntil(() => browser.currentPreivew != "", 10);
+            Press("ImportPicture/OK");
+            GameObject plane = cdc.sentcilPlane.gameObject;
+            Assert.True(PlayerLoop.RunUntil(() => plane.activeSelf, 10));
+            Assert.True(System.IO.File.Exists(Application.dataPath + "/tem.png"));
+            Assert.Equal(1000, plane.renderer.sharedMaterial.mainTexture.width);
+            Assert.False(cdc.showGrid);
+            Press("UI_Design_Root/ShowHideStencil");
+            Assert.False(plane.activeSelf);
+            Press("UI_Design_Root/ShowHideStencil");
+            Assert.True(plane.activeSelf);
+        }
+        finally
+        {
+            Database.stencilFileName = string.Empty;
             server.Stop();
         }
     }

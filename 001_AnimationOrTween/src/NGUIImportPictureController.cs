@@ -194,7 +194,7 @@ public class NGUIImportPictureController : MonoBehaviour
 		currentPreivew = string.Empty;
 		selectFilePath = string.Empty;
 		if (curInfo.icon == 2) {
-			string curpath = filebase.CurrentDirectory + "\\" + curInfo.path;
+			string curpath = System.IO.Path.Combine (filebase.CurrentDirectory, curInfo.path);
 			StartCoroutine (LoadPreviewPicture (curpath));
 		}
 	}
