@@ -81,6 +81,9 @@ public static partial class Scenes
         c.ngui_quitApp = Panel<NGUIQuitApp>(root, "QuitApp").gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
         c.ngui_newHint = Child(root, "NewHint", false);
+        Button(top, "New", c, "OnNew");
+        Button(c.ngui_newHint, "Save", c, "OnNewHopeSave");
+        Button(c.ngui_newHint, "NoSave", c, "OnNewCancelSave");
         c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;
         NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
         Lists(notices);

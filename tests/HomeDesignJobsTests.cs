@@ -414,4 +414,57 @@ public class HomeDesignJobsTests
             server.Stop();
         }
     }
+
+    [Fact]
+    public void C13TheThreeDViewNeedsARoomAndGetsThePlan()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            NGUICommUIController comm = Ui.Comm();
+            Press("UI_Design_Root/EnterRoom");
+            Assert.True(PlayerLoop.RunUntil(() => comm.ngui_noRoom.activeSelf, 10));
+            Assert.Equal("HomeDesign", Application.loadedLevelName);
+            comm.OnCloseWindow();
+            Room();
+            Press("UI_Design_Root/EnterRoom");
+            Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "3dView", 10));
+            Polygon p = Assert.Single(Database.pd.polygons);
+            Assert.Contains(o + new Vector3(4, 3), p.vs);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void C14ANewPlanFromTheTopMenuAndFromTheEditor()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            NGUICommUIController comm = Ui.Comm();
+            Press("Room/dragHome_Home11");
+            Click(new Vector3(3, 3));
+            Assert.False(Database.userInfo.isSaved);
+            Press("Topmenu/New");
+            Assert.True(PlayerLoop.RunUntil(() => comm.ngui_newHint.activeSelf, 10));
+            Press("NewHint/NoSave");
+            PlayerLoop.RunUntil(() => false, 3);
+            cdc = Object.FindObjectOfType<CameraDesignController>();
+            Assert.Empty(cdc.polygons);
+            Room();
+            Press("UI_Design_Root/New");
+            PlayerLoop.RunUntil(() => false, 3);
+            cdc = Object.FindObjectOfType<CameraDesignController>();
+            Assert.Empty(cdc.polygons);
+            Room();
+            Assert.Single(cdc.polygons);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }

@@ -1319,7 +1319,7 @@ public class CameraDesignController : MonoBehaviour
 	
 	private void OnNew()
 	{
-		Database.pd=null;
+		Database.pd=new ProductData();
 		Application.LoadLevel(Database.isTouch+"HomeDesign");
 	}
 	
