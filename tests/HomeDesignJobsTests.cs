@@ -467,4 +467,73 @@ public class HomeDesignJobsTests
             server.Stop();
         }
     }
+
+    [Fact]
+    public void C15ThePlanSavedAsHomeXmlOpensAgainTheSame()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Polygon p = Room();
+            Click(new Vector3(2, 0));
+            Press("Door/door_0");
+            Click(new Vector3(1.5f, 0));
+            Press("Build/Add");
+            GameObject.Find("Build/Height").GetComponent<UIInput>().value = "3.2";
+            string file = System.IO.Path.Combine(server.root, "home.xml");
+            cdc.GetXmlDocument().Save(file);
+            Database.pd = new ProductData();
+            Database.layerHeights = new List<float> { 2.8f };
+            cdc.HandleOnOpen("file://" + file);
+            Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CameraDesignController>() != cdc, 20));
+            PlayerLoop.RunUntil(() => false, 3);
+            cdc = Object.FindObjectOfType<CameraDesignController>();
+            Assert.Equal(2, cdc.polygons.Count);
+            Assert.Equal(new[] { 2.8f, 3.2f }, Database.layerHeights);
+            Polygon back = cdc.polygons.Find(x => x.buildLayer == 0);
+            Assert.Equal(p.vs, back.vs);
+            HoleData door = Assert.Single(back.holes);
+            Assert.Equal(Database.defaultDoors[0].width, (door.holeP1 - door.holeP0).magnitude, 3);
+            Assert.Equal("共二层", GameObject.Find("Build/Total").GetComponent<UILabel>().text);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    static string Plan(params string[] rooms)
+    {
+        string xml = "<info scene_version=\"v1.3\"><layerHeights>2.8</layerHeights><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">";
+        foreach (string vs in rooms) xml += "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>" + vs + "</vs></polygon>";
+        return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(xml + "</homeType></info>"));
+    }
+
+    // The page's command to the editor: the plan of a saved room (after the default province and city), then of a URL.
+    [Fact]
+    public void PreloadHomeTypeOpensARoomOrAPlanUrlWithTheDefaultPlace()
+    {
+        VendorServer server = Editor();
+        try
+        {
+            Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "客厅", "xmlFile", Plan("0,0,0;4,0,0;4,3,0;0,3,0"));
+            Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "两室", "xmlFile", Plan("0,0,0;4,0,0;4,3,0;0,3,0", "6,0,0;9,0,0;9,3,0;6,3,0"));
+            Object.FindObjectOfType<CommScript>().UnityFun("command=PreloadHomeType;roomId=1;defaultProvince=440000;defaultCity=440300");
+            Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CameraDesignController>() != cdc, 20));
+            PlayerLoop.RunUntil(() => false, 3);
+            Assert.Equal("440000", Database.defaultProvinceId);
+            Assert.Equal(2, Database.defaultCityIndex);
+            Assert.Equal("客厅", Database.userInfo.roomName);
+            cdc = Object.FindObjectOfType<CameraDesignController>();
+            Assert.Contains(new Vector3(4, 3, 0), Assert.Single(cdc.polygons).vs);
+            Object.FindObjectOfType<CommScript>().UnityFun("command=PreloadHomeType;url=" + server.url + "/upload/rooms/2/home.xml");
+            Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CameraDesignController>() != cdc, 20));
+            PlayerLoop.RunUntil(() => false, 3);
+            Assert.Equal(2, Object.FindObjectOfType<CameraDesignController>().polygons.Count);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }
