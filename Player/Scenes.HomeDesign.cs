@@ -1,5 +1,4 @@
 // The HomeDesign scene (see Scenes.cs): the floor-plan editor.
-using HomeTypeCore;
 using UnityEngine;
 
 public static partial class Scenes
@@ -7,7 +6,9 @@ public static partial class Scenes
     // The pop-up UI camera that NGUICommUIController looks for on the UI_Popup layer.
     static void PopupCamera()
     {
-        Part<Camera>(null, "PopupCamera").gameObject.AddComponent<UICamera>();
+        Camera cam = Part<Camera>(null, "PopupCamera");
+        cam.cullingMask = 1 << LayerMask.NameToLayer("UI_Popup");
+        cam.gameObject.AddComponent<UICamera>();
     }
 
     // A tool toggle named "<DesginOps>_<index>"; its click runs the panel's TriggleEvent before the toggle itself sees
@@ -28,16 +29,12 @@ public static partial class Scenes
         return panel;
     }
 
-    static EventDelegate.Parameter Param(Component widget, string field)
-    {
-        return new EventDelegate.Parameter { obj = widget, field = field };
-    }
-
     // "CameraDesign": the orthographic design camera looking down +z on the plan (z = 0) with CameraDesignController,
     // its 2D materials, the room templates (HomeTempletsCreater), the tracing picture's plane and the texts it
     // measures with; "Manager" with CommScript sending the page's commands to it; "UI_Design_Root" with the tool
     // panels, the storey bar (NGUIBuildController), the rule, the area labels, the length and staggered menus and the
-    // editor's buttons.
+    // editor's buttons. All of it sits under one inactive "HomeDesign" that is switched on at once, so each Awake
+    // finds the others; the UI camera comes first, as the measure labels take the first camera under their root.
     static void HomeDesign()
     {
         PopupCamera();
@@ -129,10 +126,10 @@ public static partial class Scenes
         cdc.nguiAreaNote = Part<UILabel>(root, "AreaNote");
         GameObject menu = cdc.nguiLengthMenu = Child(root, "LengthMenu", false);
         UIInput length = Part<UIInput>(menu, "Length");
-        Button(menu, "OK", cdc, "OnChangeLength", Param(Part<UIToggle>(menu, "Extend1"), "value"), Param(Part<UIToggle>(menu, "Extend2"), "value"),
-            Param(Part<UIToggle>(menu, "Extend3"), "value"), Param(length, "value"));
+        Button(menu, "OK", cdc, "OnChangeLength", Value(Part<UIToggle>(menu, "Extend1")), Value(Part<UIToggle>(menu, "Extend2")),
+            Value(Part<UIToggle>(menu, "Extend3")), Value(length));
         menu = cdc.nguiStaggeredMenu = Child(root, "StaggeredMenu", false);
-        Button(menu, "OK", cdc, "OnChangeStaggered", Param(Part<UIToggle>(menu, "Staggered"), "value"), Param(Part<UIInput>(menu, "Height"), "value"));
+        Button(menu, "OK", cdc, "OnChangeStaggered", Value(Part<UIToggle>(menu, "Staggered")), Value(Part<UIInput>(menu, "Height")));
 
         scene.SetActive(true);
     }
