@@ -81,6 +81,9 @@ public static partial class Scenes
         c.ngui_quitApp = Panel<NGUIQuitApp>(root, "QuitApp").gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
         c.ngui_newHint = Child(root, "NewHint", false);
+        Button(top, "New", c, "OnNew");
+        Button(c.ngui_newHint, "Save", c, "OnNewHopeSave");
+        Button(c.ngui_newHint, "NoSave", c, "OnNewCancelSave");
         c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;
         NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
         Lists(notices);
@@ -143,6 +146,19 @@ public static partial class Scenes
         buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
         buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
         c.ngui_buy = buy.gameObject;
+        NGUISweepInfoController sweep = Panel<NGUISweepInfoController>(root, "SweepInfo");
+        sweep.label = Part<UILabel>(sweep.gameObject, "Label");
+        sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
+        sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
+        c.ngui_sweepInfo = sweep.gameObject;
+        NGUIImportPictureController import = Panel<NGUIImportPictureController>(root, "ImportPicture");
+        import.previewTexture = c.ngui_Preview = Part<UITexture>(import.gameObject, "Preview");
+        import.listContainer = Part<UIGrid>(import.gameObject, "List").gameObject;
+        import.scrollView = Part<UIScrollView>(import.gameObject, "View");
+        import.bar = Part<UIScrollBar>(import.gameObject, "Bar");
+        Button(import.gameObject, "Return", import, "OnReturnDirectories");
+        Button(import.gameObject, "OK", import, "OnSelectPicture");
+        c.ngui_importPicture = import.gameObject;
         root.SetActive(true);
     }
 }
