@@ -14,9 +14,112 @@ public static partial class Scenes
         Part<tk2dSlicedSprite>(bar, "LoadProgress");
         view.lpc = bar.AddComponent<LoadProgressController>();
         view.signalSends = Signal(null, null);
-        go.SetActive(true);
-        Manager();
+        CommScript comm = Manager();
         Catalogue();
+        if (Object.FindObjectOfType<NGUICommUIController>() != null) View(view, comm.gameObject);
+        go.SetActive(true);
+    }
+
+    // The 3D view's tag manager: the layers its scripts name that the engine's list leaves out.
+    static readonly string[] viewLayers = { "ModifyCore", "Floor", "NGUIEventIntercept" };
+
+    // "CameraView" with CameraViewController and the walls' ShowController, its first-person controller, minimap and
+    // render camera; the toolbar (NGUIViewEventManager) with the view-mode and storey popups, the rotation dial and the
+    // scale sliders; NGUIObjectTransform fed with the input by View3dUI; the right-click menu; the render-camera icons.
+    static void View(View3dUIController view, GameObject manager)
+    {
+        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 3, 6, 7 }[i], viewLayers[i]);
+        LayerMask.SetLayerName(18, "Furniture_Invisible"); // as the command API's start (Program.Setup)
+        GameObject root = GameObject.Find("UI_View_Root");
+        GameObject cam = Child(null, "CameraView", false);
+        cam.AddComponent<Camera>();
+        CameraViewController cvc = cam.AddComponent<CameraViewController>();
+        cvc.showController = cam.AddComponent<ShowController>();
+        cvc.sendComm = Signal(manager, "UnityFun");
+        cvc.loc = manager.GetComponent<LoadObjectController>();
+        cvc.nguiLeftPanelController = Object.FindObjectOfType<NGUI3DLeftPanelController>();
+        cvc.floorMat = new Material(Shader.Find("Diffuse")) { name = "Floor" };
+        cvc.innerWallMat = new Material(Shader.Find("Diffuse")) { name = "InnerWall" };
+        cvc.outerWallMat = new Material(Shader.Find("Diffuse")) { name = "OuterWall" };
+        cvc.ceilingMat = new Material(Shader.Find("Diffuse")) { name = "Ceiling" };
+        GameObject first = cvc.firstPersonController = Child(null, "FirstPersonController", false);
+        Part<Camera>(first, "FirstCamera").transform.localPosition = new Vector3(0, 1.6f, 0);
+        first.transform.position = new Vector3(0, 0, 0);
+        SmallMapController smc = cvc.smc = Part<SmallMapController>(null, "SmallCamera", false);
+        cvc.smallCamera = smc.gameObject.AddComponent<Camera>();
+        smc.firstCameraController = first.transform;
+        smc.uiCamera = root.GetComponentInChildren<Camera>();
+        GameObject bar = Child(root, "View", false);
+        GameObject map = cvc.nguiSmallMapFrame = Child(bar, "SmallMap");
+        smc.smallMap = map.transform;
+        NGUISmallMapEventter me = Part<NGUISmallMapEventter>(map, "Map");
+        Part<UITexture>(me.gameObject, "Texture");
+        me.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(me, "OnClick"));
+        cvc.renderCamera = Part<Camera>(null, "RenderCamera");
+        cvc.renderCamera.gameObject.AddComponent<Animation>();
+        cvc.renderCameraFrame = Child(bar, "RenderCameraFrame");
+        foreach (System.Type t in new[] { typeof(TweenPosition), typeof(TweenScale) }) cvc.renderCameraFrame.AddComponent(t);
+        NGUIRenderCameraController rc = cvc.nguiRenderCameraController = bar.AddComponent<NGUIRenderCameraController>();
+        rc.iconContainer = Child(bar, "CameraIcons");
+        rc.nguiCamera = smc.uiCamera;
+        rc.screenCamera = cam.camera;
+        rc.renderCamera = cvc.renderCamera;
+        rc.renderCameraFrame = cvc.renderCameraFrame;
+        rc.eye = Child(bar, "Eye");
+        cvc.cameraSpace = Child(bar, "CameraSpace");
+        cvc.nguiNavigation = Child(bar, "Navigation");
+        cvc.nguiBottomPanel = Child(bar, "BottomPanel");
+        cvc.viewModelCanvas = view.viewModelCanvas = Child(bar, "ViewModelCanvas", false);
+
+        NGUIViewEventManager events = bar.AddComponent<NGUIViewEventManager>();
+        events.sendComm = Signal(manager, "UnityFun");
+        UIPopupList modes = cvc.viewPopList = Part<UIPopupList>(bar, "ViewMode");
+        modes.items.AddRange(new[] { "顶视", "鸟瞰", "漫游", "观察" });
+        modes.onChange.Add(new EventDelegate(events, "OnViewModeSelect") { parameters = new[] { new EventDelegate.Parameter { obj = modes.gameObject } } });
+        cvc.storeyList = cvc.nguiStoreyList = Part<UIPopupList>(bar, "Storeys");
+        cvc.storeyList.onChange.Add(new EventDelegate(cvc, "OnStoreyChange"));
+        foreach (string k in new[] { "A", "D", "W", "S", "Q", "E" })
+            typeof(CameraViewController).GetField("button_" + k).SetValue(cvc, Button(cvc.nguiNavigation, k, cvc, "OnKey" + k));
+        foreach (string b in new[] { "Rotation", "Scale", "Undo", "Delete", "Copies", "DoorWindowSwitch", "ToCenter", "ShowCamera", "EnterHomeType" })
+            Button(cvc.nguiBottomPanel, b, events, "On" + b);
+        GameObject dial = view.rotationScale = events.rotationScale = cvc.nguiRotationScale = Child(bar, "RotationScale", false);
+        GameObject sliders = events.scaleScale = cvc.nguiScaleScale = Child(bar, "ScaleScale", false);
+
+        GameObject pick = Child(null, "ObjectTransform", false);
+        NGUIObjectTransform ot = pick.AddComponent<NGUIObjectTransform>();
+        view.signalSends = Signal(pick, "UserAction");
+        ot.sendComm = Signal(manager, "SendData");
+        ot.nguiLeftPanelController = cvc.nguiLeftPanelController;
+        ot.sel = Child(bar, "Selected", false);
+        ot.highLight = new Material(Shader.Find("Diffuse")) { name = "HighLight" };
+        ot.nguirsc = Part<NGUIRotationScaleController>(dial, "Dial");
+        Part<UILabel>(ot.nguirsc.gameObject, "Label");
+        NGUIScaleScaleController[] s = new NGUIScaleScaleController[3];
+        for (int i = 0; i < 3; i++)
+        {
+            s[i] = Part<NGUIScaleScaleController>(sliders, "XYZ"[i].ToString());
+            s[i].type = NGUIScaleScaleController.ScaleType.X + i;
+            Part<UILabel>(s[i].gameObject, "Label");
+        }
+        ot.nguisscX = s[0]; ot.nguisscY = s[1]; ot.nguisscZ = s[2];
+        NGUIRightMenuController menu = Part<NGUIRightMenuController>(bar, "RightMenu", false);
+        ot.nguiRightMenu = ot.rightMenu = menu.gameObject;
+        menu.camera = smc.uiCamera;
+        menu.uiCamera = smc.uiCamera.GetComponent<UICamera>();
+        menu.sendComm = Signal(manager, "UnityFun");
+        menu.panelWallHeight = Child(menu.gameObject, "WallHeight", false);
+        menu.panelCeiling = Child(menu.gameObject, "Ceiling", false);
+
+        manager.GetComponent<ModifyHomeManager>().viewController = cvc;
+        manager.GetComponent<MaterialManager>().cameraViewController = cvc;
+        ViewEventManager drop = manager.AddComponent<ViewEventManager>();
+        drop.camera = cam.camera;
+        drop.sendComm = Signal(manager, "UnityFun");
+        cam.SetActive(true);
+        first.SetActive(true);
+        smc.gameObject.SetActive(true);
+        bar.SetActive(true);
+        pick.SetActive(true);
     }
 
     // "Manager": CommScript and the command handlers, built inactive so every script is in place and wired before the
@@ -31,6 +134,9 @@ public static partial class Scenes
         manager.AddComponent<LoadXMLController>().sendComm = Signal(manager, "SendData");
         manager.AddComponent<SceneManager>().sendComm = Signal(manager, "SendData");
         manager.AddComponent<ModifyCubemap>().signalSend = Signal(null, null);
+        manager.AddComponent<MaterialManager>().sendComm = Signal(manager, "SendData");
+        ModifyHomeManager modify = manager.AddComponent<ModifyHomeManager>();
+        modify.sendComm = Signal(manager, "UnityFun");
         LoadHomeTypeController home = manager.AddComponent<LoadHomeTypeController>();
         home.character = new GameObject("Character");
         foreach (LoadController c in new LoadController[] { manager.AddComponent<LoadObjectController>(), home })

@@ -617,6 +617,7 @@ public class CameraViewController : MonoBehaviour
         // The walk-through pose is saved before the controller is disabled, so returning to it
         // resumes the same view.
         GetFirstCameraInfo();
+        Database.state.cameraName = CameraName.Bird;
         camera.enabled = true;
         firstPersonController.SetActive(false);
         curCamera = GetComponent <Camera>();

@@ -1,5 +1,8 @@
 // Stand-in for UnityEngine's AssetBundle, AssetBundleCreateRequest, Resources and ScriptableObject (Unity 4.x API surface used by this project).
 // A bundle is the stand-in's own placeholder format: UTF-8 text, first line "AssetBundle", then one "name" or "name:TypeName" line per asset.
+// Indented lines under an asset give it content: under a GameObject "part sx,sy,sz cx,cy,cz" adds a box part (mesh, renderer with
+// a material of the part's name, mesh collider); under another type "field=value" sets a public string, List<string> (a,b) or
+// List<Vector3> (x,y,z;x,y,z) field.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +15,7 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, Type>> entries = new List<KeyValuePair<string, Type>>();
         readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        readonly Dictionary<string, List<string>> contents = new Dictionary<string, List<string>>();
 
         internal static AssetBundle Parse(byte[] bytes)
         {
@@ -20,6 +24,13 @@ namespace UnityEngine
             AssetBundle bundle = new AssetBundle();
             foreach (string line in lines.Skip(1))
             {
+                if (line.StartsWith(" ") && bundle.entries.Count > 0 && line.Trim().Length > 0)
+                {
+                    string last = bundle.entries[bundle.entries.Count - 1].Key;
+                    if (!bundle.contents.ContainsKey(last)) bundle.contents[last] = new List<string>();
+                    bundle.contents[last].Add(line.Trim());
+                    continue;
+                }
                 string[] p = line.Trim().Split(':');
                 if (p[0].Length == 0) continue;
                 Type t = p.Length > 1 ? PlayerLoop.FindType(p[1].Trim()) : null;
@@ -48,8 +59,45 @@ namespace UnityEngine
         {
             string key = name + ":" + type.FullName;
             Object o;
-            if (!loaded.TryGetValue(key, out o) || !o) loaded[key] = o = Resources.Blank(type, name);
+            if (!loaded.TryGetValue(key, out o) || !o)
+            {
+                loaded[key] = o = Resources.Blank(type, name);
+                List<string> content;
+                if (contents.TryGetValue(name, out content)) foreach (string c in content) Fill(o, c);
+            }
             return o;
+        }
+
+        static void Fill(Object o, string line)
+        {
+            GameObject go = o as GameObject;
+            if (go != null)
+            {
+                string[] p = line.Split(' ');
+                Vector3 size = Vector(p[1]), center = p.Length > 2 ? Vector(p[2]) : Vector3.zero;
+                GameObject part = new GameObject(p[0], true);
+                part.transform.parent = go.transform;
+                Vector3[] vs = new Vector3[8];
+                for (int i = 0; i < 8; i++) vs[i] = center + new Vector3((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y, (i & 4) == 0 ? -size.z : size.z) / 2;
+                Mesh mesh = new Mesh { name = p[0], vertices = vs, triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 } };
+                mesh.RecalculateBounds();
+                part.AddComponent<MeshFilter>().sharedMesh = mesh;
+                part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = p[0] };
+                part.AddComponent<MeshCollider>();
+                return;
+            }
+            int eq = line.IndexOf('=');
+            FieldInfo f = o.GetType().GetField(line.Substring(0, eq));
+            string v = line.Substring(eq + 1);
+            if (f.FieldType == typeof(List<Vector3>)) f.SetValue(o, v.Split(';').Select(Vector).ToList());
+            else if (f.FieldType == typeof(List<string>)) f.SetValue(o, v.Split(',').ToList());
+            else f.SetValue(o, v);
+        }
+
+        static Vector3 Vector(string s)
+        {
+            float[] f = s.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(f[0], f[1], f[2]);
         }
     }
 
