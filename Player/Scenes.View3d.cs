@@ -33,6 +33,7 @@ public static partial class Scenes
         GameObject root = GameObject.Find("UI_View_Root");
         GameObject cam = Child(null, "CameraView", false);
         cam.AddComponent<Camera>();
+        cam.transform.position = new Vector3(0, 8, -8); // the bird view orbits its centre from this side
         CameraViewController cvc = cam.AddComponent<CameraViewController>();
         cvc.showController = cam.AddComponent<ShowController>();
         cvc.sendComm = Signal(manager, "UnityFun");
@@ -77,6 +78,7 @@ public static partial class Scenes
         modes.items.AddRange(new[] { "顶视", "鸟瞰", "漫游", "观察" });
         modes.onChange.Add(new EventDelegate(events, "OnViewModeSelect") { parameters = new[] { new EventDelegate.Parameter { obj = modes.gameObject } } });
         cvc.storeyList = cvc.nguiStoreyList = Part<UIPopupList>(bar, "Storeys");
+        cvc.storeyList.items.Add("显示全部");
         cvc.storeyList.onChange.Add(new EventDelegate(cvc, "OnStoreyChange"));
         foreach (string k in new[] { "A", "D", "W", "S", "Q", "E" })
             typeof(CameraViewController).GetField("button_" + k).SetValue(cvc, Button(cvc.nguiNavigation, k, cvc, "OnKey" + k));
@@ -89,6 +91,7 @@ public static partial class Scenes
         NGUIObjectTransform ot = pick.AddComponent<NGUIObjectTransform>();
         view.signalSends = Signal(pick, "UserAction");
         ot.sendComm = Signal(manager, "SendData");
+        ot.sendAnim = Signal(null, null);
         ot.nguiLeftPanelController = cvc.nguiLeftPanelController;
         ot.sel = Child(bar, "Selected", false);
         ot.highLight = new Material(Shader.Find("Diffuse")) { name = "HighLight" };

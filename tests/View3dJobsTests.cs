@@ -27,6 +27,7 @@ public class View3dJobsTests
     CameraViewController Enter()
     {
         server = Ui.Start();
+        Database.isScreenWindowPop = false; // as in a fresh process: a window left open by an earlier test is gone
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
         Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url)));
         Application.LoadLevel("3dView");
@@ -53,6 +54,96 @@ public class View3dJobsTests
         Assert.Equal("30301", Child(room, "wall_inner_0,1").GetComponent<Model3DController>().fma.pid);
         Assert.Equal(new Vector3(1, 0, 1), Placed(server.url + "/upload/catalogue/20001.ec").position);
         Assert.Equal("skybox_30001", RenderSettings.skybox.name);
+        server.Stop();
+    }
+
+    // The user's mouse: a button pressed at a point of the world as the view camera shows it, moved, released.
+    Vector3 Screen(Vector3 world) { return view.camera.WorldToScreenPoint(world); }
+
+    static void Mouse(int button, bool down, Vector3 at)
+    {
+        Input.mousePosition = at;
+        Input.SetMouseButton(button, down);
+        PlayerLoop.Step();
+    }
+
+    static void Drag(GameObject widget, float dx)
+    {
+        UICamera.Notify(widget, "OnDragStart", null);
+        UICamera.Notify(widget, "OnDrag", new Vector2(dx, 0));
+        UICamera.Notify(widget, "OnDrag", Vector2.zero);
+        UICamera.Notify(widget, "OnDragEnd", null);
+        PlayerLoop.Step();
+    }
+
+    GameObject Bar(string path) { return GameObject.Find("UI_View_Root/View/" + path); }
+
+    [Fact]
+    public void D4ClickSelectsDragMovesDialTurnsSlidersScaleUndoRestores()
+    {
+        Enter();
+        Transform sofa = Placed(server.url + "/upload/catalogue/20001.ec");
+        view.StopSlowAction();
+        Vector3 p = Screen(new Vector3(1, 0.7f, 1));
+        replies.Clear();
+        Mouse(0, true, p);
+        Mouse(0, false, p);
+        Assert.Equal("Selected=object=(camera=BirdView;mid=20001;url=" + server.url + "/upload/catalogue/20001.ec;model=" + sofa.name + ";subname=cushion)", replies[0]);
+        Assert.Same(sofa.gameObject, Assert.Single(Database.selectedObjects).model);
+
+        // Dragged on its floor plane: the point of the plane under the mouse goes with it.
+        Ray r = view.camera.ScreenPointToRay(p);
+        Vector3 grabbed = r.GetPoint(-r.origin.y / r.direction.y);
+        Mouse(0, true, p);
+        Input.mousePosition = Screen(grabbed + new Vector3(1, 0, 0.5f));
+        PlayerLoop.Step();
+        Mouse(0, false, Input.mousePosition);
+        Assert.Equal(new Vector3(2, 0, 1.5f).ToString(), sofa.position.ToString());
+
+        Ui.Click(Bar("BottomPanel/Rotation"));
+        GameObject dial = Bar("RotationScale/Dial");
+        Drag(dial, 90 * 377.4587f / 360f);
+        Assert.Equal(90, sofa.eulerAngles.y, 2);
+        Ui.Click(Bar("BottomPanel/Scale"));
+        Drag(Bar("ScaleScale/X"), 0.2f * 376.6242f);
+        Assert.Equal(1.2f, sofa.localScale.x, 3);
+
+        Ui.Click(Bar("BottomPanel/Undo"));
+        Assert.Equal(new Vector3(1, 0, 1).ToString(), sofa.position.ToString());
+        Assert.Equal(0, sofa.eulerAngles.y, 2);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D2ViewModesFromThePopupAndKeys()
+    {
+        Enter();
+        UIPopupList modes = Bar("ViewMode").GetComponent<UIPopupList>();
+        modes.value = "顶视";
+        Assert.True(view.camera.orthographic);
+        Assert.Equal(new Vector3(2, 50, 1.5f).ToString(), view.camera.transform.position.ToString());
+        modes.value = "鸟瞰";
+        Assert.False(view.camera.orthographic);
+        PlayerLoop.Step();
+        float d = Vector3.Distance(view.camera.transform.position, view.hoverCenter);
+        Ui.Click(Bar("Navigation/W"));
+        for (int i = 0; i < 300; i++) PlayerLoop.Step();
+        Assert.Equal(d - 1, Vector3.Distance(view.camera.transform.position, view.hoverCenter), 1);
+        modes.value = "漫游";
+        Assert.True(view.firstPersonController.activeSelf && !view.camera.enabled);
+
+        // Observe needs a selection: a click on the sofa in bird view, then the mode's checks see it.
+        modes.value = "鸟瞰";
+        view.StopSlowAction();
+        Vector3 p = Screen(new Vector3(1, 0.7f, 1));
+        Mouse(0, true, p);
+        Mouse(0, false, p);
+        modes.value = "观察";
+        Assert.Equal(ViewModeName.AloneView, Database.state.curViewMode);
+        Assert.Equal(CameraName.Camera3D, Database.state.cameraName);
+        Assert.Equal("Material", view.nguiLeftPanelController.paneType);
+        modes.value = "鸟瞰";
+        Assert.Equal(CameraName.BirdView, Database.state.cameraName);
         server.Stop();
     }
 }

@@ -174,11 +174,11 @@ public class NGUIViewEventManager : MonoBehaviour
         {
             if (Database.selectedObjects != null && Database.selectedObjects.Count > 0)
             {
-                rotationScale.GetComponentInChildren<RotationScaleController>().ReSet(Database.selectedObjects[0].model.GetComponent<ModelData>().curRotationAngle);
+                rotationScale.GetComponentInChildren<NGUIRotationScaleController>().ReSet(Database.selectedObjects[0].model.GetComponent<ModelData>().curRotationAngle);
             }
             else
             {
-                rotationScale.GetComponentInChildren<RotationScaleController>().ReSet(0);
+                rotationScale.GetComponentInChildren<NGUIRotationScaleController>().ReSet(0);
             }
         }
     }
