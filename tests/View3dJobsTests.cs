@@ -146,4 +146,44 @@ public class View3dJobsTests
         Assert.Equal(CameraName.BirdView, Database.state.cameraName);
         server.Stop();
     }
+
+    void Click(Vector3 world)
+    {
+        view.StopSlowAction();
+        Vector3 p = Screen(world);
+        Mouse(0, true, p);
+        Mouse(0, false, p);
+    }
+
+    static void Key(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        PlayerLoop.Step();
+        Input.SetKey(key, false);
+        PlayerLoop.Step();
+    }
+
+    [Fact]
+    public void D5CopyAndDelete()
+    {
+        Enter();
+        string url = server.url + "/upload/catalogue/20001.ec";
+        Transform container = Placed(url).parent;
+        Click(new Vector3(1, 0.7f, 1));
+        replies.Clear();
+        Ui.Click(Bar("BottomPanel/Copies"));
+        Assert.True(PlayerLoop.RunUntil(() => replies.Contains("LoadObjects_Success_Copy"), 100));
+        Assert.Equal(2, container.childCount);
+        Assert.Equal(new Vector3(1.2f, 0, 1.2f).ToString(), container.GetChild(1).position.ToString());
+
+        Key(KeyCode.Delete);
+        Assert.True(PlayerLoop.RunUntil(() => !Database.state.busy, 100));
+        Assert.Equal(1, container.childCount);
+        Assert.Equal(new Vector3(1.2f, 0, 1.2f).ToString(), container.GetChild(0).position.ToString());
+        Input.SetKey(KeyCode.LeftControl, true);
+        Ui.Click(Bar("BottomPanel/Delete"));
+        Input.SetKey(KeyCode.LeftControl, false);
+        Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)) == null, 100));
+        server.Stop();
+    }
 }
