@@ -14,7 +14,7 @@ public class View3dJobsTests
         string cat = server + "/upload/catalogue/";
         return "<info scene_version=\"v1.3_1\"><userCubmeap>command=ChangeCubemap;mid=30001;url=" + cat + "30001.ec</userCubmeap><layerHeights>2.8</layerHeights>"
             + "<senenRender count=\"0\" renderType=\"StaticFrame\"></senenRender><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
-            + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;4,0,0;4,3,0;0,3,0</vs>"
+            + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs>"
             + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid></polygon></homeType>"
             + "<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>" + cat + "20001.ec</url></param>"
             + "<sub><subObject><position>1,0,1</position><rotation>0,0,0,1</rotation></subObject></sub></container></info>";
@@ -184,6 +184,55 @@ public class View3dJobsTests
         Ui.Click(Bar("BottomPanel/Delete"));
         Input.SetKey(KeyCode.LeftControl, false);
         Assert.True(PlayerLoop.RunUntil(() => GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)) == null, 100));
+        server.Stop();
+    }
+
+    // A catalogue item of the class, listed in the 3D view's left panel, dragged and released over the view at a
+    // point of the world: over the scene, or over nothing NGUI hovers (a skin).
+    void Drop(string classId, string title, Vector3 world, bool overScene = true)
+    {
+        NGUIProductsListController pl = UnityEngine.Object.FindObjectOfType<NGUIProductsListController>();
+        pl.GetJsonData(classId, 1);
+        Assert.True(PlayerLoop.RunUntil(() => Ui.Texts(pl.listContainer, "Title").Contains(title), 100));
+        PlayerLoop.Step();
+        GameObject icon = pl.listContainer.transform.GetChild(Ui.Texts(pl.listContainer, "Title").IndexOf(title)).FindChild("DragIcon").gameObject;
+        UICamera.Notify(icon, "OnDragStart", null);
+        UICamera.hoveredObject = null;
+        Input.mousePosition = Screen(world);
+        if (overScene) UICamera.Notify(icon, "OnDragEnd", null);
+        else icon.SendMessage("OnDragEnd");
+        PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0 && !Database.state.busy, 200);
+    }
+
+    [Fact]
+    public void D6WindowDroppedOnAWallCutsItsHole()
+    {
+        Enter();
+        Model3D room = view.model3ds[0];
+        Drop("1987", "推拉窗", new Vector3(2, 1.5f, 2.9f));
+        HoleData hole = Assert.Single(room.holes);
+        Assert.Equal(new[] { 1.5f, 1.2f, 0.9f }, new[] { hole.width, hole.height, hole.rise });
+        Assert.Equal("(2.0, 3.0)", new Vector2(hole.worldCenter.x, hole.worldCenter.z).ToString());
+        Assert.Equal(hole.worldCenter.ToString(), Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
+        Assert.Equal(8, Child(room, "wall_inner_1,2").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D6ModelMaterialAndSkinDropped()
+    {
+        Enter();
+        string cat = server.url + "/upload/catalogue/";
+        Drop("1003", "真皮沙发", new Vector3(3, 0, 2));
+        Assert.Equal(new Vector3(3, 0, 2).ToString(), Placed(cat + "20002.ec").position.ToString());
+
+        Drop("1989", "橡木地板", new Vector3(2, 1.5f, 2.9f));
+        Assert.StartsWith("20301", Child(view.model3ds[0], "wall_inner_1,2").renderer.sharedMaterial.name);
+        Polygon room = Database.pd.polygons[0];
+        Assert.Equal(new[] { cat + "20301.ec", "20301" }, new[] { room.wallInnerObjsMat[1], room.wallInnerObjsMatMid[1] });
+
+        Drop(Database.bigClassIDs[4], "夜景", new Vector3(2, 1.5f, 2.9f), false);
+        Assert.Equal("skybox_30002", RenderSettings.skybox.name);
         server.Stop();
     }
 }

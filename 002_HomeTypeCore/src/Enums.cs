@@ -68,9 +68,12 @@ namespace HomeTypeCore
         NONE = 0, IN = 1, OUT = 2, LEFT = 4, RIGHT = 8, Top = 16, Down = 32, center = 64, Others = 128
     }
 
+    // The plan editor places Door and Window, the catalogue Space (a window down to the floor) and Hole (a window in
+    // the wall); Model3D cuts iDoor (a notch from the floor) and iWindow: the same kinds.
     public enum HoleType
     {
-        Door, Window, Hole, Space, Post, iDoor, iWindow, iWindow_Balcony, openDoor
+        Door, Window, Post, iWindow_Balcony, openDoor,
+        iDoor = Door, Space = Door, iWindow = Window, Hole = Window
     }
 
     public enum PostType
