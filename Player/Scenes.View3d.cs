@@ -21,14 +21,14 @@ public static partial class Scenes
     }
 
     // The 3D view's tag manager: the layers its scripts name that the engine's list leaves out.
-    static readonly string[] viewLayers = { "ModifyCore", "Floor", "NGUIEventIntercept" };
+    static readonly string[] viewLayers = { "ModifyCore", "NGUIShield", "NGUI", "Floor", "NGUIEventIntercept" };
 
     // "CameraView" with CameraViewController and the walls' ShowController, its first-person controller, minimap and
     // render camera; the toolbar (NGUIViewEventManager) with the view-mode and storey popups, the rotation dial and the
     // scale sliders; NGUIObjectTransform fed with the input by View3dUI; the right-click menu; the render-camera icons.
     static void View(View3dUIController view, GameObject manager)
     {
-        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 3, 6, 7 }[i], viewLayers[i]);
+        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 3, 4, 5, 6, 7 }[i], viewLayers[i]);
         LayerMask.SetLayerName(18, "Furniture_Invisible"); // as the command API's start (Program.Setup)
         GameObject root = GameObject.Find("UI_View_Root");
         GameObject cam = Child(null, "CameraView", false);
@@ -110,8 +110,12 @@ public static partial class Scenes
         menu.camera = smc.uiCamera;
         menu.uiCamera = smc.uiCamera.GetComponent<UICamera>();
         menu.sendComm = Signal(manager, "UnityFun");
+        menu.gameObject.AddComponent<UISprite>();
         menu.panelWallHeight = Child(menu.gameObject, "WallHeight", false);
+        Button(menu.panelWallHeight, "Submit", menu, "OnSubmitWallHeight", Value(Part<UIInput>(menu.panelWallHeight, "Height")));
         menu.panelCeiling = Child(menu.gameObject, "Ceiling", false);
+        Button(menu.panelCeiling, "Submit", menu, "OnSubmitCeiling", Value(Part<UIToggle>(menu.panelCeiling, "Tiling")), Value(Part<UIToggle>(menu.panelCeiling, "Delete")));
+        Button(menu.gameObject, "Title", menu, "OnClickTitle");
 
         manager.GetComponent<ModifyHomeManager>().viewController = cvc;
         manager.GetComponent<MaterialManager>().cameraViewController = cvc;

@@ -9,7 +9,7 @@ using Xunit;
 public class View3dJobsTests
 {
     // A 4 x 3 m room on storey 0, its first wall in oak, a sofa placed at (1,0,1), the user's sky.
-    static string Home(string server)
+    static string Home(string server, string more = "")
     {
         string cat = server + "/upload/catalogue/";
         return "<info scene_version=\"v1.3_1\"><userCubmeap>command=ChangeCubemap;mid=30001;url=" + cat + "30001.ec</userCubmeap><layerHeights>2.8</layerHeights>"
@@ -17,19 +17,19 @@ public class View3dJobsTests
             + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs>"
             + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid></polygon></homeType>"
             + "<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>" + cat + "20001.ec</url></param>"
-            + "<sub><subObject><position>1,0,1</position><rotation>0,0,0,1</rotation></subObject></sub></container></info>";
+            + "<sub><subObject><position>1,0,1</position><rotation>0,0,0,1</rotation></subObject></sub></container>" + more.Replace("{cat}", cat) + "</info>";
     }
 
     readonly List<string> replies = new List<string>();
     VendorServer server;
     CameraViewController view;
 
-    CameraViewController Enter()
+    CameraViewController Enter(string more = "")
     {
         server = Ui.Start();
         Database.isScreenWindowPop = false; // as in a fresh process: a window left open by an earlier test is gone
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
-        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url)));
+        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more)));
         Application.LoadLevel("3dView");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
         PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
@@ -233,6 +233,48 @@ public class View3dJobsTests
 
         Drop(Database.bigClassIDs[4], "夜景", new Vector3(2, 1.5f, 2.9f), false);
         Assert.Equal("skybox_30002", RenderSettings.skybox.name);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D7RightClickMenuSetsTheSkirtingHeight()
+    {
+        Enter();
+        view.StopSlowAction();
+        Vector3 p = Screen(new Vector3(2, 0.07f, 2.88f));
+        Mouse(1, true, p);
+        Mouse(1, false, p);
+        PlayerLoop.Step();
+        GameObject menu = Bar("RightMenu");
+        Assert.True(menu.activeSelf);
+        menu.transform.FindChild("WallHeight/Height").GetComponent<UIInput>().value = "30";
+        Ui.Click(menu.transform.FindChild("WallHeight/Submit").gameObject);
+        PlayerLoop.RunUntil(() => !menu.activeSelf, 10);
+        Assert.Equal(0.3f, Mesh(Child(view.model3ds[0], "wall_footLine_1,2")).size.z, 3);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D7RightClickMenuTilesTheCeiling()
+    {
+        Enter("<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>40001</mid><url>{cat}40001.ec</url></param><sub><subObject>"
+            + "<position>1,2.8,1</position><rotation>0,0,0,1</rotation><adhere>HomeRoot_1@True_ceilingSub_0</adhere></subObject></sub></container>");
+        view.StopSlowAction();
+        Vector3 p = Screen(new Vector3(1, 2.79f, 1));
+        Mouse(1, true, p);
+        Mouse(1, false, p);
+        PlayerLoop.Step();
+        GameObject menu = Bar("RightMenu");
+        Assert.True(menu.activeSelf);
+        menu.transform.FindChild("Ceiling/Tiling").GetComponent<UIToggle>().value = true;
+        replies.Clear();
+        Ui.Click(menu.transform.FindChild("Ceiling/Submit").gameObject);
+        Assert.True(PlayerLoop.RunUntil(() => replies.Contains("Ceiling_Tiling_Success_Batch"), 200));
+        PlayerLoop.RunUntil(() => !menu.activeSelf, 100);
+        Transform panels = Placed(server.url + "/upload/catalogue/40001.ec").parent;
+        // 4 x 3 m of 0.6 m panels: 7 x 5, each scaled to fill; the panel clicked is gone.
+        Assert.Equal(35, panels.childCount);
+        Assert.Equal(4 / 4.2f, panels.GetChild(0).localScale.x, 3);
         server.Stop();
     }
 }

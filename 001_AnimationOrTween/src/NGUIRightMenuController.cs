@@ -31,8 +31,8 @@ public class NGUIRightMenuController : MonoBehaviour
 	/// <returns></returns>
 	public PopType GetType(Collider collider)
 	{
-		// Only a foot-line collider yields a non-empty type; the ceiling branch switches panels
-		// and sets the title but still returns Empty, so PopRightMenu stops for it.
+		// A foot-line collider gives the wall-height menu, a placed model (a ceiling panel) the
+		// tiling menu.
 		PopType r = PopType.Empty;
 		// 判断墙线
         if (collider.name.IndexOf("wall_footLine") >= 0)
@@ -49,6 +49,7 @@ public class NGUIRightMenuController : MonoBehaviour
                 ObjectData data = collider.transform.parent.GetComponent<ObjectData>();
                 if (data != null)
                 {
+					r = PopType.Ceiling;
 					windowTitle = "平铺天花板";
 					NGUITools.SetActive(this.panelCeiling, true);
 					NGUITools.SetActive(this.panelWallHeight, false);

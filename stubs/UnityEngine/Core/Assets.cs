@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's AssetBundle, AssetBundleCreateRequest, Resources and ScriptableObject (Unity 4.x API surface used by this project).
 // A bundle is the stand-in's own placeholder format: UTF-8 text, first line "AssetBundle", then one "name" or "name:TypeName" line per asset.
 // Indented lines under an asset give it content: under a GameObject "part sx,sy,sz cx,cy,cz" adds a box part (mesh, renderer with
-// a material of the part's name, mesh collider); under another type "field=value" sets a public string, List<string> (a,b) or
+// a material of the part's name, mesh collider; on the object itself when the part has its name); under another type "field=value" sets a public string, List<string> (a,b) or
 // List<Vector3> (x,y,z;x,y,z) field.
 using System;
 using System.Collections.Generic;
@@ -75,8 +75,8 @@ namespace UnityEngine
             {
                 string[] p = line.Split(' ');
                 Vector3 size = Vector(p[1]), center = p.Length > 2 ? Vector(p[2]) : Vector3.zero;
-                GameObject part = new GameObject(p[0], true);
-                part.transform.parent = go.transform;
+                GameObject part = p[0] == go.name ? go : new GameObject(p[0], true);
+                if (part != go) part.transform.parent = go.transform;
                 Vector3[] vs = new Vector3[8];
                 for (int i = 0; i < 8; i++) vs[i] = center + new Vector3((i & 1) == 0 ? -size.x : size.x, (i & 2) == 0 ? -size.y : size.y, (i & 4) == 0 ? -size.z : size.z) / 2;
                 Mesh mesh = new Mesh { name = p[0], vertices = vs, triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 } };
