@@ -79,6 +79,11 @@ public static partial class Scenes
         Button(vm.gameObject, "Cancel", vm, "OnCancel");
         c.ngui_versatileMessage = vm.gameObject;
         c.ngui_quitApp = Panel<NGUIQuitApp>(root, "QuitApp").gameObject;
+        NGUISweepInfoController sweep = Panel<NGUISweepInfoController>(root, "SweepInfo");
+        sweep.label = Part<UILabel>(sweep.gameObject, "Label");
+        sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
+        sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
+        c.ngui_sweepInfo = sweep.gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
         c.ngui_newHint = Child(root, "NewHint", false);
         c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;

@@ -60,6 +60,13 @@ public static partial class Scenes
         cvc.renderCamera.gameObject.AddComponent<Animation>();
         cvc.renderCameraFrame = Child(bar, "RenderCameraFrame");
         foreach (System.Type t in new[] { typeof(TweenPosition), typeof(TweenScale) }) cvc.renderCameraFrame.AddComponent(t);
+        Prefab("UI_RenderCameraIcon", p =>
+        {
+            p.AddComponent<UIToggle>();
+            p.AddComponent<UIButton>();
+            p.AddComponent<NGUICameraIconDragDrop>();
+            Part<UILabel>(p, "Number");
+        });
         NGUIRenderCameraController rc = cvc.nguiRenderCameraController = bar.AddComponent<NGUIRenderCameraController>();
         rc.iconContainer = Child(bar, "CameraIcons");
         rc.nguiCamera = smc.uiCamera;
@@ -67,6 +74,7 @@ public static partial class Scenes
         rc.renderCamera = cvc.renderCamera;
         rc.renderCameraFrame = cvc.renderCameraFrame;
         rc.eye = Child(bar, "Eye");
+        rc.eye.AddComponent<NGUICameraIconDragDrop>().type = NGUICameraIconDragDrop.Type.Target;
         cvc.cameraSpace = Child(bar, "CameraSpace");
         cvc.nguiNavigation = Child(bar, "Navigation");
         cvc.nguiBottomPanel = Child(bar, "BottomPanel");

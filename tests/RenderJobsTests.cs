@@ -23,21 +23,16 @@ public class RenderJobsTests
         return Convert.ToBase64String(Encoding.UTF8.GetBytes(xml));
     }
 
-    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId) and is open in the 3D view, whose camera
-    // controller is there; only its presence matters to the request (it takes the scene from Database.pd), so it is
-    // kept disabled and its Start, which builds the rooms' meshes, doesn't run.
+    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId) and is open in the 3D view (the request
+    // takes the scene from Database.pd).
     static NGUICommUIController SavedAndOpen(VendorServer server)
     {
         NGUICommUIController c = Ui.Comm();
         string home = Home(1, "StaticFrame");
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "我的客厅", "xmlFile", Base64(home))["roomId"].ToString();
         Assert.True(Database.xmlManager.ParseHomeXML(home));
-        GameObject cam = Scenes.Child(null, "Camera3D", false);
-        cam.AddComponent<Camera>();
-        CameraViewController view = cam.AddComponent<CameraViewController>();
-        view.storeyList = Scenes.Part<UIPopupList>(cam, "Storeys");
-        view.enabled = false;
-        cam.SetActive(true);
+        Application.LoadLevel("3dView");
+        Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CameraViewController>() != null && !Database.state.busy, 100));
         return c;
     }
 

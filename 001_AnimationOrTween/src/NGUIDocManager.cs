@@ -1,5 +1,6 @@
 using HomeTypeCore;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using UnityEngine;
 
@@ -96,12 +97,12 @@ public class NGUIDocManager {
         XmlNodeList containers = doc.GetElementsByTagName("container");
         if (containers != null)
         {
-            foreach (XmlElement ele in containers)
+            // The live lists are copied before nodes are removed from them.
+            foreach (XmlElement ele in containers.Cast<XmlElement>().ToList())
             {
                 XmlNodeList objs = ele.GetElementsByTagName("subObject");
 
-                // Removal while iterating a live XmlNodeList can skip the next sibling node.
-                foreach (XmlElement obj in objs)
+                foreach (XmlElement obj in objs.Cast<XmlElement>().ToList())
                 {
                     string adhere = (obj.SelectSingleNode("adhere") != null) ? obj.SelectSingleNode("adhere").InnerText : string.Empty;
                     string[] strs = adhere.Split(new char[] { '@' });
