@@ -9,13 +9,13 @@ using Xunit;
 public class View3dJobsTests
 {
     // A 4 x 3 m room on storey 0, its first wall in oak, a sofa placed at (1,0,1), the user's sky.
-    static string Home(string server, string more = "")
+    static string Home(string server, string more, string upstairs)
     {
         string cat = server + "/upload/catalogue/";
-        return "<info scene_version=\"v1.3_1\"><userCubmeap>command=ChangeCubemap;mid=30001;url=" + cat + "30001.ec</userCubmeap><layerHeights>2.8</layerHeights>"
+        return "<info scene_version=\"v1.3_1\"><userCubmeap>command=ChangeCubemap;mid=30001;url=" + cat + "30001.ec</userCubmeap><layerHeights>2.8" + (upstairs != "" ? ",3" : "") + "</layerHeights>"
             + "<senenRender count=\"0\" renderType=\"StaticFrame\"></senenRender><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
             + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs>"
-            + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid></polygon></homeType>"
+            + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid></polygon>" + upstairs + "</homeType>"
             + "<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>" + cat + "20001.ec</url></param>"
             + "<sub><subObject><position>1,0,1</position><rotation>0,0,0,1</rotation></subObject></sub></container>" + more.Replace("{cat}", cat) + "</info>";
     }
@@ -24,12 +24,12 @@ public class View3dJobsTests
     VendorServer server;
     CameraViewController view;
 
-    CameraViewController Enter(string more = "")
+    CameraViewController Enter(string more = "", string upstairs = "")
     {
         server = Ui.Start();
         Database.isScreenWindowPop = false; // as in a fresh process: a window left open by an earlier test is gone
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
-        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more)));
+        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more, upstairs)));
         Application.LoadLevel("3dView");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
         PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
@@ -302,6 +302,48 @@ public class View3dJobsTests
         string saved = System.IO.File.ReadAllText(server.root + "/upload/rooms/" + Database.userInfo.curSaveRoomId + "/home.xml");
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(saved, "<CameraInfo>").Count);
         Assert.Contains("<senenRender count=\"2\"", saved);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D3StoreyFilterShowsOneStorey()
+    {
+        Enter("", "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"1\" layerHeight=\"3\" rootId=\"2\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs></polygon>");
+        UIPopupList storeys = Bar("Storeys").GetComponent<UIPopupList>();
+        Assert.Equal(new[] { "显示全部", "显示第一层", "显示第二层" }, storeys.items.ToArray());
+        storeys.value = "显示第一层";
+        Assert.True(view.model3ds[0].root.activeSelf);
+        Assert.False(view.model3ds[1].root.activeSelf);
+        Assert.Equal(1.4f, view.hoverCenterTo.y, 3);
+        storeys.value = "显示全部";
+        Assert.True(view.model3ds[1].root.activeSelf);
+        Assert.Equal(2.9f, view.hoverCenterTo.y, 3);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D8WindowsOpenAndClose()
+    {
+        Enter();
+        Drop("1987", "推拉窗", new Vector3(2, 1.5f, 2.9f));
+        AnimationState leaf = Placed(server.url + "/upload/catalogue/20201.ec").FindChild("R_Y_90").animation["open"];
+        Ui.Click(Bar("BottomPanel/DoorWindowSwitch"));
+        Assert.Equal(new[] { 1f, 0f }, new[] { leaf.normalizedTime, leaf.speed });
+        Ui.Click(Bar("BottomPanel/DoorWindowSwitch"));
+        Assert.Equal(-1f, leaf.speed);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D12WallsFacingTheViewerAreHidden()
+    {
+        Enter();
+        Model3D room = view.model3ds[0];
+        Assert.False(Child(room, "wall_outer_3,0").gameObject.activeSelf);
+        Assert.True(Child(room, "wall_outer_1,2").gameObject.activeSelf);
+        Bar("ViewMode").GetComponent<UIPopupList>().value = "漫游";
+        PlayerLoop.Step();
+        Assert.True(Child(room, "wall_outer_3,0").gameObject.activeSelf);
         server.Stop();
     }
 }

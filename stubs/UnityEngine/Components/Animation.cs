@@ -50,7 +50,10 @@ namespace UnityEngine
         public AnimationClip clip;
         public float speed = 1;
         public WrapMode wrapMode;
-        public float time;
+        internal float t;
+        internal bool positioned;
+        // A time set before Play is where Play starts (as "normalizedTime = 1; speed = -1; Play" plays backwards).
+        public float time { get { return t; } set { t = value; positioned = true; } }
         public float length { get { return clip.length; } }
         public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
         internal WrapMode Wrap { get { return wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode; } }
@@ -86,7 +89,7 @@ namespace UnityEngine
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
         public bool isPlaying { get { return states.Exists(s => s.IsPlaying); } }
 
-        // Playing restarts at the clip start when going forward, at its end when speed is negative.
+        // Playing restarts at the clip start when going forward, at its end when speed is negative, unless a time was set.
         public bool Play(string animation)
         {
             AnimationState s = this[animation];
@@ -94,7 +97,8 @@ namespace UnityEngine
             foreach (AnimationState o in states) o.playing = false;
             s.playing = true;
             s.startTime = Time.time;
-            s.time = s.speed < 0 ? s.length : 0;
+            if (!s.positioned) s.t = s.speed < 0 ? s.length : 0;
+            s.positioned = false;
             return true;
         }
         public bool Play()
@@ -102,7 +106,7 @@ namespace UnityEngine
             AnimationState s = clip != null ? states.Find(x => x.clip == clip) : null;
             return s != null && Play(s.name);
         }
-        public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.time = 0; } }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.playing = false; s.time = 0; } }
+        public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.t = 0; } }
+        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.playing = false; s.t = 0; } }
     }
 }
