@@ -21,14 +21,14 @@ public static partial class Scenes
     }
 
     // The 3D view's tag manager: the layers its scripts name that the engine's list leaves out.
-    static readonly string[] viewLayers = { "Building", "ModifyCore", "NGUIShield", "NGUI", "Floor", "NGUIEventIntercept" };
+    static readonly string[] viewLayers = { "Building", "ModifyCore", "NGUIShield", "NGUI", "NGUIEventIntercept" };
 
     // "CameraView" with CameraViewController and the walls' ShowController, its first-person controller, minimap and
     // render camera; the toolbar (NGUIViewEventManager) with the view-mode and storey popups, the rotation dial and the
     // scale sliders; NGUIObjectTransform fed with the input by View3dUI; the right-click menu; the render-camera icons.
     static void View(View3dUIController view, GameObject manager)
     {
-        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 1, 3, 4, 5, 6, 7 }[i], viewLayers[i]);
+        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 1, 3, 4, 5, 6 }[i], viewLayers[i]);
         LayerMask.SetLayerName(18, "Furniture_Invisible"); // as the command API's start (Program.Setup)
         GameObject root = GameObject.Find("UI_View_Root");
         GameObject cam = Child(null, "CameraView", false);
@@ -45,7 +45,7 @@ public static partial class Scenes
         cvc.ceilingMat = new Material(Shader.Find("Diffuse")) { name = "Ceiling" };
         GameObject first = cvc.firstPersonController = Child(null, "FirstPersonController", false);
         Part<Camera>(first, "FirstCamera").transform.localPosition = new Vector3(0, 1.6f, 0);
-        first.transform.position = new Vector3(0, 0, 0);
+        first.transform.position = new Vector3(0, 1, 0); // standing on the ground
         SmallMapController smc = cvc.smc = Part<SmallMapController>(null, "SmallCamera", false);
         cvc.smallCamera = smc.gameObject.AddComponent<Camera>();
         smc.firstCameraController = first.transform;
@@ -54,7 +54,8 @@ public static partial class Scenes
         GameObject map = cvc.nguiSmallMapFrame = Child(bar, "SmallMap");
         smc.smallMap = map.transform;
         NGUISmallMapEventter me = Part<NGUISmallMapEventter>(map, "Map");
-        Part<UITexture>(me.gameObject, "Texture");
+        UITexture mapTexture = Part<UITexture>(me.gameObject, "Texture");
+        mapTexture.width = mapTexture.height = 200;
         me.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(me, "OnClick"));
         cvc.renderCamera = Part<Camera>(null, "RenderCamera");
         cvc.renderCamera.gameObject.AddComponent<Animation>();

@@ -140,7 +140,7 @@ public class View3dJobsTests
         Mouse(0, false, p);
         modes.value = "观察";
         Assert.Equal(ViewModeName.AloneView, Database.state.curViewMode);
-        Assert.Equal(CameraName.Camera3D, Database.state.cameraName);
+        Assert.Equal(CameraName.AloneView, Database.state.cameraName);
         Assert.Equal("Material", view.nguiLeftPanelController.paneType);
         modes.value = "鸟瞰";
         Assert.Equal(CameraName.BirdView, Database.state.cameraName);
@@ -344,6 +344,36 @@ public class View3dJobsTests
         Bar("ViewMode").GetComponent<UIPopupList>().value = "漫游";
         PlayerLoop.Step();
         Assert.True(Child(room, "wall_outer_3,0").gameObject.activeSelf);
+        server.Stop();
+    }
+
+    [Fact]
+    public void D10MinimapClickMovesTheView()
+    {
+        Enter();
+        Camera map = view.smallCamera;
+        // A click 20 px right of the map's centre (the screen's): 0.6 across the map's view, over the room's floor.
+        Vector3 there = map.ViewportToWorldPoint(new Vector3(0.6f, 0.5f, 0));
+        UICamera.lastTouchPosition = new Vector2(UnityEngine.Screen.width / 2 + 20, UnityEngine.Screen.height / 2);
+        Ui.Click(Bar("SmallMap/Map"));
+        Assert.Equal(new Vector3(there.x, 1, there.z).ToString(), view.firstPersonController.transform.position.ToString());
+        server.Stop();
+    }
+
+    [Fact]
+    public void D11BackToThePlanKeepsTheFurniture()
+    {
+        Enter();
+        string url = server.url + "/upload/catalogue/20002.ec";
+        Drop("1003", "真皮沙发", new Vector3(3, 0, 2));
+        Ui.Click(Bar("BottomPanel/EnterHomeType"));
+        PlayerLoop.Step();
+        Assert.Equal("HomeDesign", Application.loadedLevelName);
+        Assert.Contains("url=" + url, Database.pd.modelAndMatsLoadParam);
+        replies.Clear();
+        Application.LoadLevel("3dView");
+        Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
+        Assert.Equal(new Vector3(3, 0, 2).ToString(), Placed(url).position.ToString());
         server.Stop();
     }
 }

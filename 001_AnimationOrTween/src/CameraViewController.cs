@@ -130,7 +130,7 @@ public class CameraViewController : MonoBehaviour
         hoverFrom = hoverTo = hoverForwardFrom = hoverForwardTo = camera.transform.position;
 
         Database.state = new State();
-        Database.state.cameraName = CameraName.Bird;
+        Database.state.cameraName = CameraName.BirdView;
         Database.state.curViewMode = ViewModeName.BirdView;
 
         Database.MD5List = new List<string>();
@@ -617,7 +617,7 @@ public class CameraViewController : MonoBehaviour
         // The walk-through pose is saved before the controller is disabled, so returning to it
         // resumes the same view.
         GetFirstCameraInfo();
-        Database.state.cameraName = CameraName.Bird;
+        Database.state.cameraName = CameraName.BirdView;
         camera.enabled = true;
         firstPersonController.SetActive(false);
         curCamera = GetComponent <Camera>();
@@ -686,7 +686,7 @@ public class CameraViewController : MonoBehaviour
                     }
                
 
-                    Database.state.cameraName = CameraName.player;
+                    Database.state.cameraName = CameraName.AloneView;
                     nguiLeftPanelController.SwitchClassAndMaterial("Material");
                     nguiLeftPanelController.GetPartList(Database.selectedObjects[0]);
 

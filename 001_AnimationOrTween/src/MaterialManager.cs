@@ -31,11 +31,11 @@ public class MaterialManager : MonoBehaviour
 
     public void REPLACEMATERIAL(object obj, bool admin)
     {
-        if (!Utility.ActionPermit(admin, obj, CameraName.Camera3D))
+        if (!Utility.ActionPermit(admin, obj, CameraName.AloneView))
             return;
         if (Database.selectedObjects.Count != 1)
             return;
-        if (Database.state.cameraName != CameraName.Camera3D)
+        if (Database.state.cameraName != CameraName.AloneView)
             return;
 
         Dictionary<string, List<string>> keyValue = obj as Dictionary<string, List<string>>;

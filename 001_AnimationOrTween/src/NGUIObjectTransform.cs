@@ -593,8 +593,8 @@ public class NGUIObjectTransform : MonoBehaviour
             return null;
         }
 
-        // Only roots on the ObjectLevel or ModifyCore layer can be selected.
-        if (root.layer != LayerMask.NameToLayer(HomeTypeCore.LayerName.ObjectLevel.ToString())
+        // Only parts on the placed models' layer (Furniture_Invisible) or ModifyCore can be selected.
+        if (root.layer != LayerMask.NameToLayer(HomeTypeCore.LayerName.Furniture_Invisible.ToString())
             && root.layer != LayerMask.NameToLayer(HomeTypeCore.LayerName.ModifyCore.ToString()))
         {
             return null;

@@ -114,7 +114,7 @@ public class SmallMapController : MonoBehaviour
         clickPoint.y = 1000f;
         Ray ray = new Ray(clickPoint, -Vector3.up);
         RaycastHit hit;
-        int floorMask = 1 << LayerMask.NameToLayer(LayerName.Floor.ToString());
+        int floorMask = 1 << LayerMask.NameToLayer(LayerName.Facet.ToString()); // the layer Model3D puts floors on
 
         //把所有的floor点击到最近的距离
 

@@ -1839,7 +1839,8 @@ public static class Utility
         Ray ray = Database.state.GetCurrentCamera().ScreenPointToRay(input.mousePosition);
         RaycastHit info;
         //射线检测只关心 MeshCollider的层
-        int mask = 1 << LayerMask.NameToLayer(LayerName.MeshCollider.ToString()) | (1 << LayerMask.NameToLayer(LayerName.Ray.ToString()));
+        // Placed models' parts are on their objLayer, Furniture_Invisible unless the command names another.
+        int mask = 1 << LayerMask.NameToLayer(LayerName.MeshCollider.ToString()) | (1 << LayerMask.NameToLayer(LayerName.Furniture_Invisible.ToString()));
         // A hit whose collider is not a MeshCollider is replaced with an empty RaycastHit, so
         // callers see no hit.
         if (Physics.Raycast(ray, out info, Mathf.Infinity, mask) && info.collider as MeshCollider == false)

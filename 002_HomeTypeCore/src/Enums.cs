@@ -15,31 +15,25 @@ namespace HomeTypeCore
     }
 
     // Names of the scene's cameras (ViewSceneController parses Camera.name, State.GetCurrentCamera compares it).
-    // The 3D view sets Bird (bird and top view) and player (observe view) and its handlers test BirdView and
-    // AloneView, MaterialManager Camera3D (a material goes on the observed object): the same modes.
     public enum CameraName
     {
         MainView, BirdView, TopView, AloneView,
         topCamera, viewCamera, fixedCamera, perspCamera, cullingCamera,
-        CameraMain, CameraAlone, CameraOrtho, CameraFirst, CameraFloating,
+        CameraMain, CameraAlone, CameraOrtho, CameraFirst, CameraFloating, Camera3D,
         MAIN_CAMERA, ALONE_CAMERA, HALF_ROTATE_CAMERA, NGUI_CAMERA,
-        Camera_Perspective, Camera_SelectedPerspective, Camera_Bird, Camera_Camera_Bird,
-        first_person, third_person, UGUI_Model,
-        Bird = BirdView, player = AloneView, Camera3D = AloneView
+        Camera_Perspective, Camera_SelectedPerspective, Camera_Bird, Camera_Camera_Bird, Bird,
+        player, first_person, third_person, UGUI_Model
     }
 
-    // Unity layer names (ToString feeds LayerMask.NameToLayer). A placed model's parts go on its objLayer
-    // (Furniture_Invisible unless the command names one); the pick ray masks MeshCollider and Ray and the selection
-    // tests ObjectLevel: the same layer.
+    // Unity layer names (ToString feeds LayerMask.NameToLayer).
     public enum LayerName
     {
         Default, Bolck, Building, DoorWinodw, FaceObj, Facet, Floor, FloorModel, Furnish, FurnitureModel,
-        Furniture_Invisible, Ground, InvisibleCollider, ItemBase, LightMaskSelectable, MOVEABLE,
-        Model, Model1, Model3DMesh, ModifyCore, NGUI, NGUIEventIntercept, NGUIShield, OBJECT, Obstacle,
-        Pic, PolygonChild, PopUI, PreDeleteLayer, SceneObject, ShadowMaskSelectable, Sky, StackModel, Stairs,
+        Furniture_Invisible, Ground, InvisibleCollider, ItemBase, LightMaskSelectable, MOVEABLE, MeshCollider,
+        Model, Model1, Model3DMesh, ModifyCore, NGUI, NGUIEventIntercept, NGUIShield, OBJECT, ObjectLevel, Obstacle,
+        Pic, PolygonChild, PopUI, PreDeleteLayer, Ray, SceneObject, ShadowMaskSelectable, Sky, StackModel, Stairs,
         TargetContainer, UI_Level_2, UI_Popup, UI_Screen, UI_View_Plane, UI_Window, Wall, WallEditLevel, WallFace,
-        WallLineObj, WallModel, Windows, buildLayer, ceiling, floorMeshC, object3DLayer, prefab, wallCeiling,
-        MeshCollider = Furniture_Invisible, ObjectLevel = Furniture_Invisible, Ray = Furniture_Invisible
+        WallLineObj, WallModel, Windows, buildLayer, ceiling, floorMeshC, object3DLayer, prefab, wallCeiling
     }
 
     // Plan-editor tool modes (CameraDesignController.currentOperate, parsed from toggle names).
