@@ -376,4 +376,38 @@ public class View3dJobsTests
         Assert.Equal(new Vector3(3, 0, 2).ToString(), Placed(url).position.ToString());
         server.Stop();
     }
+
+    // The page's text commands (CommScript.UnityFun on the scene's "Manager") on the house built in the view.
+    [Fact]
+    public void HouseCommandsThroughTheCommandApi()
+    {
+        Enter();
+        string cat = server.url + "/upload/catalogue/";
+        CommScript comm = GameObject.Find("Manager").GetComponent<CommScript>();
+        Model3D room = view.model3ds[0];
+        comm.UnityFun("command=PutDoor;url=" + cat + "20201.ec;mid=20201;size=0.9,2.1,0;holeType=Door;homeId=HomeRoot_1;wallName=True_wall_inner_1,2;position=3,1,2.9");
+        PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0 && !Database.state.busy, 100);
+        HoleData door = Assert.Single(room.holes);
+        Assert.Equal(new[] { 0.9f, 2.1f, 0f }, new[] { door.width, door.height, door.rise });
+        Assert.Equal(door.worldCenter.ToString(), Placed(cat + "20201.ec").position.ToString());
+
+        comm.UnityFun("command=ModifyFootLine;url=_;mid=_;homeId=HomeRoot_1;wallName=True_wall_footLine_2,3;value=0.25");
+        Assert.Equal(0.25f, Mesh(Child(room, "wall_footLine_2,3")).size.z, 3);
+
+        GameObject wall = Child(room, "wall_inner_2,3").gameObject;
+        comm.UnityFun("command=ReplaceFixedMaterial;maturl=" + cat + "walnut.ec;mid=30302;objectId=" + wall.GetInstanceID());
+        PlayerLoop.RunUntil(() => !Database.state.busy, 100);
+        Assert.StartsWith("walnut", wall.renderer.sharedMaterial.name);
+        Assert.Equal(new[] { cat + "walnut.ec", "30302" }, new[] { Database.pd.polygons[0].wallInnerObjsMat[2], Database.pd.polygons[0].wallInnerObjsMatMid[2] });
+
+        // A material goes on the object observed (its part picked).
+        Click(new Vector3(1, 0.7f, 1));
+        Bar("ViewMode").GetComponent<UIPopupList>().value = "观察";
+        replies.Clear();
+        comm.UnityFun("command=ReplaceMaterial;maturl=" + cat + "leather.ec");
+        Assert.True(PlayerLoop.RunUntil(() => replies.Contains("ReplaceMaterial_Success_MaterialPackage=" + cat + "leather.ec"), 100));
+        MaterialParams mp = Assert.Single(Placed(cat + "20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
+        Assert.Equal(new[] { "cushion", cat + "leather.ec" }, new[] { mp.sub, mp.maturl });
+        server.Stop();
+    }
 }
