@@ -1,0 +1,2 @@
+AssetBundle
+oak:Material
