@@ -9,13 +9,13 @@ using Xunit;
 public class View3dJobsTests
 {
     // A 4 x 3 m room on storey 0, its first wall in oak, a sofa placed at (1,0,1), the user's sky.
-    static string Home(string server, string more, string upstairs)
+    static string Home(string server, string more, string upstairs, string hole)
     {
         string cat = server + "/upload/catalogue/";
         return "<info scene_version=\"v1.3_1\"><userCubmeap>command=ChangeCubemap;mid=30001;url=" + cat + "30001.ec</userCubmeap><layerHeights>2.8" + (upstairs != "" ? ",3" : "") + "</layerHeights>"
             + "<senenRender count=\"0\" renderType=\"StaticFrame\"></senenRender><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
             + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs>"
-            + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid></polygon>" + upstairs + "</homeType>"
+            + "<wallInnerObjsMat>" + cat + "oak.ec,,,</wallInnerObjsMat><wallInnerObjsMatMid>30301,,,</wallInnerObjsMatMid>" + hole.Replace("{cat}", cat) + "</polygon>" + upstairs + "</homeType>"
             + "<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>" + cat + "20001.ec</url></param>"
             + "<sub><subObject><position>1,0,1</position><rotation>0,0,0,1</rotation></subObject></sub></container>" + more.Replace("{cat}", cat) + "</info>";
     }
@@ -24,12 +24,12 @@ public class View3dJobsTests
     VendorServer server;
     CameraViewController view;
 
-    CameraViewController Enter(string more = "", string upstairs = "")
+    CameraViewController Enter(string more = "", string upstairs = "", string hole = "")
     {
         server = Ui.Start();
         Database.isScreenWindowPop = false; // as in a fresh process: a window left open by an earlier test is gone
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
-        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more, upstairs)));
+        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more, upstairs, hole)));
         Application.LoadLevel("3dView");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
         PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
@@ -42,11 +42,22 @@ public class View3dJobsTests
 
     static Transform Placed(string url) { return GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)).transform.GetChild(0); }
 
+    // A 0.9 x 2.1 m door in the middle of the east wall, as the plan editor saves it.
+    const string Door = "<holedata holeType=\"Door\" id=\"0\" doorDirction=\"IN\" v0=\"4,3,0\" v1=\"4,0,0\"><rate>0.5</rate><center>4,1.5,0</center>"
+        + "<segmentIndex>2,3</segmentIndex><size>0.9,2.1,0,0</size><worldCenter>4,0,1.5</worldCenter><worldRotation>0,0.7071068,0,0.7071068</worldRotation>"
+        + "<holeP0>4,1.95,0</holeP0><holeP1>4,1.05,0</holeP1><modelurl>{cat}20201.ec</modelurl><mid>20201</mid><animType>REVOLVE</animType><setLayer>Building</setLayer></holedata>";
+
     [Fact]
     public void D1HouseIsBuiltFromThePlan()
     {
-        Enter();
+        Enter("", "", Door);
         Model3D room = Assert.Single(view.model3ds);
+        // The door's notch in the east wall, 2.1 m high, and its skirting in two pieces.
+        Mesh east = Child(room, "wall_inner_2,3").GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(11, east.vertexCount);
+        Assert.Contains(east.vertices, v => Mathf.Abs(v.z + 2.1f) < 1e-4f);
+        Assert.Equal(8, Child(room, "wall_footLine_2,3").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+        Assert.Equal(new Vector3(4, 0, 1.5f).ToString(), Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
         Assert.Equal(new Vector3(4, 3, 0), Mesh(room.root.transform.FindChild("Face_Full")).size);
         Assert.Equal(2.8f, Mesh(Child(room, "wall_inner_0,1")).size.z, 3);
         Assert.Equal(Database.wallLineHeight, Mesh(Child(room, "wall_footLine_0,1")).size.z, 3);
