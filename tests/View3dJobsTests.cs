@@ -421,4 +421,19 @@ public class View3dJobsTests
         Assert.Equal(new[] { "cushion", cat + "leather.ec" }, new[] { mp.sub, mp.maturl });
         server.Stop();
     }
+
+    [Fact]
+    public void D6MaterialDroppedOnARoundPostPaintsEachFace()
+    {
+        Enter("", "<polygon isLoop=\"True\" isBalcony=\"False\" isPost=\"True\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"2\"><vs>"
+            + "3.25,0.5,0;3.1768,0.3232,0;3,0.25,0;2.8232,0.3232,0;2.75,0.5,0;2.8232,0.6768,0;3,0.75,0;3.1768,0.6768,0</vs><postData><floorRect>2.75,0.25,0.5,0.5</floorRect>"
+            + "<height>2.8</height><iconMatResource>Materials/PostCircularleMaterial</iconMatResource><length>0.5</length><mid>4001</mid><modelurl></modelurl>"
+            + "<postType>Circular</postType><postVs>3,0.5,0</postVs><rectRotation>0</rectRotation><rise>0</rise><setLayer>Building</setLayer><url></url>"
+            + "<width>0.5</width><worldCenter>3,0,0.5</worldCenter><worldRotation>0,0,0,1</worldRotation><radius>0.25</radius></postData></polygon>");
+        Model3D post = view.model3ds[1];
+        Drop("1989", "橡木地板", new Vector3(3, 1.5f, 0.25f));
+        Assert.Equal(8, post.outerWallObjs.Count);
+        Assert.All(post.outerWallObjs, w => Assert.StartsWith("20301", w.renderer.sharedMaterial.name));
+        server.Stop();
+    }
 }
