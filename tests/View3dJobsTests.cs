@@ -204,9 +204,14 @@ public class View3dJobsTests
     {
         NGUIProductsListController pl = UnityEngine.Object.FindObjectOfType<NGUIProductsListController>();
         pl.GetJsonData(classId, 1);
-        Assert.True(PlayerLoop.RunUntil(() => Ui.Texts(pl.listContainer, "Title").Contains(title), 100));
+        Drop(pl.listContainer, title, world, overScene);
+    }
+
+    void Drop(GameObject list, string title, Vector3 world, bool overScene = true)
+    {
+        Assert.True(PlayerLoop.RunUntil(() => Ui.Texts(list, "Title").Contains(title), 100));
         PlayerLoop.Step();
-        GameObject icon = pl.listContainer.transform.GetChild(Ui.Texts(pl.listContainer, "Title").IndexOf(title)).FindChild("DragIcon").gameObject;
+        GameObject icon = list.transform.GetChild(Ui.Texts(list, "Title").IndexOf(title)).FindChild("DragIcon").gameObject;
         UICamera.Notify(icon, "OnDragStart", null);
         UICamera.hoveredObject = null;
         Input.mousePosition = Screen(world);
@@ -418,7 +423,7 @@ public class View3dJobsTests
         comm.UnityFun("command=ReplaceMaterial;maturl=" + cat + "leather.ec");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("ReplaceMaterial_Success_MaterialPackage=" + cat + "leather.ec"), 100));
         MaterialParams mp = Assert.Single(Placed(cat + "20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
-        Assert.Equal(new[] { "cushion", cat + "leather.ec" }, new[] { mp.sub, mp.maturl });
+        Assert.Equal(new[] { "cushion", "cushion", cat + "leather.ec" }, new[] { mp.name, mp.sub, mp.maturl });
         server.Stop();
     }
 
@@ -434,6 +439,20 @@ public class View3dJobsTests
         Drop("1989", "橡木地板", new Vector3(3, 1.5f, 0.25f));
         Assert.Equal(8, post.outerWallObjs.Count);
         Assert.All(post.outerWallObjs, w => Assert.StartsWith("20301", w.renderer.sharedMaterial.name));
+        server.Stop();
+    }
+
+    [Fact]
+    public void D6MaterialDroppedInObserveModeGoesOnTheObject()
+    {
+        Enter();
+        Click(new Vector3(1, 0.7f, 1));
+        Bar("ViewMode").GetComponent<UIPopupList>().value = "观察";
+        replies.Clear();
+        Drop(UnityEngine.Object.FindObjectOfType<NGUIMaterialsListController>().listContainer, "棕色皮革", new Vector3(1, 0.7f, 1));
+        Assert.Contains("ReplaceMaterial_Success_MaterialPackage=" + server.url + "/upload/catalogue/leather.ec", replies);
+        MaterialParams mp = Assert.Single(Placed(server.url + "/upload/catalogue/20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
+        Assert.Equal(new[] { "cushion", server.url + "/upload/catalogue/leather.ec" }, new[] { mp.name, mp.maturl });
         server.Stop();
     }
 }

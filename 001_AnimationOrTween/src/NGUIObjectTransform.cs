@@ -605,7 +605,8 @@ public class NGUIObjectTransform : MonoBehaviour
             HomeTypeCore.SelectedObject so = new HomeTypeCore.SelectedObject() { subList = new List<GameObject> { root }, group = group, model = model, subIndexList = new List<int> { subIndex }, subNameList = new List<string> { subName } };
             // subIndex must be a valid index into the root's sharedMaterials. Otherwise this
             // throws.
-            Material mat = root.renderer.sharedMaterials[subIndex];
+            // A pressed object wears the highlight; its own material is the one kept aside.
+            Material mat = backups != null && backups.ContainsKey(root.renderer as MeshRenderer) ? backups[root.renderer as MeshRenderer] : root.renderer.sharedMaterials[subIndex];
             so.matList = new List<Material> { mat };
             so.container = root.transform.root.gameObject;
             so.modeBounds = HomeTypeCore.Utility.GetBoundsVertices(so.container.GetComponent<ObjectData>().unitBounds, true);
