@@ -455,4 +455,15 @@ public class View3dJobsTests
         Assert.Equal(new[] { "cushion", server.url + "/upload/catalogue/leather.ec" }, new[] { mp.name, mp.maturl });
         server.Stop();
     }
+
+    [Fact]
+    public void D6GroupDroppedLoadsItsModelsAroundThePoint()
+    {
+        Enter();
+        Drop("1431", "床头组合", new Vector3(3, 0, 2.2f));
+        // The group's models keep their places about its centre (1,0,1), moved to the point dropped on.
+        Assert.Equal(new Vector3(3, 0, 2.2f).ToString(), Placed(server.url + "/upload/catalogue/20005.ec").position.ToString());
+        Assert.Equal(new Vector3(3, 0.55f, 2.2f).ToString(), Placed(server.url + "/upload/catalogue/20101.ec").position.ToString());
+        server.Stop();
+    }
 }

@@ -92,6 +92,9 @@ public partial class VendorServer
                 return;
             }
             body = File.ReadAllBytes(file);
+            // A served file names the server as {server} (a group's model list).
+            string text = Encoding.UTF8.GetString(body);
+            if (text.Contains("{server}")) body = Encoding.UTF8.GetBytes(text.Replace("{server}", url));
         }
         ctx.Response.ContentLength64 = body.Length;
         ctx.Response.OutputStream.Write(body, 0, body.Length);

@@ -1,0 +1,1 @@
+center=1,0,1;content=(mid=20005;url={server}/upload/catalogue/20005.ec;position=1,0,1;rotation=0,0,0,1);content=(mid=20101;url={server}/upload/catalogue/20101.ec;position=1,0.55,1;rotation=0,0,0,1)
