@@ -299,25 +299,26 @@ public class View3dJobsTests
     {
         Enter();
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "客厅", "xmlFile", "")["roomId"].ToString();
-        for (int i = 0; i < 3; i++)
+        // Up to Database.limitRender (5, from the config) cameras.
+        for (int i = 0; i < 6; i++)
         {
             PlayerLoop.Step();
             Key(KeyCode.P);
         }
         Transform icons = Bar("CameraIcons").transform;
-        Assert.Equal(new[] { "1", "2", "3" }, Ui.Texts(icons.gameObject, "Number").ToArray());
-        Assert.Equal(view.camera.transform.position.ToString(), Database.userRenderCameras[2].position.ToString());
+        Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Ui.Texts(icons.gameObject, "Number").ToArray());
+        Assert.Equal(view.camera.transform.position.ToString(), Database.userRenderCameras[4].position.ToString());
         Assert.Equal("创建相机", Ui.Comm().ngui_sweepInfo.GetComponent<NGUISweepInfoController>().label.text);
         Ui.Click(icons.GetChild(1).gameObject);
         Key(KeyCode.Delete);
-        Assert.Equal(2, icons.childCount);
+        Assert.Equal(4, icons.childCount);
         NGUICommUIController comm = Ui.Comm();
         comm.OnSave_();
         PlayerLoop.RunUntil(() => comm.v_message == "保存成功！", 50);
         Assert.Equal("保存成功！", comm.v_message);
         string saved = System.IO.File.ReadAllText(server.root + "/upload/rooms/" + Database.userInfo.curSaveRoomId + "/home.xml");
-        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(saved, "<CameraInfo>").Count);
-        Assert.Contains("<senenRender count=\"2\"", saved);
+        Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(saved, "<CameraInfo>").Count);
+        Assert.Contains("<senenRender count=\"4\"", saved);
         server.Stop();
     }
 
