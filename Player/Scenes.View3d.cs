@@ -1,4 +1,5 @@
-// The 3dView scene (see Scenes.cs): the 3D view, its "Manager" with the text-command handlers and the catalogue.
+// The 3dView scene (see Scenes.cs): the 3D view (when UI_Comm's shared top layer, which its controller looks for, is
+// there), its "Manager" with the text-command handlers and the catalogue.
 using UnityEngine;
 
 public static partial class Scenes
@@ -89,8 +90,9 @@ public static partial class Scenes
         cvc.storeyList = cvc.nguiStoreyList = Part<UIPopupList>(bar, "Storeys");
         cvc.storeyList.items.Add("显示全部");
         cvc.storeyList.onChange.Add(new EventDelegate(cvc, "OnStoreyChange"));
-        foreach (string k in new[] { "A", "D", "W", "S", "Q", "E" })
-            typeof(CameraViewController).GetField("button_" + k).SetValue(cvc, Button(cvc.nguiNavigation, k, cvc, "OnKey" + k));
+        GameObject nav = cvc.nguiNavigation;
+        cvc.button_A = Button(nav, "A", cvc, "OnKeyA"); cvc.button_D = Button(nav, "D", cvc, "OnKeyD"); cvc.button_W = Button(nav, "W", cvc, "OnKeyW");
+        cvc.button_S = Button(nav, "S", cvc, "OnKeyS"); cvc.button_Q = Button(nav, "Q", cvc, "OnKeyQ"); cvc.button_E = Button(nav, "E", cvc, "OnKeyE");
         foreach (string b in new[] { "Rotation", "Scale", "Undo", "Delete", "Copies", "DoorWindowSwitch", "ToCenter", "ShowCamera", "EnterHomeType" })
             Button(cvc.nguiBottomPanel, b, events, "On" + b);
         GameObject dial = view.rotationScale = events.rotationScale = cvc.nguiRotationScale = Child(bar, "RotationScale", false);
@@ -151,8 +153,7 @@ public static partial class Scenes
         manager.AddComponent<SceneManager>().sendComm = Signal(manager, "SendData");
         manager.AddComponent<ModifyCubemap>().signalSend = Signal(null, null);
         manager.AddComponent<MaterialManager>().sendComm = Signal(manager, "SendData");
-        ModifyHomeManager modify = manager.AddComponent<ModifyHomeManager>();
-        modify.sendComm = Signal(manager, "UnityFun");
+        manager.AddComponent<ModifyHomeManager>().sendComm = Signal(manager, "UnityFun");
         LoadHomeTypeController home = manager.AddComponent<LoadHomeTypeController>();
         home.character = new GameObject("Character");
         LoadObjectController load = manager.AddComponent<LoadObjectController>();
