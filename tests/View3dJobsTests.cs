@@ -111,9 +111,9 @@ public class View3dJobsTests
         Mouse(0, false, Input.mousePosition);
         Assert.Equal(new Vector3(2, 0, 1.5f).ToString(), sofa.position.ToString());
 
+        // The dial's 377.4587 px span -180..180 degrees, a slider's 376.6242 px a scale of 0.5..1.5.
         Ui.Click(Bar("BottomPanel/Rotation"));
-        GameObject dial = Bar("RotationScale/Dial");
-        Drag(dial, 90 * 377.4587f / 360f);
+        Drag(Bar("RotationScale/Dial"), 90 * 377.4587f / 360f);
         Assert.Equal(90, sofa.eulerAngles.y, 2);
         Ui.Click(Bar("BottomPanel/Scale"));
         Drag(Bar("ScaleScale/X"), 0.2f * 376.6242f);
