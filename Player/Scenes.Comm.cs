@@ -79,6 +79,11 @@ public static partial class Scenes
         Button(vm.gameObject, "Cancel", vm, "OnCancel");
         c.ngui_versatileMessage = vm.gameObject;
         c.ngui_quitApp = Panel<NGUIQuitApp>(root, "QuitApp").gameObject;
+        NGUISweepInfoController sweep = Panel<NGUISweepInfoController>(root, "SweepInfo");
+        sweep.label = Part<UILabel>(sweep.gameObject, "Label");
+        sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
+        sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
+        c.ngui_sweepInfo = sweep.gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
         c.ngui_newHint = Child(root, "NewHint", false);
         Button(top, "New", c, "OnNew");
@@ -87,6 +92,7 @@ public static partial class Scenes
         c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;
         NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
         Lists(notices);
+        Button(notices.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_SystemNotice = notices.gameObject;
 
         GameObject w = c.ngui_saveAs = Child(root, "SaveAs", false);
@@ -146,11 +152,6 @@ public static partial class Scenes
         buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
         buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
         c.ngui_buy = buy.gameObject;
-        NGUISweepInfoController sweep = Panel<NGUISweepInfoController>(root, "SweepInfo");
-        sweep.label = Part<UILabel>(sweep.gameObject, "Label");
-        sweep.scale = sweep.gameObject.AddComponent<TweenScale>();
-        sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
-        c.ngui_sweepInfo = sweep.gameObject;
         NGUIImportPictureController import = Panel<NGUIImportPictureController>(root, "ImportPicture");
         import.previewTexture = c.ngui_Preview = Part<UITexture>(import.gameObject, "Preview");
         import.listContainer = Part<UIGrid>(import.gameObject, "List").gameObject;
