@@ -9,8 +9,6 @@ public abstract class UITweener : MonoBehaviour
     [System.NonSerialized] float mFactor;
     [System.NonSerialized] int mDirection = 1;
 
-    public float tweenFactor { get { return mFactor; } }
-
     // An enabled tween plays; on reaching its end it samples the end, disables itself and runs onFinished.
     protected void Update()
     {
@@ -37,11 +35,6 @@ public abstract class UITweener : MonoBehaviour
     public void PlayForward()
     {
         Play(true);
-    }
-
-    public void PlayReverse()
-    {
-        Play(false);
     }
 
     public void ResetToBeginning()

@@ -193,13 +193,6 @@ public class UIPopupList : UIWidgetContainer
         if (!NoAutoClose) Close();
     }
 
-    // What hovering one entry of the open list does: the entry under the pointer becomes the value.
-    public void HoverItem(string item)
-    {
-        value = item;
-        EventDelegate.Execute(onHover);
-    }
-
     protected void OnClick()
     {
         if (isOpen) Close();

@@ -22,7 +22,7 @@ public partial class VendorServer
     // Notices (clientMessageList): id, title, link, time added.
     public readonly List<string[]> notices = new List<string[]> { new[] { "1", "欢迎使用DIY家装设计", "notice/1.html", "2014-01-01 09:00:00" } };
     // The city the weather reply places the client in (an area id of the table below).
-    public string weatherCity = "110100";
+    const string weatherCity = "110100";
 
     // Area ids: xx0000 a province, xxyy00 a city of it, xxyyzz a district of that city.
     static readonly string[] areas =

@@ -16,16 +16,13 @@ public partial class VendorServer
     public readonly string root;
     public readonly string url;
 
-    public VendorServer(string root, int port = 0)
+    public VendorServer(string root)
     {
         this.root = Path.GetFullPath(root);
-        if (port == 0)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-        }
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
         url = "http://127.0.0.1:" + port;
         listener.Prefixes.Add(url + "/");
         RegisterAccountTrades();

@@ -58,8 +58,6 @@ public class tk2dButton : MonoBehaviour
     public event ButtonHandlerDelegate ButtonPressedEvent;
 
     public Camera viewCamera;
-    public string buttonDownSprite;
-    public string buttonUpSprite;
     public string buttonPressedSprite;
     [System.NonSerialized] bool mDown;
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
         public float depth;
         public int cullingMask = -1;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
@@ -106,25 +105,5 @@ namespace UnityEngine
             return new Ray(origin, dir);
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        // OpenGL-style projection and a right-handed view matrix (-z forward), as Unity reports them.
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-                float h = orthographicSize, w = h * aspect;
-                return Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane);
-            }
-        }
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get
-            {
-                Matrix4x4 m = Matrix4x4.TRS(Pos, Rot, Vector3.one).inverse;
-                for (int i = 0; i < 4; i++) m[2, i] = -m[2, i];
-                return m;
-            }
-        }
     }
 }

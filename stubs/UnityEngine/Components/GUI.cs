@@ -19,7 +19,6 @@ namespace UnityEngine
         public Vector2 mousePosition;
         public int button;
         public int clickCount;
-        public KeyCode keyCode;
         public void Use() { type = EventType.Used; }
     }
 

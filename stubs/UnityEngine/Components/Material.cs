@@ -71,14 +71,11 @@ namespace UnityEngine
         public Texture GetTexture(string propertyName) { Texture t = Get<Texture>(propertyName, null); return t ? t : null; }
         public void SetTexture(string propertyName, Texture texture) { Put(propertyName, texture); }
         public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "\0offset", Vector2.zero); }
-        public void SetTextureOffset(string propertyName, Vector2 offset) { Put(propertyName + "\0offset", offset); }
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "\0scale", Vector2.one); }
         public void SetTextureScale(string propertyName, Vector2 scale) { Put(propertyName + "\0scale", scale); }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void CopyPropertiesFromMaterial(Material mat) { props = mat.props; }
         public bool SetPass(int pass) { return true; }

@@ -44,14 +44,6 @@ namespace UnityEngine
             }
         }
         public int[] GetTriangles(int submesh) { return Copy(subs[submesh]); }
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (submesh >= subs.Length) subMeshCount = submesh + 1;
-            int[][] n = (int[][])subs.Clone();
-            n[submesh] = Copy(triangles);
-            subs = n;
-            RecalculateBounds();
-        }
 
         public void Clear()
         {

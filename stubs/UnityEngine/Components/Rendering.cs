@@ -10,10 +10,6 @@ namespace UnityEngine
         public static void End() { }
         public static void Vertex3(float x, float y, float z) { }
         public static void Color(Color c) { }
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
-        public static void LoadOrtho() { }
-        public static void MultMatrix(Matrix4x4 mat) { }
     }
 
     public static class Graphics

@@ -130,8 +130,6 @@ namespace UnityEngine
             prefab.self = true;
             cache[path + ":" + typeof(GameObject).FullName] = prefab;
         }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static Object[] LoadAll(string path, Type systemTypeInstance) { return (Object[])Array.CreateInstance(systemTypeInstance, 0); }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 

@@ -23,7 +23,7 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
+        internal bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
     }
 }

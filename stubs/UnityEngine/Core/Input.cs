@@ -7,30 +7,27 @@ namespace UnityEngine
     public sealed class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
-        // Host setters: a key or mouse button goes down or up; GetKeyDown/GetKeyUp see it for one frame. Axes keep their value until set again.
+        // Host setters: a key or mouse button goes down or up; GetKeyDown/GetKeyUp see it for one frame.
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed == held.Contains(key)) return;
             if (pressed) { held.Add(key); down.Add(key); } else { held.Remove(key); up.Add(key); }
         }
         public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
-        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static float GetAxis(string axisName) { return 0f; } // the host moves no axis
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-        public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
 
         internal static void FinishFrame() { down.Clear(); up.Clear(); }
-        internal static void Reset() { held.Clear(); FinishFrame(); axes.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { held.Clear(); FinishFrame(); mousePosition = Vector3.zero; }
     }
 
     public struct Resolution
