@@ -44,6 +44,13 @@ static class Ui
             return LitJson.JsonMapper.ToObject(http.PostAsync(server.url + "/diy3d/json.html", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result);
     }
 
+    // The user closes the notice that pops up in the plan editor after start-up.
+    public static void CloseNotice()
+    {
+        Assert.True(PlayerLoop.RunUntil(() => Comm().ngui_SystemNotice.activeSelf, 10));
+        Click(GameObject.Find("UI_Comm_Root/SystemNotice/Close"));
+    }
+
     // The UI_Comm scene's controller, after start-up.
     public static NGUICommUIController Comm()
     {

@@ -27,9 +27,7 @@ public class View3dJobsTests
     CameraViewController Enter(string more = "", string upstairs = "", string hole = "")
     {
         server = Ui.Start();
-        // The user closes the notice that pops up in the plan editor.
-        Assert.True(PlayerLoop.RunUntil(() => Ui.Comm().ngui_SystemNotice.activeSelf, 10));
-        Ui.Click(GameObject.Find("UI_Comm_Root/SystemNotice/Close"));
+        Ui.CloseNotice();
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
         Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more, upstairs, hole)));
         Application.LoadLevel("3dView");
