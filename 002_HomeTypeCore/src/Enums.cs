@@ -1,6 +1,6 @@
 // HomeTypeCore enums, written from their callers. Names are a persisted format (ToString / Enum.Parse), so they
 // are spelt as the callers spell them. A second spelling that the callers put into and test on the same variable
-// is the same value. ToString gives the first-declared name of a value, for [Flags] enums the last-declared one.
+// is the same value. ToString gives one of the names of a value (not always the first-declared one); each parses back to it.
 using System;
 
 namespace HomeTypeCore
