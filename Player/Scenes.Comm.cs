@@ -58,7 +58,7 @@ public static partial class Scenes
         c.loginButton = Button(top, "Login", c, "OnLogin").gameObject;
         c.exitLoginButton = Button(top, "ExitLogin", c, "OnExitLogin").gameObject;
         Button(top, "About", c, "OnAbout");
-        Button(top, "Quit", c, "CommQuit");
+        Button(top, "Quit", c, "OnExitApplication");
         UIPopupList openMenu = Part<UIPopupList>(top, "OpenMenu");
         openMenu.items.AddRange(new[] { "我的房间", "全部房间" });
         openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });

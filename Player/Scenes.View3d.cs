@@ -22,14 +22,14 @@ public static partial class Scenes
     }
 
     // The 3D view's tag manager: the layers its scripts name that the engine's list leaves out.
-    static readonly string[] viewLayers = { "Building", "ModifyCore", "NGUIShield", "NGUI", "NGUIEventIntercept" };
+    static readonly string[] viewLayers = { "Building", "ModifyCore", "NGUIShield", "NGUI", "NGUIEventIntercept", "Model1" };
 
     // "CameraView" with CameraViewController and the walls' ShowController, its first-person controller, minimap and
     // render camera; the toolbar (NGUIViewEventManager) with the view-mode and storey popups, the rotation dial and the
     // scale sliders; NGUIObjectTransform fed with the input by View3dUI; the right-click menu; the render-camera icons.
     static void View(View3dUIController view, GameObject manager)
     {
-        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 1, 3, 4, 5, 6 }[i], viewLayers[i]);
+        for (int i = 0; i < viewLayers.Length; i++) LayerMask.SetLayerName(new[] { 1, 3, 4, 5, 6, 7 }[i], viewLayers[i]);
         LayerMask.SetLayerName(18, "Furniture_Invisible"); // as the command API's start (Program.Setup)
         GameObject root = GameObject.Find("UI_View_Root");
         GameObject cam = Child(null, "CameraView", false);

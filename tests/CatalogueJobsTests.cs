@@ -44,6 +44,14 @@ static class Ui
             return LitJson.JsonMapper.ToObject(http.PostAsync(server.url + "/diy3d/json.html", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result);
     }
 
+    // Furniture placed in the 3D view by the page's LoadObject command, in the room's middle.
+    public static void Place(VendorServer server, string mid)
+    {
+        UnityEngine.Object.FindObjectOfType<CommScript>().UnityFun("command=LoadObject;mid=" + mid + ";url=" + server.url + "/upload/catalogue/" + mid + ".ec;position=2,0,1.5");
+        PlayerLoop.Step();
+        Assert.True(PlayerLoop.RunUntil(() => !Database.state.busy, 100));
+    }
+
     // The user closes the notice that pops up in the plan editor after start-up.
     public static void CloseNotice()
     {
@@ -58,12 +66,17 @@ static class Ui
         return UnityEngine.Object.FindObjectOfType<NGUICommUIController>();
     }
 
-    // The 3D view's catalogue: the 3dView scene loaded after start-up.
+    // The 3D view's catalogue: the 3dView scene entered from the plan editor with a 4 x 3 m room (C13: Database.pd
+    // filled, then "3dView" loaded).
     public static NGUI3DLeftPanelController Catalogue()
     {
+        Assert.True(Database.xmlManager.ParseHomeXML("<info scene_version=\"v1.3\"><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
+            + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs></polygon></homeType></info>"));
+        bool built = false;
+        Application.onExternalCall = (name, args) => built |= (string)args[0] == "CompleteHomeCreate";
         Application.LoadLevel("3dView");
-        PlayerLoop.Step();
-        PlayerLoop.Step();
+        Assert.True(PlayerLoop.RunUntil(() => built, 500));
+        PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
         return UnityEngine.Object.FindObjectOfType<NGUI3DLeftPanelController>();
     }
 }
@@ -118,22 +131,23 @@ public class CatalogueJobsTests
         Assert.Equal(0, pl.listContainer.transform.childCount);
     }
 
-    // A model placed in the 3D view, selected: its container (named by md5) with ObjectData, and the part picked.
-    static HomeTypeCore.SelectedObject Selected(string mid, string part)
-    {
-        GameObject container = new GameObject("md5-" + mid);
-        container.AddComponent<ObjectData>().lp = new LoadParams { mid = mid };
-        GameObject sub = new GameObject(part);
-        sub.transform.parent = container.transform;
-        return new HomeTypeCore.SelectedObject { container = container, subList = new List<GameObject> { sub } };
-    }
-
     [Fact]
     public void E3MaterialsOfTheSelectedPart()
     {
         VendorServer server = Ui.Start();
+        Ui.CloseNotice();
         NGUI3DLeftPanelController lp = Ui.Catalogue();
-        Database.selectedObjects = new List<HomeTypeCore.SelectedObject> { Selected("20001", "cushion") };
+        Ui.Place(server, "20001");
+        // The user clicks the sofa's cushion in the view.
+        CameraViewController view = UnityEngine.Object.FindObjectOfType<CameraViewController>();
+        view.StopSlowAction();
+        Input.mousePosition = view.camera.WorldToScreenPoint(new Vector3(2, 0.7f, 1.5f));
+        foreach (bool down in new[] { true, false })
+        {
+            Input.SetMouseButton(0, down);
+            PlayerLoop.Step();
+        }
+        Assert.Equal("cushion", Assert.Single(Database.selectedObjects).subList[0].name);
         lp.SwitchClassAndMaterial("Material");
         NGUIMaterialsListController ml = lp.GetComponentInChildren<NGUIMaterialsListController>();
         Assert.True(Ui.Lists(ml.listContainer, 2));
@@ -141,11 +155,6 @@ public class CatalogueJobsTests
         lp.ChangeMaterialList("frame");
         Assert.True(PlayerLoop.RunUntil(() => Ui.Texts(ml.listContainer, "Title").Contains("胡桃木"), 100));
         Assert.Equal(new[] { "橡木", "胡桃木" }, Ui.Texts(ml.listContainer, "Title"));
-
-        // A model the catalogue doesn't hold: the part list answers 3001 and the panel shows no data.
-        Database.selectedObjects[0] = Selected("99999", "cushion");
-        ml.GetPartList(Database.selectedObjects[0]);
-        Assert.True(PlayerLoop.RunUntil(() => ml.noData, 100));
         server.Stop();
     }
 

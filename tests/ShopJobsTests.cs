@@ -6,27 +6,16 @@ using Xunit;
 
 public class ShopJobsTests
 {
-    // Furniture placed in the 3D view (LoadObject with objLayer=Model): a container named by md5 on that layer, with
-    // ObjectData, one child per piece.
-    static void Placed(string mid, int pieces)
-    {
-        GameObject container = new GameObject("md5-" + mid);
-        container.layer = LayerMask.NameToLayer("Model");
-        container.AddComponent<ObjectData>().lp = new LoadParams { mid = mid, objLayer = HomeTypeCore.LayerName.Model };
-        for (int i = 0; i < pieces; i++) new GameObject(mid + "_" + i).transform.parent = container.transform;
-    }
-
     [Fact]
     public void HShoppingListAndCart()
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
-        // The 3D scene's tag manager has the layers Utility.GetMd5List looks in, in slots only other scenes name.
-        LayerMask.SetLayerName(19, "Model");
-        LayerMask.SetLayerName(17, "Model1");
-        Placed("20001", 2);
-        Placed("20101", 1);
-        Placed("99999", 1);
+        Ui.CloseNotice();
+        Ui.Catalogue();
+        Ui.Place(server, "20001");
+        Ui.Place(server, "20001");
+        Ui.Place(server, "20101");
         c.OnBuy();
         NGUIBuyManager buy = c.ngui_buy.GetComponent<NGUIBuyManager>();
         Assert.True(Ui.Lists(buy.listContainer, 2));

@@ -1149,7 +1149,7 @@ public static class Utility
     /// <returns></returns>
     public static int IsFurniture()
     {
-        object[] objs = GetSceneAllObjects(typeof(GameObject), LayerMask.NameToLayer(LayerName.Model.ToString()));
+        object[] objs = GetSceneAllObjects(typeof(GameObject), LayerMask.NameToLayer(LayerName.Furniture_Invisible.ToString())); // placed models' layer
         foreach (GameObject obj in objs)
         {
             ObjectData data = obj.GetComponent<ObjectData>();
@@ -1895,7 +1895,7 @@ public static class Utility
     {
         List<string> list = new List<string>();
         //获得场景内摆放家具的md5
-        int mask = LayerMask.NameToLayer(LayerName.Model.ToString());
+        int mask = LayerMask.NameToLayer(LayerName.Furniture_Invisible.ToString()); // placed models' layer
         object[] objs = Utility.GetSceneAllObjects(typeof(GameObject), mask);
         foreach (GameObject obj in objs)
         {
