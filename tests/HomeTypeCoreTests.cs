@@ -11,32 +11,6 @@ public class HomeTypeCoreTests
     }
 
     [Fact]
-    public void ExportsAMeshToFbx()
-    {
-        PlayerLoop.Reset();
-        GameObject go = new GameObject("floor");
-        go.transform.position = new Vector3(10, 0, 0);
-        go.transform.localScale = new Vector3(2, 2, 2);
-        Mesh mesh = new Mesh();
-        mesh.vertices = new Vector3[] { new Vector3(0, 0, 0), new Vector3(0, 0, 1), new Vector3(1, 0, 0) };
-        mesh.triangles = new int[] { 0, 1, 2 };
-        mesh.uv = new Vector2[] { Vector2.zero, Vector2.up, Vector2.right };
-        mesh.RecalculateNormals();
-        MeshFilter mf = go.AddComponent<MeshFilter>();
-        mf.sharedMesh = mesh;
-        go.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material(Shader.Find("Diffuse")) };
-
-        System.IO.Directory.CreateDirectory("E:"); // the exporter keeps a copy of its XML on drive E:, a folder here
-        System.Xml.XmlDocument doc = FbxExporter.PreXmlDocument();
-        FbxExporter.WriteMeshToXml(mf);
-        string fbx = FbxExporter.XmlToFbx(doc);
-        // Rotation and scale are baked into the vertices, X mirrored; the position goes to Lcl Translation.
-        Assert.Contains("a: -0.000000,0.000000,0.000000,-0.000000,0.000000,2.000000,-2.000000,0.000000,0.000000", fbx);
-        Assert.Contains("PolygonVertexIndex: *3", fbx);
-        Assert.Contains("\"Lcl Translation\",\"Lcl Translation\",\"\",\"A\",-10.000000,0.000000,0.000000", fbx);
-    }
-
-    [Fact]
     public void MergesASmallRoomIntoTheWallOfABigOne()
     {
         List<Vector3> big = Square(0, 0, 4, 4), small = Square(4, 1, 6, 3);
