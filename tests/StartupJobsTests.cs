@@ -179,7 +179,8 @@ public class StartupJobsTests
         {
             List<string> lines = Desktop(server);
             Assert.Equal(new[] { "level: Boot", "level: Update", "shows: Register" }, lines.GetRange(0, 3));
-            Assert.Equal("machine code: " + new AutoUpdate.RegisterClass().CreateMachineCode(File.ReadAllText("/etc/machine-id").Trim()), lines[3]);
+            string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName; // as systemInfo.exe
+            Assert.Equal("machine code: " + new AutoUpdate.RegisterClass().CreateMachineCode(id), lines[3]);
         }
         finally
         {
