@@ -10,10 +10,7 @@ public static partial class Scenes
         Database.MD5List = new System.Collections.Generic.List<string>(); // as CameraViewController.Awake (no models placed)
         GameObject go = Child(null, "View3dUI", false);
         View3dUIController view = go.AddComponent<View3dUIController>();
-        GameObject bar = Child(go, "Progress", false);
-        bar.AddComponent<tk2dSprite>();
-        Part<tk2dSlicedSprite>(bar, "LoadProgress");
-        view.lpc = bar.AddComponent<LoadProgressController>();
+        view.lpc = ProgressBar(go);
         view.signalSends = Signal(null, null);
         CommScript comm = Manager();
         Catalogue();
@@ -40,10 +37,10 @@ public static partial class Scenes
         cvc.sendComm = Signal(manager, "UnityFun");
         cvc.loc = manager.GetComponent<LoadObjectController>();
         cvc.nguiLeftPanelController = Object.FindObjectOfType<NGUI3DLeftPanelController>();
-        cvc.floorMat = new Material(Shader.Find("Diffuse")) { name = "Floor" };
-        cvc.innerWallMat = new Material(Shader.Find("Diffuse")) { name = "InnerWall" };
-        cvc.outerWallMat = new Material(Shader.Find("Diffuse")) { name = "OuterWall" };
-        cvc.ceilingMat = new Material(Shader.Find("Diffuse")) { name = "Ceiling" };
+        cvc.floorMat = Plain("Floor");
+        cvc.innerWallMat = Plain("InnerWall");
+        cvc.outerWallMat = Plain("OuterWall");
+        cvc.ceilingMat = Plain("Ceiling");
         GameObject first = cvc.firstPersonController = Child(null, "FirstPersonController", false);
         Part<Camera>(first, "FirstCamera").transform.localPosition = new Vector3(0, 1.6f, 0);
         first.transform.position = new Vector3(0, 1, 0); // standing on the ground
@@ -105,7 +102,7 @@ public static partial class Scenes
         ot.sendAnim = Signal(null, null);
         ot.nguiLeftPanelController = cvc.nguiLeftPanelController;
         ot.sel = Child(bar, "Selected", false);
-        ot.highLight = new Material(Shader.Find("Diffuse")) { name = "HighLight" };
+        ot.highLight = Plain("HighLight");
         ot.nguirsc = Part<NGUIRotationScaleController>(dial, "Dial");
         Part<UILabel>(ot.nguirsc.gameObject, "Label");
         NGUIScaleScaleController[] s = new NGUIScaleScaleController[3];

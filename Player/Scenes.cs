@@ -62,6 +62,21 @@ public static partial class Scenes
         return l;
     }
 
+    // The tk2d progress bar (a sprite and its "LoadProgress" fill) under parent.
+    static LoadProgressController ProgressBar(GameObject parent)
+    {
+        GameObject bar = Child(parent, "Progress", false);
+        bar.AddComponent<tk2dSprite>();
+        Part<tk2dSlicedSprite>(bar, "LoadProgress");
+        return bar.AddComponent<LoadProgressController>();
+    }
+
+    // A blank material of the given name (no art is shipped).
+    static Material Plain(string name)
+    {
+        return new Material(Shader.Find("Diffuse")) { name = name };
+    }
+
     // A send with no receiver stands for one wired to nothing (the loaders' position signal).
     public static SignalSends Signal(GameObject receiver, string action)
     {

@@ -66,17 +66,25 @@ static class Ui
         return UnityEngine.Object.FindObjectOfType<NGUICommUIController>();
     }
 
-    // The 3D view's catalogue: the 3dView scene entered from the plan editor with a 4 x 3 m room (C13: Database.pd
-    // filled, then "3dView" loaded).
-    public static NGUI3DLeftPanelController Catalogue()
+    // The 3dView scene entered from the plan editor with a plan (C13: Database.pd filled from its home XML, then
+    // "3dView" loaded), once the house is built; the page's replies still reach the handler set before.
+    public static void View3d(string home)
     {
-        Assert.True(Database.xmlManager.ParseHomeXML("<info scene_version=\"v1.3\"><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
-            + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs></polygon></homeType></info>"));
+        Assert.True(Database.xmlManager.ParseHomeXML(home));
         bool built = false;
-        Application.onExternalCall = (name, args) => built |= (string)args[0] == "CompleteHomeCreate";
+        Action<string, object[]> page = Application.onExternalCall;
+        Application.onExternalCall = (name, args) => { built |= (string)args[0] == "CompleteHomeCreate"; if (page != null) page(name, args); };
         Application.LoadLevel("3dView");
         Assert.True(PlayerLoop.RunUntil(() => built, 500));
         PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
+        Application.onExternalCall = page;
+    }
+
+    // The 3D view's catalogue, entered with a 4 x 3 m room.
+    public static NGUI3DLeftPanelController Catalogue()
+    {
+        View3d("<info scene_version=\"v1.3\"><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
+            + "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs></polygon></homeType></info>");
         return UnityEngine.Object.FindObjectOfType<NGUI3DLeftPanelController>();
     }
 }

@@ -30,9 +30,7 @@ public class RenderJobsTests
         NGUICommUIController c = Ui.Comm();
         string home = Home(1, "StaticFrame");
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "我的客厅", "xmlFile", Base64(home))["roomId"].ToString();
-        Assert.True(Database.xmlManager.ParseHomeXML(home));
-        Application.LoadLevel("3dView");
-        Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<CameraViewController>() != null && !Database.state.busy, 100));
+        Ui.View3d(home);
         return c;
     }
 

@@ -29,10 +29,8 @@ public class View3dJobsTests
         server = Ui.Start();
         Ui.CloseNotice();
         Application.onExternalCall = (name, args) => replies.Add((string)args[0]);
-        Assert.True(Database.xmlManager.ParseHomeXML(Home(server.url, more, upstairs, hole)));
-        Application.LoadLevel("3dView");
-        Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
-        PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0, 200);
+        Ui.View3d(Home(server.url, more, upstairs, hole));
+        Assert.Contains("CompleteHomeCreate", replies);
         return view = GameObject.Find("CameraView").GetComponent<CameraViewController>();
     }
 
