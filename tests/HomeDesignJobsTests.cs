@@ -200,6 +200,8 @@ public class HomeDesignJobsTests : System.IDisposable
         List<Vector3> bottom = p.vs.FindAll(v => v.y == o.y);
         Assert.Equal(2, bottom.Count);
         Assert.Equal(5.5f, (bottom[0] - bottom[1]).magnitude, 3);
+        Key(KeyCode.Z, true);
+        Assert.Contains(o + new Vector3(4, 0), p.vs);
     }
 
     [Fact]

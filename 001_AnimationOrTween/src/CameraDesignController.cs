@@ -917,9 +917,11 @@ public class CameraDesignController : MonoBehaviour
 			float len =float.Parse(value)/100.0f;
 			string name = selected.obj.name;
 			Database.extendLineDir = t1?1:(t2?2:(t3?3:0));
+			SelectedElement s = selected;
 			VectorIndex[] vis = selected.controller.ChangeSegLength(selected.vis,len,Database.extendLineDir);
-			// ChangeSegLength rebuilds the polygon's child objects, so the selected object is
-			// looked up again by its name.
+			// ChangeSegLength rebuilds the polygon's child objects and clears the selection, so the
+			// selection is put back and its object looked up again by its name.
+			selected = s;
 			selected.obj = selected.controller.GetRoot.transform.FindChild(name).gameObject;
 			selected.controller.ReBuildColor(selected.controller.id,selected.obj,ElementType.line,selected.vis);
 			// An undo step is recorded only when the length actually changed, which is when vis is
