@@ -266,6 +266,12 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/Delete");
         Assert.Equal(3, p.vs.Count);
         Assert.DoesNotContain(o + new Vector3(4, 3), p.vs);
+        Key(KeyCode.Z, true);
+        Assert.Contains(o + new Vector3(4, 3), p.vs);
+        Click(new Vector3(2, 1.5f));
+        Press("UI_Design_Root/Rotation");
+        Key(KeyCode.Z, true);
+        Assert.Contains(p.vs, v => (v - o).magnitude < 0.001f);
     }
 
     [Fact]

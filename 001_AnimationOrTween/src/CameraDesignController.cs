@@ -1413,14 +1413,11 @@ public class CameraDesignController : MonoBehaviour
 				{
 					Vector3 v1 = selected.controller.vs[selected.vis[0].index];
 					int subID1,subID2;
+					// RemovePoint clears the selection through a rebuild.
+					SelectedElement s = selected;
 					selected.controller.RemovePoint(selected.vis[0].index,out subID1,out subID2);
 					Debug.Log(subID1+","+subID2);
-					// RemovePoint can clear the selection through a rebuild, so the undo push is
-					// guarded.
-					if(selected!=null)
-					{
-						Database.designUndo.Push(DesignOperateType.DELETEPOINT,selected.controller,selected.vis[0].index,v1,subID1,subID2);
-					}
+					Database.designUndo.Push(DesignOperateType.DELETEPOINT,s.controller,s.vis[0].index,v1,subID1,subID2);
 				}
 				selected = null;
 				
@@ -1542,9 +1539,9 @@ public class CameraDesignController : MonoBehaviour
 			
 			Database.userInfo.isSaved=false;
 			poly.ReBuild(null,ElementType.none);
-			if(Database.designUndo!=null && selected!=null)
+			if(Database.designUndo!=null)
 			{
-				Database.designUndo.Push(DesignOperateType.MOVE,selected.controller,angle);
+				Database.designUndo.Push(DesignOperateType.MOVE,poly,angle);
 			}
 		}
 		
