@@ -85,6 +85,7 @@ public static partial class Scenes
         sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
         c.ngui_sweepInfo = sweep.gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
+        Button(c.ngui_noRoom, "Close", c, "OnCloseWindow");
         c.ngui_newHint = Child(root, "NewHint", false);
         Button(top, "New", c, "OnNew");
         Button(c.ngui_newHint, "Save", c, "OnNewHopeSave");

@@ -353,11 +353,14 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => comm.ngui_noRoom.activeSelf, 10));
         Assert.Equal("HomeDesign", Application.loadedLevelName);
-        comm.OnCloseWindow();
-        Room();
+        Ui.Click(GameObject.Find("UI_Comm_Root/NoRoom/Close"));
+        Polygon p = Room();
+        Click(new Vector3(2, 0));
+        Click(new Vector3(2, 0));
+        Assert.Equal(4, p.vs.Count);
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "3dView", 10));
-        Polygon p = Assert.Single(Database.pd.polygons);
+        p = Assert.Single(Database.pd.polygons);
         Assert.Contains(o + new Vector3(4, 3), p.vs);
     }
 

@@ -1187,6 +1187,7 @@ public class CameraDesignController : MonoBehaviour
 			Debug.Log("NoContente");
 			NGUICommUIController controller = (NGUICommUIController)(FindObjectOfType(typeof(NGUICommUIController)));
 			controller.SetState(NGUICommUIController.UIState.NoRoom);
+			Time.timeScale = 1;
 		}
 		else
 		{
