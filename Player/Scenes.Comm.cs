@@ -47,8 +47,12 @@ public static partial class Scenes
         Camera cam = Part<Camera>(root, "Camera");
         cam.cullingMask = 1 << LayerMask.NameToLayer("UI_Screen");
         c.uiCamera = cam.gameObject.AddComponent<UICamera>();
-        c.viewRenderPivot = Child(null, "ViewRenderPivot");
+        c.viewRenderPivot = Child(null, "ViewRenderPivot", false);
+        c.viewRenderPivot.AddComponent<SysMouseLook>();
+        c.panoCamera = Part<Camera>(c.viewRenderPivot, "Camera");
+        c.panoCamera.gameObject.AddComponent<SysMouseLook>();
         c.panoContainer = Child(null, "PanoContainer");
+        for (int i = 0; i < 6; i++) Part<MeshRenderer>(c.panoContainer, i.ToString()).sharedMaterial = Plain("Pano");
         c.loading = Loading(root, "Loading");
         c.ngui_filePanel = Part<UIGrid>(root, "FilePanel").gameObject;
         c.ngui_background = Child(root, "Background", false);
@@ -59,6 +63,11 @@ public static partial class Scenes
         c.exitLoginButton = Button(top, "ExitLogin", c, "OnExitLogin").gameObject;
         Button(top, "About", c, "OnAbout");
         Button(top, "Quit", c, "OnExitApplication");
+        Button(top, "Render", c, "OnRender");
+        Button(top, "RenderList", c, "OnRenderBrowse");
+        Button(top, "Buy", c, "OnBuy");
+        Button(top, "Feedback", c, "OnUser");
+        Button(top, "Notices", c, "OnSystemNotice");
         UIPopupList openMenu = Part<UIPopupList>(top, "OpenMenu");
         openMenu.items.AddRange(new[] { "我的房间", "全部房间" });
         openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });
@@ -85,11 +94,15 @@ public static partial class Scenes
         sweep.scale.onFinished.Add(new EventDelegate(sweep, "OnFinished"));
         c.ngui_sweepInfo = sweep.gameObject;
         c.ngui_noRoom = Child(root, "NoRoom", false);
+        Button(c.ngui_noRoom, "Close", c, "OnCloseWindow");
         c.ngui_newHint = Child(root, "NewHint", false);
         Button(top, "New", c, "OnNew");
         Button(c.ngui_newHint, "Save", c, "OnNewHopeSave");
         Button(c.ngui_newHint, "NoSave", c, "OnNewCancelSave");
-        c.ngui_feedback = Panel<NGUIFeedbackController>(root, "Feedback").gameObject;
+        NGUIFeedbackController feedback = Panel<NGUIFeedbackController>(root, "Feedback");
+        Button(feedback.gameObject, "Submit", feedback, "OnSubmitFeedback", Value(Part<UIInput>(feedback.gameObject, "Content")),
+            Value(Part<UIInput>(feedback.gameObject, "Name")), Value(Part<UIInput>(feedback.gameObject, "Contact")));
+        c.ngui_feedback = feedback.gameObject;
         NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
         Lists(notices);
         Button(notices.gameObject, "Close", c, "OnCloseWindow");
@@ -128,6 +141,9 @@ public static partial class Scenes
         submit.pano_quality = Part<UIPanel>(submit.gameObject, "pano_quality");
         submit.vidio_quality = Part<UIPanel>(submit.gameObject, "vidio_quality");
         foreach (UIPanel p in submit.gameObject.GetComponentsInChildren<UIPanel>(true)) p.gameObject.AddComponent<UITable>();
+        Button(submit.gameObject, "Submit", submit, "OnSumbit", Value(Part<UIInput>(submit.gameObject, "Name")), Value(Part<UIToggle>(submit.gameObject, "Static")),
+            Value(Part<UIToggle>(submit.gameObject, "Pano")), Value(Part<UIToggle>(submit.gameObject, "Video")), Value(Part<UIToggle>(submit.gameObject, "Stereo")));
+        Button(submit.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_renderSubmit = submit.gameObject;
         NGUIRenderListController browse = Panel<NGUIRenderListController>(root, "RenderBrowse");
         browse.listContainer = Part<UIGrid>(browse.gameObject, "List").gameObject;
@@ -136,6 +152,12 @@ public static partial class Scenes
         NGUIRenderViewList view = Panel<NGUIRenderViewList>(root, "RenderStaticAndPano");
         Lists(view);
         view.sample = Child(view.gameObject, "Sample", false);
+        // What a still's zoom reads: the big image, its move and scale tweens, and the click that shrinks it back.
+        view.sample.AddComponent<UITexture>();
+        view.sample.AddComponent<TweenPosition>();
+        view.sample.AddComponent<TweenScale>();
+        view.sample.AddComponent<UIButton>();
+        Button(view.gameObject, "PanoReturn", c, "OnPanoReturnEvent");
         c.ngui_renderStaticAndPano = view.gameObject;
         NGUIOggController ogg = Panel<NGUIOggController>(root, "RenderOgg");
         ogg.gameObject.AddComponent<AudioSource>();
@@ -151,6 +173,7 @@ public static partial class Scenes
         buy.totalNumber = Part<UILabel>(buy.gameObject, "TotalNumber");
         buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
         buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
+        Button(buy.gameObject, "AddToCart", buy, "OnAddToShopCart");
         c.ngui_buy = buy.gameObject;
         NGUIImportPictureController import = Panel<NGUIImportPictureController>(root, "ImportPicture");
         import.previewTexture = c.ngui_Preview = Part<UITexture>(import.gameObject, "Preview");
