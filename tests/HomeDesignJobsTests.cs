@@ -345,7 +345,7 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => comm.ngui_noRoom.activeSelf, 10));
         Assert.Equal("HomeDesign", Application.loadedLevelName);
-        comm.OnCloseWindow();
+        Press("UI_Comm_Root/NoRoom/Close");
         Room();
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "3dView", 10));

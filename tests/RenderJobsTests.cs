@@ -34,13 +34,17 @@ public class RenderJobsTests
         return c;
     }
 
-    static NGUISubmitRenderController Submit(NGUICommUIController c)
+    // The user opens the form from the top menu, names the render and flips the type toggles given.
+    static NGUISubmitRenderController Submit(NGUICommUIController c, string name, params string[] types)
     {
-        c.OnRender();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Render"));
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_renderSubmit.activeSelf, 100));
         PlayerLoop.Step();
         PlayerLoop.Step();
-        return c.ngui_renderSubmit.GetComponent<NGUISubmitRenderController>();
+        Transform form = c.ngui_renderSubmit.transform;
+        form.FindChild("Name").GetComponent<UIInput>().value = name;
+        foreach (string t in types) Ui.Click(form.FindChild(t).gameObject);
+        return form.GetComponent<NGUISubmitRenderController>();
     }
 
     [Fact]
@@ -48,11 +52,11 @@ public class RenderJobsTests
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = SavedAndOpen(server);
-        NGUISubmitRenderController submit = Submit(c);
+        NGUISubmitRenderController submit = Submit(c, " 客厅效果图 ", "Static", "Pano");
         Assert.Equal(4, submit.static_quality.transform.childCount);
         Ui.Click(submit.static_quality.transform.GetChild(3).gameObject);
         Assert.Equal("1024x768", Database.selStaticQuality);
-        submit.OnSumbit(" 客厅效果图 ", true, true, false, false);
+        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_versatileMessage.activeSelf, 100));
         Assert.Equal("渲染申请提交成功！请等待返回渲染结果。", c.v_message);
         Assert.Equal(new[] { "1" }, Database.userInfo.curRenderIDs);
@@ -64,13 +68,13 @@ public class RenderJobsTests
 
         // A room the server doesn't hold (retCode 5001), then no server: the message says so and goes back to the form.
         Database.userInfo.curSaveRoomId = "99";
-        submit = Submit(c);
-        submit.OnSumbit("效果图", true, false, false, false);
+        Submit(c, "效果图", "Pano");
+        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
         Assert.True(PlayerLoop.RunUntil(() => c.v_message.Contains("户型不存在"), 100));
         Assert.Equal(NGUICommUIController.UIState.RenderSubmit, c.v_returnState);
         server.Stop();
-        submit = Submit(c);
-        submit.OnSumbit("效果图", true, false, false, false);
+        Submit(c, "效果图");
+        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
         Assert.True(PlayerLoop.RunUntil(() => c.v_message.EndsWith("网络故障。"), 100));
         Assert.Single(server.renderings);
     }
@@ -107,7 +111,7 @@ public class RenderJobsTests
     {
         VendorServer server = Rendered(5);
         NGUICommUIController c = Ui.Comm();
-        c.OnRenderBrowse();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/RenderList"));
         NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
         Assert.True(Ui.Lists(browse.listContainer, 4));
         Assert.Equal(new[] { "户型5", "户型4", "户型3", "户型2" }, Ui.Texts(browse.listContainer, "Title"));
@@ -123,6 +127,12 @@ public class RenderJobsTests
         Assert.True(Ui.Lists(view.listContainer, 2));
         Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(view.listContainer.GetComponentsInChildren<NGUIStaticObjectImageController>(), i => i.ida.isEnable), 100));
         Assert.Equal(4, ((Texture2D)view.listContainer.GetComponentInChildren<UITexture>().mainTexture).width);
+        // A still zooms into the sample, which takes the big image; a click on it shrinks it back and hides it.
+        Ui.Click(view.listContainer.transform.GetChild(0).gameObject);
+        UITexture sample = view.sample.GetComponent<UITexture>();
+        Assert.True(PlayerLoop.RunUntil(() => view.sample.activeSelf && ((Texture2D)sample.mainTexture).width == 16, 200));
+        Ui.Click(view.sample);
+        Assert.True(PlayerLoop.RunUntil(() => !view.sample.activeSelf, 200));
 
         view.ReturnToList();
         Assert.True(Ui.Lists(browse.listContainer, 1));
@@ -131,6 +141,14 @@ public class RenderJobsTests
         Assert.True(Ui.Lists(view.listContainer, 2));
         RenderStaticListInfo pano = view.listContainer.GetComponentInChildren<NGUIStaticObjectImageController>().ida;
         Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, Array.ConvertAll(pano.pano, f => f.position));
+        // A panorama opens on the six faces around the pano camera; Return clears them.
+        Assert.True(PlayerLoop.RunUntil(() => pano.isEnable, 100));
+        Ui.Click(view.listContainer.transform.GetChild(0).gameObject);
+        Renderer[] faces = c.panoContainer.GetComponentsInChildren<Renderer>();
+        Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(faces, f => f.material.mainTexture != null), 100));
+        Assert.True(c.viewRenderPivot.activeSelf && c.panoCamera.fieldOfView == 80);
+        Ui.Click(GameObject.Find("UI_Comm_Root/RenderStaticAndPano/PanoReturn"));
+        Assert.True(Array.TrueForAll(faces, f => f.material.mainTexture == null));
 
         server.Stop();
         view.ReturnToList();
@@ -143,7 +161,7 @@ public class RenderJobsTests
     {
         VendorServer server = Rendered(1, "Animation");
         NGUICommUIController c = Ui.Comm();
-        c.OnRenderBrowse();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/RenderList"));
         NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
         Assert.True(Ui.Lists(browse.listContainer, 1));
         Transform item = browse.listContainer.transform.GetChild(0);

@@ -16,7 +16,7 @@ public class ShopJobsTests
         Ui.Place(server, "20001");
         Ui.Place(server, "20001");
         Ui.Place(server, "20101");
-        c.OnBuy();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Buy"));
         NGUIBuyManager buy = c.ngui_buy.GetComponent<NGUIBuyManager>();
         Assert.True(Ui.Lists(buy.listContainer, 2));
         Assert.Equal(new[] { "布艺沙发", "台灯" }, Ui.Texts(buy.listContainer, "ProductName"));
@@ -25,15 +25,23 @@ public class ShopJobsTests
 
         string opened = null;
         Application.onOpenURL = u => opened = u;
-        buy.OnAddToShopCart();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Buy/AddToCart"));
         Assert.True(PlayerLoop.RunUntil(() => buy.success, 100));
         Assert.Equal(new Dictionary<string, int> { { "P20001", 2 }, { "P20101", 1 } }, server.cart);
         Assert.True(PlayerLoop.RunUntil(() => opened != null, 200));
         Assert.Equal(server.url + "/shop/cart.html", opened);
 
         server.Stop();
-        buy.OnAddToShopCart();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Buy/AddToCart"));
         Assert.True(PlayerLoop.RunUntil(() => buy.fail, 100));
+    }
+
+    // The user types the feedback's content, name and contact and submits them.
+    static void Feedback(params string[] fields)
+    {
+        string[] inputs = { "Content", "Name", "Contact" };
+        for (int i = 0; i < 3; i++) GameObject.Find("UI_Comm_Root/Feedback/" + inputs[i]).GetComponent<UIInput>().value = fields[i];
+        Ui.Click(GameObject.Find("UI_Comm_Root/Feedback/Submit"));
     }
 
     [Fact]
@@ -41,19 +49,19 @@ public class ShopJobsTests
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
-        c.OnUser();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Feedback"));
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_feedback.activeSelf, 100));
         NGUIFeedbackController f = c.ngui_feedback.GetComponent<NGUIFeedbackController>();
-        f.OnSubmitFeedback("希望增加更多沙发", " ", "");
+        Feedback("希望增加更多沙发", " ", "");
         Assert.Equal("内容和联系方式不能为空!", f.feedbackMsg);
-        f.OnSubmitFeedback(" 希望增加更多沙发 ", "张三", "13800000000");
+        Feedback(" 希望增加更多沙发 ", "张三", "13800000000");
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_versatileMessage.activeSelf, 100));
         Assert.Equal("提交成功！谢谢。", c.v_message);
         Assert.Equal(new[] { "希望增加更多沙发", "张三", "13800000000" }, Assert.Single(server.feedback));
 
         server.Stop();
-        c.OnUser();
-        f.OnSubmitFeedback("再试一次", "", "zhang@example.com");
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Feedback"));
+        Feedback("再试一次", "", "zhang@example.com");
         Assert.True(PlayerLoop.RunUntil(() => c.v_message == "提交失败！请再试一次。", 100));
         Assert.Equal(NGUICommUIController.UIState.Feedback, c.v_returnState);
     }
@@ -74,7 +82,7 @@ public class ShopJobsTests
         server.notices.Add(new[] { "2", "新品上架", "notice/1.html", "2014-02-01 09:00:00" });
         Database.sqlite = new SQLiteManager(Path.Combine(Path.GetDirectoryName(Application.dataPath), "ClientDatabase.db3"), Database.sqlTables);
         NGUICommUIController c = Ui.Comm();
-        c.OnSystemNotice();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
         NGUISystemNoticeController n = c.ngui_SystemNotice.GetComponent<NGUISystemNoticeController>();
         Assert.True(Ui.Lists(n.listContainer, 2));
         Assert.Equal(new[] { "1", "2" }, Ui.Texts(n.listContainer, "Id"));
@@ -92,14 +100,14 @@ public class ShopJobsTests
         Assert.Equal("2014-02-01 09:00:00", PlayerPrefs.GetString("readProclamationTime"));
 
         c.SetState(NGUICommUIController.UIState.Normal);
-        c.OnSystemNotice();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
         Assert.True(Ui.Lists(n.listContainer, 2));
         Assert.Equal(new[] { "公告_", "公告" }, System.Array.ConvertAll(n.listContainer.GetComponentsInChildren<UISprite>(), s => s.spriteName));
 
         // No server: the list stays empty (noResult keeps the last list's answer).
         server.Stop();
         c.SetState(NGUICommUIController.UIState.Normal);
-        c.OnSystemNotice();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
         Assert.False(Ui.Lists(n.listContainer, 1));
     }
 }
