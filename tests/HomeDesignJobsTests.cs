@@ -353,7 +353,7 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => comm.ngui_noRoom.activeSelf, 10));
         Assert.Equal("HomeDesign", Application.loadedLevelName);
-        Ui.Click(GameObject.Find("UI_Comm_Root/NoRoom/Close"));
+        Press("UI_Comm_Root/NoRoom/Close");
         Polygon p = Room();
         Click(new Vector3(2, 0));
         Click(new Vector3(2, 0));
