@@ -186,6 +186,12 @@ public static partial class Scenes
         Part<UILabel>(cs.popList_1.gameObject, "Label");
         cs.popList_2 = Part<UIPopupList>(left, "PopList2");
         lp.switchTitle = Part<UIToggle>(left, "TitleButton");
+        for (int i = 1; i < Database.bigClassIDs.Length; i++) // one tag per big class: OnTagChange reads TagType i from the name's last digit
+        {
+            UIToggle tag = Part<UIToggle>(left, "Tag" + i);
+            tag.group = 10; // apart from the groups of the scenes beside it (UI_Comm)
+            tag.onChange.Add(new EventDelegate(lp, "OnTagChange") { parameters = new[] { new EventDelegate.Parameter { obj = tag.gameObject } } });
+        }
         NGUIProductsListController pl = Part<NGUIProductsListController>(left, "Products");
         lp.productPanel = Child(pl.gameObject, "ProductPanel");
         pl.listContainer = Part<UIGrid>(lp.productPanel, "List").gameObject;

@@ -102,7 +102,7 @@ public class CatalogueJobsTests
         VendorServer server = Ui.Start();
         NGUI3DLeftPanelController lp = Ui.Catalogue();
         NGUIClassShowController cs = lp.GetComponent<NGUIClassShowController>();
-        cs.ChangeBigClass(1);
+        Ui.Click(GameObject.Find("UI_View_Root/LeftPanel/Tag1"));
         Assert.Equal(new[] { "客厅", "卧室" }, cs.bindingData_1);
         Assert.True(Ui.Lists(Products(lp), 4));
         cs.popList_1.ClickItem("卧室");
