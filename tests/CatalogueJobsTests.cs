@@ -129,7 +129,7 @@ public class CatalogueJobsTests
         Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(pl.listContainer.GetComponentsInChildren<NGUIProductUIController>(), t => t.isEnable), 100));
         Assert.Equal(8, ((Texture2D)pl.listContainer.GetComponentInChildren<UITexture>().mainTexture).width);
 
-        pl.GetJsonData(Database.bigClassIDs[4], -1);
+        Ui.Click(GameObject.Find("UI_View_Root/LeftPanel/Tag4")); // the background skins
         Assert.True(Ui.Lists(pl.listContainer, 2));
         Assert.Equal(new[] { "晴天", "夜景" }, Ui.Texts(pl.listContainer, "Title"));
 

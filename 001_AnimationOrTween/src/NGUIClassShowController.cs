@@ -96,9 +96,9 @@ public class NGUIClassShowController : MonoBehaviour {
 
 		bindingData_1 = SetBindingData(original_1);
 
-		// SetBindingData returns null when Find gives null, so value is only set when entries
-		// exist.
-		if (bindingData_1 != null) {
+		// SetBindingData returns null when Find gives null and an empty list when the class has no
+		// subcategories (the skins' 5703), so value is only set when entries exist.
+		if (bindingData_1 != null && bindingData_1.Count > 0) {
 		
 			popList_1.value = bindingData_1[0];
 		}
