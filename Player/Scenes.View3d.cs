@@ -54,7 +54,6 @@ public static partial class Scenes
         NGUISmallMapEventter me = Part<NGUISmallMapEventter>(map, "Map");
         UITexture mapTexture = Part<UITexture>(me.gameObject, "Texture");
         mapTexture.width = mapTexture.height = 200;
-        me.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(me, "OnClick"));
         cvc.renderCamera = Part<Camera>(null, "RenderCamera");
         cvc.renderCamera.gameObject.AddComponent<Animation>();
         cvc.renderCameraFrame = Child(bar, "RenderCameraFrame");

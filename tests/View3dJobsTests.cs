@@ -367,9 +367,10 @@ public class View3dJobsTests
     {
         Enter();
         Camera map = view.smallCamera;
-        // A click 20 px right of the map's centre (the screen's): 0.6 across the map's view, over the room's floor.
-        Vector3 there = map.ViewportToWorldPoint(new Vector3(0.6f, 0.5f, 0));
-        UICamera.lastTouchPosition = new Vector2(UnityEngine.Screen.width / 2 + 20, UnityEngine.Screen.height / 2);
+        // A click 10 px right of the map's centre (the screen's): 0.55 across the map's view, over the room's
+        // floor, as a click run twice would be too.
+        Vector3 there = map.ViewportToWorldPoint(new Vector3(0.55f, 0.5f, 0));
+        UICamera.lastTouchPosition = new Vector2(UnityEngine.Screen.width / 2 + 10, UnityEngine.Screen.height / 2);
         Ui.Click(Bar("SmallMap/Map"));
         Assert.Equal(new Vector3(there.x, 1, there.z).ToString(), view.firstPersonController.transform.position.ToString());
         server.Stop();
