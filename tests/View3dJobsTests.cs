@@ -244,6 +244,9 @@ public class View3dJobsTests
         Assert.StartsWith("20301", Child(view.model3ds[0], "wall_inner_1,2").renderer.sharedMaterial.name);
         Polygon room = Database.pd.polygons[0];
         Assert.Equal(new[] { cat + "20301.ec", "20301" }, new[] { room.wallInnerObjsMat[1], room.wallInnerObjsMatMid[1] });
+        Drop("1989", "橡木地板", new Vector3(3, 0, 0.6f));
+        Assert.StartsWith("20301", view.model3ds[0].root.transform.FindChild("Face_Full").renderer.sharedMaterial.name);
+        Assert.Contains("maturl=\"" + cat + "20301.ec\" matMid=\"20301\"", Database.xmlManager.SaveContent(Database.pd.polygons, Database.pd, XMLManager.SceneType.D3, false).OuterXml);
 
         Drop(Database.bigClassIDs[4], "夜景", new Vector3(2, 1.5f, 2.9f), false);
         Assert.Equal("skybox_30002", RenderSettings.skybox.name);

@@ -134,7 +134,7 @@ public class MaterialManager : MonoBehaviour
         if (go == null) return;
 
         int layerMask = LayerMask.NameToLayer(LayerName.Wall.ToString());
-        int layerMask1 = LayerMask.NameToLayer(LayerName.WallFace.ToString());
+        int layerMask1 = LayerMask.NameToLayer(LayerName.Facet.ToString()); // the layer Model3D puts floors on
         if (go.layer != layerMask && go.layer != layerMask1) return;
        
         if (Database.state.busy && !admin) return;
