@@ -148,7 +148,7 @@ public static partial class Scenes
     {
         GameObject root = Child(null, "UI_Update_Root");
         root.AddComponent<UIRoot>();
-        foreach (string s in new[] { "Update", "Login", "Register", "Upgrader", "Timeout", "Close" }) Child(root, s, false);
+        foreach (string s in new[] { "Update", "Login", "Register", "Upgrader", "Timeout", "Close" }) Child(root, s, s == "Close"); // ChangeState never hides Close
         GameObject layout = Child(null, "SpriteLayout");
         layout.AddComponent<SpriteLayoutManager_Init>().enabled = false;
         GameObject go = Child(null, "ClientInit", false);
@@ -161,7 +161,9 @@ public static partial class Scenes
         Button(register, "Button", ci, "OnRegister", Value(Part<UIInput>(register, "Code")), Value(Part<UIInput>(register, "Account")), Value(Part<UIInput>(register, "Password")));
         Button(login, "Button", ci, "OnLogin", Value(Part<UIInput>(login, "Account")), Value(Part<UIInput>(login, "Password")), Value(Part<UIToggle>(login, "Remember")));
         Button(root.transform.FindChild("Upgrader").gameObject, "Button", ci, "OnClientUpgrade");
+        Button(root.transform.FindChild("Upgrader").gameObject, "Cancel", ci, "OnClientUpgradeCancel");
         Button(root.transform.FindChild("Update").gameObject, "Button", ci, "OnMianUpdate");
+        Button(root.transform.FindChild("Update").gameObject, "Cancel", ci, "OnMianUpdateCancel");
         Button(root.transform.FindChild("Close").gameObject, "Button", ci, "QuitApplication");
         go.SetActive(true);
     }

@@ -149,6 +149,29 @@ public class StartupJobsTests
         }
     }
 
+    // The panels show forced updates only; Cancel on one quits.
+    [Fact]
+    public void A2CancellingAForcedUpdateQuits()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            foreach (string panel in new[] { "Update", "Upgrader" })
+            {
+                server.OfferVersion(panel == "Update" ? "1" : "2", "2.0.0.1", "product.html", true);
+                Host.App();
+                Host.UpdateScene(server.url);
+                Assert.True(PlayerLoop.RunUntil(() => Host.Shows(panel), 100000));
+                Ui.Click(GameObject.Find("UI_Update_Root/" + panel + "/Cancel"));
+                Assert.True(Application.isQuitting);
+            }
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     [Fact]
     public void A2AnUnreachableServerShowsTheTimeoutPanel()
     {
@@ -197,8 +220,9 @@ public class StartupJobsTests
             List<string> lines = Desktop(server);
             lines.Clear();
             foreach (string line in new[] { "type UI_Update_Root/Register/Code ABCD-EFGH", "type UI_Update_Root/Register/Account demo",
-                "type UI_Update_Root/Register/Password secret", "click UI_Update_Root/Register/Button" }) global::Desktop.Line(line, lines.Add);
-            Assert.Equal(new[] { "message: 注册码错误，请重新填写！" }, lines);
+                "type UI_Update_Root/Register/Password secret", "click UI_Update_Root/Register/Button", "click UI_Update_Root/Close/Button" })
+                global::Desktop.Line(line, lines.Add);
+            Assert.Equal(new[] { "message: 注册码错误，请重新填写！", "quit" }, lines);
             Assert.Equal("Update", Application.loadedLevelName);
             Assert.False(Database.userInfo.isLogin);
         }
