@@ -116,31 +116,35 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A2UpdaterUpdateIsDownloadedCheckedAndUnpacked()
+    public void A2UpdaterUpdateIsUnpackedAndTheClientUpdateStartsIt()
     {
         string site = Host.Site(), password = Guid.NewGuid().ToString("N"), before = AutoUpdate.Core.zipPassword;
+        string updater = "#!/bin/sh\necho \"$@\" > started.txt\n"; // the new updater writes its arguments in its folder
         Directory.CreateDirectory(site + "/update");
         using (ZipFile zip = new ZipFile())
         {
             zip.Password = password;
-            zip.AddEntry("Update.exe", "new updater");
+            zip.AddEntry("Update.exe", System.Text.Encoding.ASCII.GetBytes(updater));
             zip.AddEntry("Update_Data/data.txt", "new data");
             zip.Save(site + "/update/Update_2.zip");
         }
         VendorServer server = new VendorServer(site).Start();
         server.OfferVersion("2", "2.0.0.1", "update/Update_2.zip", true);
+        server.OfferVersion("1", "2.0.0.1", "product.html", true); // any file: the updater, not the client, fetches it
         AutoUpdate.Core.zipPassword = password;
         try
         {
-            string app = Host.App();
-            ClientInit ci = Host.UpdateScene(server.url);
+            string app = Host.App(), started = app + "/Update/started.txt";
+            Host.UpdateScene(server.url);
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Upgrader"), 100000));
-            ci.OnClientUpgrade();
-            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100));
-            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Temps/Update.exe"));
-            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Update.exe"));
+            Ui.Click(GameObject.Find("UI_Update_Root/Upgrader/Button"));
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Update"), 100));
+            Assert.Equal(updater, File.ReadAllText(app + "/Update/Update.exe"));
             Assert.Equal("new data", File.ReadAllText(app + "/Update/Update_Data/data.txt"));
             Assert.Equal("2.0.0.1", Database.version_help);
+            Ui.Click(GameObject.Find("UI_Update_Root/Update/Button"));
+            Assert.True(PlayerLoop.RunUntil(() => File.Exists(started) && File.ReadAllText(started) != "", 100000));
+            Assert.StartsWith("type=1 version=2.0.0.1 ", File.ReadAllText(started));
         }
         finally
         {

@@ -34,6 +34,7 @@ namespace AutoUpdate
         public static void GotoEXE(string exePath, string args)
         {
             string exe = Path.GetFullPath(exePath);
+            if (!OperatingSystem.IsWindows()) File.SetUnixFileMode(exe, (UnixFileMode)0x1ED); // rwxr-xr-x: unzipping drops the execute bit
             Process.Start(new ProcessStartInfo(exe, args) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) });
         }
 
