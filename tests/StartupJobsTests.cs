@@ -87,7 +87,7 @@ public class StartupJobsTests
             Assert.True(Database.useDefault);
             Assert.Equal("SharedCubeMap", Database.shareCubemap.name);
             Assert.Equal(2, Database.defaultDoors.Count);
-            Assert.Equal(server.url + "/upload/unity3d/Browser/Contents/door_1.unity3d", Database.defaultDoors[0].url);
+            Assert.Equal(server.url + "/upload/unity3d/Browser/Contents/door_1.ec", Database.defaultDoors[0].url);
             Assert.True(Database.isPopProclamation);
         }
         finally

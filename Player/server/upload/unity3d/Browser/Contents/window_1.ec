@@ -1,2 +1,3 @@
 AssetBundle
 window_1
+conchData:ConchData

@@ -1,2 +1,3 @@
 AssetBundle
 light_1
+conchData:ConchData

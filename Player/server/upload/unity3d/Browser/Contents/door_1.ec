@@ -1,0 +1,3 @@
+AssetBundle
+door_1
+conchData:ConchData

@@ -1,0 +1,3 @@
+AssetBundle
+door_2
+conchData:ConchData
