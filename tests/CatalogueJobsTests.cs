@@ -102,7 +102,7 @@ public class CatalogueJobsTests
         VendorServer server = Ui.Start();
         NGUI3DLeftPanelController lp = Ui.Catalogue();
         NGUIClassShowController cs = lp.GetComponent<NGUIClassShowController>();
-        cs.ChangeBigClass(1);
+        Ui.Click(GameObject.Find("UI_View_Root/LeftPanel/Tag1"));
         Assert.Equal(new[] { "客厅", "卧室" }, cs.bindingData_1);
         Assert.True(Ui.Lists(Products(lp), 4));
         cs.popList_1.ClickItem("卧室");
@@ -129,7 +129,7 @@ public class CatalogueJobsTests
         Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(pl.listContainer.GetComponentsInChildren<NGUIProductUIController>(), t => t.isEnable), 100));
         Assert.Equal(8, ((Texture2D)pl.listContainer.GetComponentInChildren<UITexture>().mainTexture).width);
 
-        pl.GetJsonData(Database.bigClassIDs[4], -1);
+        Ui.Click(GameObject.Find("UI_View_Root/LeftPanel/Tag4")); // the background skins
         Assert.True(Ui.Lists(pl.listContainer, 2));
         Assert.Equal(new[] { "晴天", "夜景" }, Ui.Texts(pl.listContainer, "Title"));
 

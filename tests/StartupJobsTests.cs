@@ -87,7 +87,7 @@ public class StartupJobsTests
             Assert.True(Database.useDefault);
             Assert.Equal("SharedCubeMap", Database.shareCubemap.name);
             Assert.Equal(2, Database.defaultDoors.Count);
-            Assert.Equal(server.url + "/upload/unity3d/Browser/Contents/door_1.unity3d", Database.defaultDoors[0].url);
+            Assert.Equal(server.url + "/upload/unity3d/Browser/Contents/door_1.ec", Database.defaultDoors[0].url);
             Assert.True(Database.isPopProclamation);
         }
         finally
@@ -116,35 +116,62 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A2UpdaterUpdateIsDownloadedCheckedAndUnpacked()
+    public void A2UpdaterUpdateIsUnpackedAndTheClientUpdateStartsIt()
     {
         string site = Host.Site(), password = Guid.NewGuid().ToString("N"), before = AutoUpdate.Core.zipPassword;
+        string updater = "#!/bin/sh\necho \"$@\" > started.txt\n"; // the new updater writes its arguments in its folder
         Directory.CreateDirectory(site + "/update");
         using (ZipFile zip = new ZipFile())
         {
             zip.Password = password;
-            zip.AddEntry("Update.exe", "new updater");
+            zip.AddEntry("Update.exe", System.Text.Encoding.ASCII.GetBytes(updater));
             zip.AddEntry("Update_Data/data.txt", "new data");
             zip.Save(site + "/update/Update_2.zip");
         }
         VendorServer server = new VendorServer(site).Start();
         server.OfferVersion("2", "2.0.0.1", "update/Update_2.zip", true);
+        server.OfferVersion("1", "2.0.0.1", "product.html", true); // any file: the updater, not the client, fetches it
         AutoUpdate.Core.zipPassword = password;
         try
         {
-            string app = Host.App();
-            ClientInit ci = Host.UpdateScene(server.url);
+            string app = Host.App(), started = app + "/Update/started.txt";
+            Host.UpdateScene(server.url);
             Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Upgrader"), 100000));
-            ci.OnClientUpgrade();
-            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Register"), 100));
-            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Temps/Update.exe"));
-            Assert.Equal("new updater", File.ReadAllText(app + "/Update/Update.exe"));
+            Ui.Click(GameObject.Find("UI_Update_Root/Upgrader/Button"));
+            Assert.True(PlayerLoop.RunUntil(() => Host.Shows("Update"), 100));
+            Assert.Equal(updater, File.ReadAllText(app + "/Update/Update.exe"));
             Assert.Equal("new data", File.ReadAllText(app + "/Update/Update_Data/data.txt"));
             Assert.Equal("2.0.0.1", Database.version_help);
+            Ui.Click(GameObject.Find("UI_Update_Root/Update/Button"));
+            Assert.True(PlayerLoop.RunUntil(() => File.Exists(started) && File.ReadAllText(started) != "", 100000));
+            Assert.StartsWith("type=1 version=2.0.0.1 ", File.ReadAllText(started));
         }
         finally
         {
             AutoUpdate.Core.zipPassword = before;
+            server.Stop();
+        }
+    }
+
+    // The panels show forced updates only; Cancel on one quits.
+    [Fact]
+    public void A2CancellingAForcedUpdateQuits()
+    {
+        VendorServer server = new VendorServer(Host.Site()).Start();
+        try
+        {
+            foreach (string panel in new[] { "Update", "Upgrader" })
+            {
+                server.OfferVersion(panel == "Update" ? "1" : "2", "2.0.0.1", "product.html", true);
+                Host.App();
+                Host.UpdateScene(server.url);
+                Assert.True(PlayerLoop.RunUntil(() => Host.Shows(panel), 100000));
+                Ui.Click(GameObject.Find("UI_Update_Root/" + panel + "/Cancel"));
+                Assert.True(Application.isQuitting);
+            }
+        }
+        finally
+        {
             server.Stop();
         }
     }
@@ -197,8 +224,9 @@ public class StartupJobsTests
             List<string> lines = Desktop(server);
             lines.Clear();
             foreach (string line in new[] { "type UI_Update_Root/Register/Code ABCD-EFGH", "type UI_Update_Root/Register/Account demo",
-                "type UI_Update_Root/Register/Password secret", "click UI_Update_Root/Register/Button" }) global::Desktop.Line(line, lines.Add);
-            Assert.Equal(new[] { "message: 注册码错误，请重新填写！" }, lines);
+                "type UI_Update_Root/Register/Password secret", "click UI_Update_Root/Register/Button", "click UI_Update_Root/Close/Button" })
+                global::Desktop.Line(line, lines.Add);
+            Assert.Equal(new[] { "message: 注册码错误，请重新填写！", "quit" }, lines);
             Assert.Equal("Update", Application.loadedLevelName);
             Assert.False(Database.userInfo.isLogin);
         }

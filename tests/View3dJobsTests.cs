@@ -244,6 +244,9 @@ public class View3dJobsTests
         Assert.StartsWith("20301", Child(view.model3ds[0], "wall_inner_1,2").renderer.sharedMaterial.name);
         Polygon room = Database.pd.polygons[0];
         Assert.Equal(new[] { cat + "20301.ec", "20301" }, new[] { room.wallInnerObjsMat[1], room.wallInnerObjsMatMid[1] });
+        Drop("1989", "橡木地板", new Vector3(3, 0, 0.6f));
+        Assert.StartsWith("20301", view.model3ds[0].root.transform.FindChild("Face_Full").renderer.sharedMaterial.name);
+        Assert.Contains("maturl=\"" + cat + "20301.ec\" matMid=\"20301\"", Database.xmlManager.SaveContent(Database.pd.polygons, Database.pd, XMLManager.SceneType.D3, false).OuterXml);
 
         Drop(Database.bigClassIDs[4], "夜景", new Vector3(2, 1.5f, 2.9f), false);
         Assert.Equal("skybox_30002", RenderSettings.skybox.name);
@@ -367,9 +370,10 @@ public class View3dJobsTests
     {
         Enter();
         Camera map = view.smallCamera;
-        // A click 20 px right of the map's centre (the screen's): 0.6 across the map's view, over the room's floor.
-        Vector3 there = map.ViewportToWorldPoint(new Vector3(0.6f, 0.5f, 0));
-        UICamera.lastTouchPosition = new Vector2(UnityEngine.Screen.width / 2 + 20, UnityEngine.Screen.height / 2);
+        // A click 10 px right of the map's centre (the screen's): 0.55 across the map's view, over the room's
+        // floor, as a click run twice would be too.
+        Vector3 there = map.ViewportToWorldPoint(new Vector3(0.55f, 0.5f, 0));
+        UICamera.lastTouchPosition = new Vector2(UnityEngine.Screen.width / 2 + 10, UnityEngine.Screen.height / 2);
         Ui.Click(Bar("SmallMap/Map"));
         Assert.Equal(new Vector3(there.x, 1, there.z).ToString(), view.firstPersonController.transform.position.ToString());
         server.Stop();
