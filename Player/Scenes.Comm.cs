@@ -38,6 +38,8 @@ public static partial class Scenes
     // Its Start loads HomeDesign.
     static void Comm()
     {
+        LayerMask.SetLayerName(2, "UI_Window"); // the tag manager's layers of the pop-ups (SetState, SetPopLayer)
+        LayerMask.SetLayerName(19, "UI_Level_2");
         GameObject root = Child(null, "UI_Comm_Root", false);
         root.AddComponent<JSonManager>();
         NGUICommUIController c = root.AddComponent<NGUICommUIController>();

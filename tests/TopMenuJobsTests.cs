@@ -25,6 +25,7 @@ public class TopMenuJobsTests
         Assert.True(c.ngui_about.activeSelf);
         Assert.Equal("机器码：" + Database.userInfo.mCode, Text("About/MachineCode"));
         Assert.Equal("设计服务器：" + server.url + "/", Text("About/Server"));
+        Assert.DoesNotContain("one layer", File.ReadAllText(Application.dataPath + "/../log.txt"));
         Click("About/Close");
         Assert.False(c.ngui_about.activeSelf);
         server.Stop();
