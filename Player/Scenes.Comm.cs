@@ -66,6 +66,7 @@ public static partial class Scenes
         openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });
         c.message_ExitLogin = Panel<MessagePanelController>(root, "ExitLoginMessage").gameObject;
         Button(c.message_ExitLogin, "Confirm", c, "OnConfirmExitLogin");
+        Button(c.message_ExitLogin, "Cancel", c, "OnCancelExitLogin");
 
         NGUIAboutController about = Panel<NGUIAboutController>(root, "About");
         about.version_main = Caption(about.gameObject, "VersionMain", "版本号：");

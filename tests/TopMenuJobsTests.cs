@@ -5,7 +5,7 @@ using Xunit;
 // The UI_Comm top menu's own jobs, clicked in the scene the Player builds, after start-up.
 public class TopMenuJobsTests
 {
-    static void Click(string path)
+    internal static void Click(string path)
     {
         Ui.Click(GameObject.Find("UI_Comm_Root/" + path));
         PlayerLoop.RunUntil(() => false, 5);
@@ -39,11 +39,16 @@ public class TopMenuJobsTests
         Database.userInfo.userName = "demo";
         Database.userInfo.isLogin = true;
         Click("Topmenu/ExitLogin");
+        Click("ExitLoginMessage/Cancel");
+        Assert.False(c.message_ExitLogin.activeSelf);
+        Assert.True(Database.userInfo.isLogin);
+        Click("Topmenu/ExitLogin");
         Click("ExitLoginMessage/Confirm");
         Assert.True(PlayerLoop.RunUntil(() => !Database.userInfo.isLogin, 10));
         Assert.Equal("", Database.userInfo.userName);
         Assert.True(c.loginButton.activeSelf);
         Assert.False(c.exitLoginButton.activeSelf);
+        Assert.False(c.message_ExitLogin.activeSelf);
         server.Stop();
     }
 

@@ -236,6 +236,7 @@ public class NGUICommUIController : MonoBehaviour
             NGUITools.SetActive(ngui_sweepInfo, false);
 
             NGUITools.SetActive(ngui_buy, false);
+            NGUITools.SetActive(message_ExitLogin, false);
 
             ClearFileBrowser();
             Database.isScreenWindowPop = false;
