@@ -61,6 +61,8 @@ public static partial class Scenes
         c.exitLoginButton = Button(top, "ExitLogin", c, "OnExitLogin").gameObject;
         Button(top, "About", c, "OnAbout");
         Button(top, "Quit", c, "OnExitApplication");
+        Button(top, "Save", c, "OnSave_");
+        Button(top, "SaveAs", c, "OnSaveAs_");
         UIPopupList openMenu = Part<UIPopupList>(top, "OpenMenu");
         openMenu.items.AddRange(new[] { "我的房间", "全部房间" });
         openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });
@@ -100,8 +102,14 @@ public static partial class Scenes
 
         GameObject w = c.ngui_saveAs = Child(root, "SaveAs", false);
         NGUISaveAsWindow saveAs = w.AddComponent<NGUISaveAsWindow>();
-        Places(w);
-        foreach (string p in new[] { "PanelNormal", "PanelWait", "PanelSucceed", "PanelFail" }) Child(w, p, false);
+        NGUIProvinceCityAreaController places = Places(w);
+        GameObject normal = Child(w, "PanelNormal", false);
+        Button(normal, "Save", saveAs, "OnSaveAs", Value(Part<UIInput>(normal, "RoomName")), Value(Part<UIInput>(normal, "Address")),
+            Value(places, "curProvinceKey"), Value(places, "curCityKey"), Value(places, "curAreaKey"), Value(Part<UIInput>(normal, "Describe")));
+        Button(normal, "Cancel", saveAs, "OnCancel");
+        Child(w, "PanelWait", false);
+        Button(Child(w, "PanelSucceed", false), "IKnow", saveAs, "OnIKnowSucceed");
+        Button(Child(w, "PanelFail", false), "IKnow", saveAs, "OnIKnow");
         saveAs.roomType = Part<UIPanel>(w, "PanelRoomType");
         saveAs.roomStyle = Part<UIPanel>(w, "PanelRoomStyle");
         saveAs.roomSpace = Part<UIPanel>(w, "PanelRoomSpace");
@@ -115,15 +123,23 @@ public static partial class Scenes
         open.typeList = Part<UIPopupList>(w, "Type");
         open.styleList = Part<UIPopupList>(w, "Style");
         open.spaceList = Part<UIPopupList>(w, "Space");
-        open.my = Part<UIToggle>(w, "ToggleMyself");
-        open.all = Part<UIToggle>(w, "ToggleAll");
-        open.deleteFileButton = Child(w, "Delete");
+        foreach (UIToggle t in new[] { open.my = Part<UIToggle>(w, "ToggleMyself"), open.all = Part<UIToggle>(w, "ToggleAll") })
+        {
+            t.group = 2;
+            t.onChange.Add(new EventDelegate(open, "OnTypeChange") { parameters = new[] { new EventDelegate.Parameter { obj = t.gameObject } } });
+        }
+        open.deleteFileButton = Button(w, "Delete", open, "OnExpectDelete").gameObject;
         open.listContainer = Part<UIGrid>(w, "List").gameObject;
         open.pageContainer = Part<UITable>(w, "Pages").gameObject;
         open.addressInput = Part<UIInput>(w, "Address");
         open.keyInput = Part<UIInput>(w, "Keyword");
+        Button(w, "Search", open, "OnSearch", Value(open.addressInput), Value(open.keyInput));
+        Button(w, "OK", open, "OnSelectHome");
+        Button(w, "Close", c, "OnCloseWindow");
         open.panelNormal = Child(w, "PanelNormal");
         open.panelDelete = Child(w, "PanelDelete", false);
+        Button(open.panelDelete, "OK", open, "OnDelete");
+        Button(open.panelDelete, "Cancel", open, "OnCancelDelete");
 
         NGUISubmitRenderController submit = Panel<NGUISubmitRenderController>(root, "RenderSubmit");
         submit.radioButton = (GameObject)Resources.Load("RadioButton");

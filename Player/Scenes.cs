@@ -128,7 +128,7 @@ public static partial class Scenes
             Part<UISprite>(p, "Icon").spriteName = "公告";
         });
         Prefab("RadioButton", p => { p.AddComponent<UIToggle>(); Part<UILabel>(p, "Label"); });
-        Prefab("UI_RoomType", p => { p.AddComponent<UIToggle>(); p.AddComponent<NGUIAutoLoad>(); });
+        Prefab("UI_RoomType", p => { p.AddComponent<UIToggle>(); p.AddComponent<NGUIAutoLoad>(); p.AddComponent<UIEventTrigger>(); });
         Prefab("UI_MeasureText", p => p.AddComponent<UILabel>());
         Prefab("Icon_Directory", p => { p.AddComponent<UIEventListener>(); p.AddComponent<NGUIListItemInfo>(); Part<UISprite>(p, "Icon"); Part<UILabel>(p, "Label"); });
     }
@@ -166,9 +166,9 @@ public static partial class Scenes
         go.SetActive(true);
     }
 
-    static EventDelegate.Parameter Value(Component widget)
+    static EventDelegate.Parameter Value(Component widget, string field = "value")
     {
-        return new EventDelegate.Parameter { obj = widget, field = "value" };
+        return new EventDelegate.Parameter { obj = widget, field = field };
     }
 
     // The Config scene: Config with its JSonManager, loading bar and timeout panel.

@@ -1,10 +1,11 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TopMenuJobsTests;
 
 // Jobs F1-F4 (save, save as, open, delete a plan) against the vendor server stand-in, after the start-up of
-// StartupJobsTests. Save as and "my rooms" sit behind the login check in the UI, so they start from the methods the
-// checked buttons lead to (NGUISaveAsWindow.OnSaveAs on its open window; the open window's "my rooms" toggle).
+// StartupJobsTests, clicked and typed in UI_Comm. Save as and "my rooms" sit behind the login check and the login
+// behind the licence check, so the user is set as logged in.
 public class PlanFilesJobsTests
 {
     const string Plan = "<info scene_version=\"v1.3\"><homeType designCameraPos=\"2,1.5,-10\" designCameraSize=\"5\">"
@@ -28,14 +29,30 @@ public class PlanFilesJobsTests
         Application.LoadLevel("3dView");
         PlayerLoop.RunUntil(() => false, 2);
         Database.homeArea = 12f;
-        comm.OnSaveAs_();
-        PlayerLoop.RunUntil(() => Database.sceneSnapshot != null, 5);
-        NGUITools.SetActive(comm.ngui_saveAs, true);
+        Database.userInfo.isLogin = true;
+        SaveAs(name);
+        return server;
+    }
+
+    // Top menu "Save as": once the pickers hold the default city, its first district and the second room type are
+    // picked.
+    void SaveAs(string name)
+    {
+        Click("Topmenu/SaveAs");
         NGUIProvinceCityAreaController places = saveAs.GetComponent<NGUIProvinceCityAreaController>();
         PlayerLoop.RunUntil(() => places.areaList != null && places.areaList.Count > 1, 20);
-        saveAs.OnSaveAs(name, "花园路1号", "110000", "110100", "110101", "");
+        places.aList.ClickItem(places.areaList[1]);
+        Ui.Click(saveAs.roomType.transform.GetChild(1).gameObject);
+        Save(name);
+    }
+
+    // The room's name and address typed into the open save-as window and its Save clicked.
+    void Save(string name)
+    {
+        GameObject.Find("UI_Comm_Root/SaveAs/PanelNormal/RoomName").GetComponent<UIInput>().value = name;
+        GameObject.Find("UI_Comm_Root/SaveAs/PanelNormal/Address").GetComponent<UIInput>().value = "花园路1号";
+        Click("SaveAs/PanelNormal/Save");
         PlayerLoop.RunUntil(() => saveAs.msg != "", 5);
-        return server;
     }
 
     [Fact]
@@ -48,7 +65,7 @@ public class PlanFilesJobsTests
             Assert.Equal("1", Database.userInfo.curSaveRoomId);
             Assert.Equal("我的户型", server.rooms[0]["roomName"]);
             Assert.Equal("110101", server.rooms[0]["area"]);
-            Assert.Equal("1", server.rooms[0]["roomType"]);
+            Assert.Equal("2", server.rooms[0]["roomType"]);
             Assert.Equal("12.00", server.rooms[0]["roomArea"]);
             Assert.Contains("<vs>0", File.ReadAllText(server.root + "/upload/rooms/1/home.xml"));
             Assert.True(new FileInfo(server.root + "/upload/rooms/1/small.png").Length > 0);
@@ -66,7 +83,7 @@ public class PlanFilesJobsTests
         try
         {
             Database.homeArea = 20.5f;
-            comm.OnSave_();
+            Click("Topmenu/Save");
             Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存成功！", 10));
             Assert.True(comm.ngui_versatileMessage.activeSelf);
             Assert.Equal("20.50", server.rooms[0]["roomArea"]);
@@ -78,14 +95,21 @@ public class PlanFilesJobsTests
         }
     }
 
-    // Opens the save's "my rooms" list from the open window ("all rooms" in the menu, then its "my rooms" toggle).
-    void MyRooms()
+    // Opens the save's "my rooms" list from the open window ("all rooms" in the menu, none shared, then its "my rooms"
+    // toggle).
+    GameObject MyRooms()
     {
         GameObject.Find("UI_Comm_Root/Topmenu/OpenMenu").GetComponent<UIPopupList>().value = "全部房间";
-        PlayerLoop.RunUntil(() => open.gameObject.activeInHierarchy, 5);
-        open.my.value = true;
-        open.OnTypeChange(open.my.gameObject);
+        PlayerLoop.RunUntil(() => open.noRresult, 20);
+        Click("Open/ToggleMyself");
+        return Listed();
+    }
+
+    // The one room of the list, once its picture is in.
+    GameObject Listed()
+    {
         PlayerLoop.RunUntil(() => open.listContainer.transform.childCount == 1 && open.listContainer.GetComponentInChildren<NGUIAutoLoad>().data.isEnable, 20);
+        return open.listContainer.transform.GetChild(0).gameObject;
     }
 
     [Fact]
@@ -95,11 +119,17 @@ public class PlanFilesJobsTests
         try
         {
             MyRooms();
-            GameObject item = open.listContainer.transform.GetChild(0).gameObject;
+            open.keyInput.value = "别的";
+            Click("Open/Search");
+            Assert.True(PlayerLoop.RunUntil(() => open.noRresult, 10));
+            open.keyInput.value = "我的";
+            Click("Open/Search");
+            GameObject item = Listed();
             Assert.Equal(server.url + "/upload/rooms/1/home.xml", item.GetComponent<NGUIAutoLoad>().data.xmlUrl);
-            item.GetComponent<UIToggle>().value = true;
             Database.pd = null;
-            open.OnSelectHome();
+            Ui.Click(item); // a double click: two clicks, then the double click
+            Ui.Click(item);
+            UICamera.Notify(item, "OnDoubleClick", null);
             Assert.True(PlayerLoop.RunUntil(() => Database.pd != null && Database.pd.polygons.Count == 1, 10));
             Assert.Equal(new Vector3(4, 3, 0), Database.pd.polygons[0].vs[2]);
             Assert.Equal("我的户型", Database.userInfo.roomName);
@@ -117,9 +147,9 @@ public class PlanFilesJobsTests
         VendorServer server = SavedAs("我的户型");
         try
         {
-            MyRooms();
-            open.listContainer.transform.GetChild(0).GetComponent<UIToggle>().value = true;
-            open.OnDelete();
+            Ui.Click(MyRooms());
+            Click("Open/Delete");
+            Click("Open/PanelDelete/OK");
             Assert.True(PlayerLoop.RunUntil(() => server.rooms.Count == 0 && open.noRresult, 10));
             Assert.False(Directory.Exists(server.root + "/upload/rooms/1"));
             Assert.Equal("", Database.userInfo.curSaveRoomId);
@@ -135,14 +165,15 @@ public class PlanFilesJobsTests
     public void SaveFailuresAreShownAsTheClientReportsThem()
     {
         VendorServer server = SavedAs("我的户型");
+        Click("SaveAs/PanelSucceed/IKnow");
         server.rooms.Clear();
-        comm.OnSave_();
+        Click("Topmenu/Save");
         Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存失败！户型不存在", 10));
         server.Stop();
-        comm.OnSave_();
+        Click("Topmenu/Save");
         Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存失败！网络故障。", 10));
-        saveAs.OnIKnow();
-        saveAs.OnSaveAs("另一个户型", "", "110000", "110100", "110101", "");
+        Click("Topmenu/SaveAs");
+        Save("另一个户型");
         Assert.True(PlayerLoop.RunUntil(() => saveAs.msg == "保存失败。未知网络异常！", 10));
     }
 }

@@ -311,7 +311,7 @@ public class View3dJobsTests
         Key(KeyCode.Delete);
         Assert.Equal(4, icons.childCount);
         NGUICommUIController comm = Ui.Comm();
-        comm.OnSave_();
+        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Save"));
         PlayerLoop.RunUntil(() => comm.v_message == "保存成功！", 50);
         Assert.Equal("保存成功！", comm.v_message);
         string saved = System.IO.File.ReadAllText(server.root + "/upload/rooms/" + Database.userInfo.curSaveRoomId + "/home.xml");
