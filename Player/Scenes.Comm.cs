@@ -38,6 +38,8 @@ public static partial class Scenes
     // Its Start loads HomeDesign.
     static void Comm()
     {
+        LayerMask.SetLayerName(2, "UI_Window"); // the tag manager's layers of the pop-ups (SetState, SetPopLayer)
+        LayerMask.SetLayerName(19, "UI_Level_2");
         GameObject root = Child(null, "UI_Comm_Root", false);
         root.AddComponent<JSonManager>();
         NGUICommUIController c = root.AddComponent<NGUICommUIController>();
@@ -63,6 +65,8 @@ public static partial class Scenes
         c.exitLoginButton = Button(top, "ExitLogin", c, "OnExitLogin").gameObject;
         Button(top, "About", c, "OnAbout");
         Button(top, "Quit", c, "OnExitApplication");
+        Button(top, "Save", c, "OnSave_");
+        Button(top, "SaveAs", c, "OnSaveAs_");
         Button(top, "Render", c, "OnRender");
         Button(top, "RenderList", c, "OnRenderBrowse");
         Button(top, "Buy", c, "OnBuy");
@@ -73,6 +77,7 @@ public static partial class Scenes
         openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });
         c.message_ExitLogin = Panel<MessagePanelController>(root, "ExitLoginMessage").gameObject;
         Button(c.message_ExitLogin, "Confirm", c, "OnConfirmExitLogin");
+        Button(c.message_ExitLogin, "Cancel", c, "OnCancelExitLogin");
 
         NGUIAboutController about = Panel<NGUIAboutController>(root, "About");
         about.version_main = Caption(about.gameObject, "VersionMain", "版本号：");
@@ -110,8 +115,14 @@ public static partial class Scenes
 
         GameObject w = c.ngui_saveAs = Child(root, "SaveAs", false);
         NGUISaveAsWindow saveAs = w.AddComponent<NGUISaveAsWindow>();
-        Places(w);
-        foreach (string p in new[] { "PanelNormal", "PanelWait", "PanelSucceed", "PanelFail" }) Child(w, p, false);
+        NGUIProvinceCityAreaController places = Places(w);
+        GameObject normal = Child(w, "PanelNormal", false);
+        Button(normal, "Save", saveAs, "OnSaveAs", Value(Part<UIInput>(normal, "RoomName")), Value(Part<UIInput>(normal, "Address")),
+            Value(places, "curProvinceKey"), Value(places, "curCityKey"), Value(places, "curAreaKey"), Value(Part<UIInput>(normal, "Describe")));
+        Button(normal, "Cancel", saveAs, "OnCancel");
+        Child(w, "PanelWait", false);
+        Button(Child(w, "PanelSucceed", false), "IKnow", saveAs, "OnIKnowSucceed");
+        Button(Child(w, "PanelFail", false), "IKnow", saveAs, "OnIKnow");
         saveAs.roomType = Part<UIPanel>(w, "PanelRoomType");
         saveAs.roomStyle = Part<UIPanel>(w, "PanelRoomStyle");
         saveAs.roomSpace = Part<UIPanel>(w, "PanelRoomSpace");
@@ -125,15 +136,23 @@ public static partial class Scenes
         open.typeList = Part<UIPopupList>(w, "Type");
         open.styleList = Part<UIPopupList>(w, "Style");
         open.spaceList = Part<UIPopupList>(w, "Space");
-        open.my = Part<UIToggle>(w, "ToggleMyself");
-        open.all = Part<UIToggle>(w, "ToggleAll");
-        open.deleteFileButton = Child(w, "Delete");
+        foreach (UIToggle t in new[] { open.my = Part<UIToggle>(w, "ToggleMyself"), open.all = Part<UIToggle>(w, "ToggleAll") })
+        {
+            t.group = 2;
+            t.onChange.Add(new EventDelegate(open, "OnTypeChange") { parameters = new[] { new EventDelegate.Parameter { obj = t.gameObject } } });
+        }
+        open.deleteFileButton = Button(w, "Delete", open, "OnExpectDelete").gameObject;
         open.listContainer = Part<UIGrid>(w, "List").gameObject;
         open.pageContainer = Part<UITable>(w, "Pages").gameObject;
         open.addressInput = Part<UIInput>(w, "Address");
         open.keyInput = Part<UIInput>(w, "Keyword");
+        Button(w, "Search", open, "OnSearch", Value(open.addressInput), Value(open.keyInput));
+        Button(w, "OK", open, "OnSelectHome");
+        Button(w, "Close", c, "OnCloseWindow");
         open.panelNormal = Child(w, "PanelNormal");
         open.panelDelete = Child(w, "PanelDelete", false);
+        Button(open.panelDelete, "OK", open, "OnDelete");
+        Button(open.panelDelete, "Cancel", open, "OnCancelDelete");
 
         NGUISubmitRenderController submit = Panel<NGUISubmitRenderController>(root, "RenderSubmit");
         submit.radioButton = (GameObject)Resources.Load("RadioButton");
