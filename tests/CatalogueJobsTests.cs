@@ -35,6 +35,13 @@ static class Ui
         UICamera.Notify(go, "OnClick", null);
     }
 
+    // A click on a control of UI_Comm (path below its root), then the frames it starts.
+    public static void Click(string path)
+    {
+        Click(GameObject.Find("UI_Comm_Root/" + path));
+        PlayerLoop.RunUntil(() => false, 5);
+    }
+
     // A request as the client sends it, for a step before the job (e.g. the save that gave the room its id).
     public static LitJson.JsonData Post(VendorServer server, params string[] fields)
     {

@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
-using static TopMenuJobsTests;
 
 // Jobs F1-F4 (save, save as, open, delete a plan) against the vendor server stand-in, after the start-up of
 // StartupJobsTests, clicked and typed in UI_Comm. Save as and "my rooms" sit behind the login check and the login
@@ -38,7 +37,7 @@ public class PlanFilesJobsTests
     // picked.
     void SaveAs(string name)
     {
-        Click("Topmenu/SaveAs");
+        Ui.Click("Topmenu/SaveAs");
         NGUIProvinceCityAreaController places = saveAs.GetComponent<NGUIProvinceCityAreaController>();
         PlayerLoop.RunUntil(() => places.areaList != null && places.areaList.Count > 1, 20);
         places.aList.ClickItem(places.areaList[1]);
@@ -51,7 +50,7 @@ public class PlanFilesJobsTests
     {
         GameObject.Find("UI_Comm_Root/SaveAs/PanelNormal/RoomName").GetComponent<UIInput>().value = name;
         GameObject.Find("UI_Comm_Root/SaveAs/PanelNormal/Address").GetComponent<UIInput>().value = "花园路1号";
-        Click("SaveAs/PanelNormal/Save");
+        Ui.Click("SaveAs/PanelNormal/Save");
         PlayerLoop.RunUntil(() => saveAs.msg != "", 5);
     }
 
@@ -83,7 +82,7 @@ public class PlanFilesJobsTests
         try
         {
             Database.homeArea = 20.5f;
-            Click("Topmenu/Save");
+            Ui.Click("Topmenu/Save");
             Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存成功！", 10));
             Assert.True(comm.ngui_versatileMessage.activeSelf);
             Assert.Equal("20.50", server.rooms[0]["roomArea"]);
@@ -101,7 +100,7 @@ public class PlanFilesJobsTests
     {
         GameObject.Find("UI_Comm_Root/Topmenu/OpenMenu").GetComponent<UIPopupList>().value = "全部房间";
         PlayerLoop.RunUntil(() => open.noRresult, 20);
-        Click("Open/ToggleMyself");
+        Ui.Click("Open/ToggleMyself");
         return Listed();
     }
 
@@ -120,10 +119,10 @@ public class PlanFilesJobsTests
         {
             MyRooms();
             open.keyInput.value = "别的";
-            Click("Open/Search");
+            Ui.Click("Open/Search");
             Assert.True(PlayerLoop.RunUntil(() => open.noRresult, 10));
             open.keyInput.value = "我的";
-            Click("Open/Search");
+            Ui.Click("Open/Search");
             GameObject item = Listed();
             Assert.Equal(server.url + "/upload/rooms/1/home.xml", item.GetComponent<NGUIAutoLoad>().data.xmlUrl);
             Database.pd = null;
@@ -148,8 +147,8 @@ public class PlanFilesJobsTests
         try
         {
             Ui.Click(MyRooms());
-            Click("Open/Delete");
-            Click("Open/PanelDelete/OK");
+            Ui.Click("Open/Delete");
+            Ui.Click("Open/PanelDelete/OK");
             Assert.True(PlayerLoop.RunUntil(() => server.rooms.Count == 0 && open.noRresult, 10));
             Assert.False(Directory.Exists(server.root + "/upload/rooms/1"));
             Assert.Equal("", Database.userInfo.curSaveRoomId);
@@ -165,14 +164,14 @@ public class PlanFilesJobsTests
     public void SaveFailuresAreShownAsTheClientReportsThem()
     {
         VendorServer server = SavedAs("我的户型");
-        Click("SaveAs/PanelSucceed/IKnow");
+        Ui.Click("SaveAs/PanelSucceed/IKnow");
         server.rooms.Clear();
-        Click("Topmenu/Save");
+        Ui.Click("Topmenu/Save");
         Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存失败！户型不存在", 10));
         server.Stop();
-        Click("Topmenu/Save");
+        Ui.Click("Topmenu/Save");
         Assert.True(PlayerLoop.RunUntil(() => comm.v_message == "保存失败！网络故障。", 10));
-        Click("Topmenu/SaveAs");
+        Ui.Click("Topmenu/SaveAs");
         Save("另一个户型");
         Assert.True(PlayerLoop.RunUntil(() => saveAs.msg == "保存失败。未知网络异常！", 10));
     }

@@ -37,7 +37,7 @@ public class RenderJobsTests
     // The user opens the form from the top menu, names the render and flips the type toggles given.
     static NGUISubmitRenderController Submit(NGUICommUIController c, string name, params string[] types)
     {
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Render"));
+        Ui.Click("Topmenu/Render");
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_renderSubmit.activeSelf, 100));
         PlayerLoop.Step();
         PlayerLoop.Step();
@@ -56,7 +56,7 @@ public class RenderJobsTests
         Assert.Equal(4, submit.static_quality.transform.childCount);
         Ui.Click(submit.static_quality.transform.GetChild(3).gameObject);
         Assert.Equal("1024x768", Database.selStaticQuality);
-        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
+        Ui.Click("RenderSubmit/Submit");
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_versatileMessage.activeSelf, 100));
         Assert.Equal("渲染申请提交成功！请等待返回渲染结果。", c.v_message);
         Assert.Equal(new[] { "1" }, Database.userInfo.curRenderIDs);
@@ -69,12 +69,12 @@ public class RenderJobsTests
         // A room the server doesn't hold (retCode 5001), then no server: the message says so and goes back to the form.
         Database.userInfo.curSaveRoomId = "99";
         Submit(c, "效果图", "Pano");
-        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
+        Ui.Click("RenderSubmit/Submit");
         Assert.True(PlayerLoop.RunUntil(() => c.v_message.Contains("户型不存在"), 100));
         Assert.Equal(NGUICommUIController.UIState.RenderSubmit, c.v_returnState);
         server.Stop();
         Submit(c, "效果图");
-        Ui.Click(GameObject.Find("UI_Comm_Root/RenderSubmit/Submit"));
+        Ui.Click("RenderSubmit/Submit");
         Assert.True(PlayerLoop.RunUntil(() => c.v_message.EndsWith("网络故障。"), 100));
         Assert.Single(server.renderings);
     }
@@ -111,7 +111,7 @@ public class RenderJobsTests
     {
         VendorServer server = Rendered(5);
         NGUICommUIController c = Ui.Comm();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/RenderList"));
+        Ui.Click("Topmenu/RenderList");
         NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
         Assert.True(Ui.Lists(browse.listContainer, 4));
         Assert.Equal(new[] { "户型5", "户型4", "户型3", "户型2" }, Ui.Texts(browse.listContainer, "Title"));
@@ -147,7 +147,7 @@ public class RenderJobsTests
         Renderer[] faces = c.panoContainer.GetComponentsInChildren<Renderer>();
         Assert.True(PlayerLoop.RunUntil(() => Array.TrueForAll(faces, f => f.material.mainTexture != null), 100));
         Assert.True(c.viewRenderPivot.activeSelf && c.panoCamera.fieldOfView == 80);
-        Ui.Click(GameObject.Find("UI_Comm_Root/RenderStaticAndPano/PanoReturn"));
+        Ui.Click("RenderStaticAndPano/PanoReturn");
         Assert.True(Array.TrueForAll(faces, f => f.material.mainTexture == null));
 
         server.Stop();
@@ -161,7 +161,7 @@ public class RenderJobsTests
     {
         VendorServer server = Rendered(1, "Animation");
         NGUICommUIController c = Ui.Comm();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/RenderList"));
+        Ui.Click("Topmenu/RenderList");
         NGUIRenderListController browse = c.ngui_renderBrowse.GetComponent<NGUIRenderListController>();
         Assert.True(Ui.Lists(browse.listContainer, 1));
         Transform item = browse.listContainer.transform.GetChild(0);

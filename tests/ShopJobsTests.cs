@@ -16,7 +16,7 @@ public class ShopJobsTests
         Ui.Place(server, "20001");
         Ui.Place(server, "20001");
         Ui.Place(server, "20101");
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Buy"));
+        Ui.Click("Topmenu/Buy");
         NGUIBuyManager buy = c.ngui_buy.GetComponent<NGUIBuyManager>();
         Assert.True(Ui.Lists(buy.listContainer, 2));
         Assert.Equal(new[] { "布艺沙发", "台灯" }, Ui.Texts(buy.listContainer, "ProductName"));
@@ -25,14 +25,14 @@ public class ShopJobsTests
 
         string opened = null;
         Application.onOpenURL = u => opened = u;
-        Ui.Click(GameObject.Find("UI_Comm_Root/Buy/AddToCart"));
+        Ui.Click("Buy/AddToCart");
         Assert.True(PlayerLoop.RunUntil(() => buy.success, 100));
         Assert.Equal(new Dictionary<string, int> { { "P20001", 2 }, { "P20101", 1 } }, server.cart);
         Assert.True(PlayerLoop.RunUntil(() => opened != null, 200));
         Assert.Equal(server.url + "/shop/cart.html", opened);
 
         server.Stop();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Buy/AddToCart"));
+        Ui.Click("Buy/AddToCart");
         Assert.True(PlayerLoop.RunUntil(() => buy.fail, 100));
     }
 
@@ -41,7 +41,7 @@ public class ShopJobsTests
     {
         string[] inputs = { "Content", "Name", "Contact" };
         for (int i = 0; i < 3; i++) GameObject.Find("UI_Comm_Root/Feedback/" + inputs[i]).GetComponent<UIInput>().value = fields[i];
-        Ui.Click(GameObject.Find("UI_Comm_Root/Feedback/Submit"));
+        Ui.Click("Feedback/Submit");
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class ShopJobsTests
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Feedback"));
+        Ui.Click("Topmenu/Feedback");
         Assert.True(PlayerLoop.RunUntil(() => c.ngui_feedback.activeSelf, 100));
         NGUIFeedbackController f = c.ngui_feedback.GetComponent<NGUIFeedbackController>();
         Feedback("希望增加更多沙发", " ", "");
@@ -60,7 +60,7 @@ public class ShopJobsTests
         Assert.Equal(new[] { "希望增加更多沙发", "张三", "13800000000" }, Assert.Single(server.feedback));
 
         server.Stop();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Feedback"));
+        Ui.Click("Topmenu/Feedback");
         Feedback("再试一次", "", "zhang@example.com");
         Assert.True(PlayerLoop.RunUntil(() => c.v_message == "提交失败！请再试一次。", 100));
         Assert.Equal(NGUICommUIController.UIState.Feedback, c.v_returnState);
@@ -82,7 +82,7 @@ public class ShopJobsTests
         server.notices.Add(new[] { "2", "新品上架", "notice/1.html", "2014-02-01 09:00:00" });
         Database.sqlite = new SQLiteManager(Path.Combine(Path.GetDirectoryName(Application.dataPath), "ClientDatabase.db3"), Database.sqlTables);
         NGUICommUIController c = Ui.Comm();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
+        Ui.Click("Topmenu/Notices");
         NGUISystemNoticeController n = c.ngui_SystemNotice.GetComponent<NGUISystemNoticeController>();
         Assert.True(Ui.Lists(n.listContainer, 2));
         Assert.Equal(new[] { "1", "2" }, Ui.Texts(n.listContainer, "Id"));
@@ -100,14 +100,14 @@ public class ShopJobsTests
         Assert.Equal("2014-02-01 09:00:00", PlayerPrefs.GetString("readProclamationTime"));
 
         c.SetState(NGUICommUIController.UIState.Normal);
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
+        Ui.Click("Topmenu/Notices");
         Assert.True(Ui.Lists(n.listContainer, 2));
         Assert.Equal(new[] { "公告_", "公告" }, System.Array.ConvertAll(n.listContainer.GetComponentsInChildren<UISprite>(), s => s.spriteName));
 
         // No server: the list stays empty (noResult keeps the last list's answer).
         server.Stop();
         c.SetState(NGUICommUIController.UIState.Normal);
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Notices"));
+        Ui.Click("Topmenu/Notices");
         Assert.False(Ui.Lists(n.listContainer, 1));
     }
 }

@@ -5,12 +5,6 @@ using Xunit;
 // The UI_Comm top menu's own jobs, clicked in the scene the Player builds, after start-up.
 public class TopMenuJobsTests
 {
-    internal static void Click(string path)
-    {
-        Ui.Click(GameObject.Find("UI_Comm_Root/" + path));
-        PlayerLoop.RunUntil(() => false, 5);
-    }
-
     static string Text(string path)
     {
         return GameObject.Find("UI_Comm_Root/" + path).GetComponent<UILabel>().text;
@@ -21,12 +15,12 @@ public class TopMenuJobsTests
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
-        Click("Topmenu/About");
+        Ui.Click("Topmenu/About");
         Assert.True(c.ngui_about.activeSelf);
         Assert.Equal("机器码：" + Database.userInfo.mCode, Text("About/MachineCode"));
         Assert.Equal("设计服务器：" + server.url + "/", Text("About/Server"));
         Assert.DoesNotContain("one layer", File.ReadAllText(Application.dataPath + "/../log.txt"));
-        Click("About/Close");
+        Ui.Click("About/Close");
         Assert.False(c.ngui_about.activeSelf);
         server.Stop();
     }
@@ -38,12 +32,12 @@ public class TopMenuJobsTests
         NGUICommUIController c = Ui.Comm();
         Database.userInfo.userName = "demo";
         Database.userInfo.isLogin = true;
-        Click("Topmenu/ExitLogin");
-        Click("ExitLoginMessage/Cancel");
+        Ui.Click("Topmenu/ExitLogin");
+        Ui.Click("ExitLoginMessage/Cancel");
         Assert.False(c.message_ExitLogin.activeSelf);
         Assert.True(Database.userInfo.isLogin);
-        Click("Topmenu/ExitLogin");
-        Click("ExitLoginMessage/Confirm");
+        Ui.Click("Topmenu/ExitLogin");
+        Ui.Click("ExitLoginMessage/Confirm");
         Assert.True(PlayerLoop.RunUntil(() => !Database.userInfo.isLogin, 10));
         Assert.Equal("", Database.userInfo.userName);
         Assert.True(c.loginButton.activeSelf);
@@ -57,12 +51,12 @@ public class TopMenuJobsTests
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
-        Click("Topmenu/Quit");
+        Ui.Click("Topmenu/Quit");
         Assert.True(c.ngui_versatileMessage.activeSelf);
-        Click("VersatileMessage/Cancel");
+        Ui.Click("VersatileMessage/Cancel");
         Assert.False(c.ngui_versatileMessage.activeSelf);
-        Click("Topmenu/Quit");
-        Click("VersatileMessage/Return");
+        Ui.Click("Topmenu/Quit");
+        Ui.Click("VersatileMessage/Return");
         Assert.True(c.ngui_quitApp.activeSelf);
         Assert.True(PlayerLoop.RunUntil(() => Application.isQuitting, 100));
         server.Stop();

@@ -314,7 +314,7 @@ public class View3dJobsTests
         Key(KeyCode.Delete);
         Assert.Equal(4, icons.childCount);
         NGUICommUIController comm = Ui.Comm();
-        Ui.Click(GameObject.Find("UI_Comm_Root/Topmenu/Save"));
+        Ui.Click("Topmenu/Save");
         PlayerLoop.RunUntil(() => comm.v_message == "保存成功！", 50);
         Assert.Equal("保存成功！", comm.v_message);
         string saved = System.IO.File.ReadAllText(server.root + "/upload/rooms/" + Database.userInfo.curSaveRoomId + "/home.xml");
