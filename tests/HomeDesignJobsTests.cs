@@ -358,10 +358,20 @@ public class HomeDesignJobsTests : System.IDisposable
         Click(new Vector3(2, 0));
         Click(new Vector3(2, 0));
         Assert.Equal(4, p.vs.Count);
+        Press("Stairs/stairs_0");
+        Click(new Vector3(2, 1.5f));
+        List<string> replies = new List<string>();
+        Application.onExternalCall = (f, a) => replies.Add(a[0].ToString());
         Press("UI_Design_Root/EnterRoom");
         Assert.True(PlayerLoop.RunUntil(() => Application.loadedLevelName == "3dView", 10));
         p = Assert.Single(Database.pd.polygons);
         Assert.Contains(o + new Vector3(4, 3), p.vs);
+        // The served stairs: the base and each step loaded in the view.
+        StairsData stairs = Assert.Single(p.stairsData);
+        System.Func<string, int> loaded = url => { GameObject c = GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)); return c ? c.transform.childCount : 0; };
+        Assert.True(PlayerLoop.RunUntil(() => loaded(stairs.stepModelurl) == stairs.tilingNum, 200));
+        Assert.Equal(1, loaded(stairs.baseModelurl));
+        Assert.DoesNotContain(replies, r => r.Contains("URLError"));
     }
 
     [Fact]

@@ -140,6 +140,32 @@ public class PlanFilesJobsTests
         }
     }
 
+    // The region lists are cached once the save-as window has shown them; the open window's toggles must start before
+    // its default search, or they reset the region to 不限 and list every shared room.
+    [Fact]
+    public void F3AllRoomsOpensOnTheDefaultCity()
+    {
+        VendorServer server = SavedAs("我的户型");
+        try
+        {
+            Ui.Click("SaveAs/PanelSucceed/IKnow");
+            Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "深圳的房", "province", "440000", "city", "440300", "shareFlag", "2", "xmlFile", "");
+            GameObject.Find("UI_Comm_Root/Topmenu/OpenMenu").GetComponent<UIPopupList>().value = "全部房间";
+            Assert.True(PlayerLoop.RunUntil(() => open.noRresult, 20));
+            NGUIProvinceCityAreaController places = open.GetComponent<NGUIProvinceCityAreaController>();
+            Assert.Equal("110000 110100", places.curProvinceKey + " " + places.curCityKey);
+            places.pList.ClickItem("广东省");
+            PlayerLoop.RunUntil(() => places.cList.items.Contains("深圳市"), 20);
+            places.cList.ClickItem("深圳市");
+            Ui.Click("Open/Search");
+            Assert.Equal("深圳的房", Listed().GetComponent<NGUIAutoLoad>().data.roomName);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     [Fact]
     public void F4DeleteRemovesTheRoomAndRefreshesTheList()
     {

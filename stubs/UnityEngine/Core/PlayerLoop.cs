@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<Call> invokes = new List<Call>();
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 
-        // One frame: fixed-update waits, Start, Update, coroutines, Invoke (so an Invoke(name, 0) made by a resumed coroutine
+        // One frame: Start, fixed-update waits, Update, coroutines, Invoke (so an Invoke(name, 0) made by a resumed coroutine
         // runs in the same frame, like Unity's delayed calls), LateUpdate, OnGUI, end-of-frame waits, destroys, level load.
         public static void Step()
         {
@@ -23,9 +23,9 @@ namespace UnityEngine
             Time.frameCount++;
             Time.deltaTime = 0.02f * Time.timeScale;
             Time.time += Time.deltaTime;
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.started && Ready(b)) { b.started = true; b.Call("Start"); }
             Resume(0);
             Mouse();
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.started && Ready(b)) { b.started = true; b.Call("Start"); }
             Send("Update");
             Resume(1);
             foreach (Call c in invokes.ToArray())

@@ -1,2 +1,3 @@
 AssetBundle
 stairs_step
+conchData:ConchData
