@@ -107,6 +107,7 @@ public static partial class Scenes
         NGUIFeedbackController feedback = Panel<NGUIFeedbackController>(root, "Feedback");
         Button(feedback.gameObject, "Submit", feedback, "OnSubmitFeedback", Value(Part<UIInput>(feedback.gameObject, "Content")),
             Value(Part<UIInput>(feedback.gameObject, "Name")), Value(Part<UIInput>(feedback.gameObject, "Contact")));
+        Button(feedback.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_feedback = feedback.gameObject;
         NGUISystemNoticeController notices = Panel<NGUISystemNoticeController>(root, "SystemNotice");
         Lists(notices);
@@ -167,6 +168,7 @@ public static partial class Scenes
         NGUIRenderListController browse = Panel<NGUIRenderListController>(root, "RenderBrowse");
         browse.listContainer = Part<UIGrid>(browse.gameObject, "List").gameObject;
         browse.pageContainer = Part<UITable>(browse.gameObject, "Pages").gameObject;
+        Button(browse.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_renderBrowse = browse.gameObject;
         NGUIRenderViewList view = Panel<NGUIRenderViewList>(root, "RenderStaticAndPano");
         Lists(view);
@@ -177,12 +179,16 @@ public static partial class Scenes
         view.sample.AddComponent<TweenScale>();
         view.sample.AddComponent<UIButton>();
         Button(view.gameObject, "PanoReturn", c, "OnPanoReturnEvent");
+        Button(view.gameObject, "Return", view, "ReturnToList");
         c.ngui_renderStaticAndPano = view.gameObject;
         NGUIOggController ogg = Panel<NGUIOggController>(root, "RenderOgg");
         ogg.gameObject.AddComponent<AudioSource>();
         Part<UITexture>(ogg.gameObject, "Screen");
         ogg.progressUI = Child(ogg.gameObject, "Progress");
         foreach (string s in new[] { "LoadPointer", "PlayPointer" }) Part<UISprite>(ogg.progressUI, s);
+        UIToggle pause = Part<UIToggle>(ogg.gameObject, "Switch");
+        pause.onChange.Add(new EventDelegate(ogg, "OnSwitch") { parameters = new[] { new EventDelegate.Parameter { obj = pause.gameObject } } });
+        Button(ogg.gameObject, "Return", ogg, "ReturnToList");
         c.ngui_renderOgg = ogg.gameObject;
 
         NGUIBuyManager buy = Panel<NGUIBuyManager>(root, "Buy");
@@ -193,6 +199,7 @@ public static partial class Scenes
         buy.totalPrice = Part<UILabel>(buy.gameObject, "TotalPrice");
         buy.totalArea = Part<UILabel>(buy.gameObject, "TotalArea");
         Button(buy.gameObject, "AddToCart", buy, "OnAddToShopCart");
+        Button(buy.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_buy = buy.gameObject;
         NGUIImportPictureController import = Panel<NGUIImportPictureController>(root, "ImportPicture");
         import.previewTexture = c.ngui_Preview = Part<UITexture>(import.gameObject, "Preview");
@@ -201,6 +208,7 @@ public static partial class Scenes
         import.bar = Part<UIScrollBar>(import.gameObject, "Bar");
         Button(import.gameObject, "Return", import, "OnReturnDirectories");
         Button(import.gameObject, "OK", import, "OnSelectPicture");
+        Button(import.gameObject, "Close", c, "OnCloseWindow");
         c.ngui_importPicture = import.gameObject;
         root.SetActive(true);
     }

@@ -176,6 +176,9 @@ public static partial class Scenes
         foreach (string l in new[] { "Title", "Price", "Spec", "Describe" }) Part<UILabel>(dc.panel, l);
         Part<UIButton>(dc.panel, "Button1");
         Button(dc.panel, "Button2", dc, "OnBuy");
+        UIEventTrigger hover = dc.panel.AddComponent<UIEventTrigger>(); // the mouse on the pop-up keeps it open
+        hover.onHoverOver.Add(new EventDelegate(dc, "OnHoverOver"));
+        hover.onHoverOut.Add(new EventDelegate(dc, "OnHoverOut"));
 
         GameObject left = Child(root, "LeftPanel");
         NGUI3DLeftPanelController lp = left.AddComponent<NGUI3DLeftPanelController>();

@@ -181,6 +181,7 @@ public static partial class Scenes
         Config config = go.AddComponent<Config>();
         config.nguilpc = Loading(go, "Loading");
         config.timeout = Child(go, "Timeout", false);
+        Button(config.timeout, "Exit", config, "Exit");
         go.SetActive(true);
     }
 }

@@ -185,9 +185,15 @@ public class CatalogueJobsTests
         string opened = null;
         Application.onOpenURL = u => opened = u;
         UICamera.lastTouchPosition = new Vector2(100, 100);
-        Ui.Click(pl.listContainer.transform.GetChild(1).FindChild("DragIcon").gameObject);
+        GameObject tile = pl.listContainer.transform.GetChild(1).FindChild("DragIcon").gameObject;
+        Ui.Click(tile);
         NGUIDescribeController dc = lp.transform.root.GetComponent<NGUIDescribeController>();
         Assert.True(PlayerLoop.RunUntil(() => dc.panel.activeSelf, 100));
+        // The mouse leaves the tile for the pop-up, which stays.
+        UICamera.Notify(tile, "OnHover", false);
+        UICamera.Notify(dc.panel, "OnHover", true);
+        PlayerLoop.RunUntil(() => false, 3);
+        Assert.True(dc.panel.activeSelf);
         Assert.Equal("真皮沙发", dc.panel.transform.FindChild("Title").GetComponent<UILabel>().text);
         Assert.Equal("￥5899.00", dc.panel.transform.FindChild("Price").GetComponent<UILabel>().text);
         Assert.Equal("220x95x88 cm", dc.panel.transform.FindChild("Spec").GetComponent<UILabel>().text);

@@ -343,6 +343,9 @@ public class HomeDesignJobsTests : System.IDisposable
         Assert.False(plane.activeSelf);
         Press("UI_Design_Root/ShowHideStencil");
         Assert.True(plane.activeSelf);
+        Press("UI_Design_Root/ImportPicture");
+        Press("ImportPicture/Close");
+        Assert.False(browser.gameObject.activeSelf || Database.isScreenWindowPop);
     }
 
     [Fact]

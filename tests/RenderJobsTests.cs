@@ -134,7 +134,7 @@ public class RenderJobsTests
         Ui.Click(view.sample);
         Assert.True(PlayerLoop.RunUntil(() => !view.sample.activeSelf, 200));
 
-        view.ReturnToList();
+        Ui.Click("RenderStaticAndPano/Return");
         Assert.True(Ui.Lists(browse.listContainer, 1));
         Assert.Equal(new[] { "户型1" }, Ui.Texts(browse.listContainer, "Title"));
         Ui.Click(browse.listContainer.transform.GetChild(0).FindChild("Pano").gameObject);
@@ -151,9 +151,11 @@ public class RenderJobsTests
         Assert.True(Array.TrueForAll(faces, f => f.material.mainTexture == null));
 
         server.Stop();
-        view.ReturnToList();
+        Ui.Click("RenderStaticAndPano/Return");
         Assert.True(PlayerLoop.RunUntil(() => browse.noResult, 100));
         Assert.Equal(0, browse.listContainer.transform.childCount);
+        Ui.Click("RenderBrowse/Close");
+        Assert.False(c.ngui_renderBrowse.activeSelf || Database.isScreenWindowPop);
     }
 
     [Fact]
@@ -179,7 +181,11 @@ public class RenderJobsTests
         Assert.Same(movie.audioClip, au.clip);
         PlayerLoop.Step();
         Assert.Equal(450, ogg.progressUI.transform.FindChild("LoadPointer").GetComponent<UISprite>().width);
-        ogg.ReturnToList();
+        Ui.Click("RenderOgg/Switch");
+        Assert.False(movie.isPlaying || au.isPlaying);
+        Ui.Click("RenderOgg/Switch");
+        Assert.True(movie.isPlaying && au.isPlaying);
+        Ui.Click("RenderOgg/Return");
         Assert.True(Ui.Lists(browse.listContainer, 1));
         Assert.Null(screen.mainTexture);
         server.Stop();

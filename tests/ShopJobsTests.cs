@@ -34,6 +34,8 @@ public class ShopJobsTests
         server.Stop();
         Ui.Click("Buy/AddToCart");
         Assert.True(PlayerLoop.RunUntil(() => buy.fail, 100));
+        Ui.Click("Buy/Close");
+        Assert.False(c.ngui_buy.activeSelf || Database.isScreenWindowPop);
     }
 
     // The user types the feedback's content, name and contact and submits them.
@@ -64,6 +66,9 @@ public class ShopJobsTests
         Feedback("再试一次", "", "zhang@example.com");
         Assert.True(PlayerLoop.RunUntil(() => c.v_message == "提交失败！请再试一次。", 100));
         Assert.Equal(NGUICommUIController.UIState.Feedback, c.v_returnState);
+        Ui.Click("VersatileMessage/Return");
+        Ui.Click("Feedback/Close");
+        Assert.False(c.ngui_feedback.activeSelf || Database.isScreenWindowPop);
     }
 
     static List<string> Read(string table)

@@ -108,6 +108,8 @@ public class StartupJobsTests
             Assert.False(Host.Boot(server));
             Assert.Equal("Config", Application.loadedLevelName);
             Assert.True(UnityEngine.Object.FindObjectOfType<Config>().timeout.activeSelf);
+            Ui.Click(GameObject.Find("Config/Timeout/Exit"));
+            Assert.True(Application.isQuitting);
         }
         finally
         {

@@ -234,10 +234,17 @@ public class UIEventTrigger : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public List<EventDelegate> onDoubleClick = new List<EventDelegate>();
+    public List<EventDelegate> onHoverOver = new List<EventDelegate>();
+    public List<EventDelegate> onHoverOut = new List<EventDelegate>();
 
     protected void OnClick()
     {
         EventDelegate.Execute(onClick);
+    }
+
+    protected void OnHover(bool isOver)
+    {
+        EventDelegate.Execute(isOver ? onHoverOver : onHoverOut);
     }
 
     protected void OnDoubleClick()
