@@ -74,7 +74,7 @@ public static partial class Scenes
         Button(top, "Notices", c, "OnSystemNotice");
         UIPopupList openMenu = Part<UIPopupList>(top, "OpenMenu");
         openMenu.items.AddRange(new[] { "我的房间", "全部房间" });
-        openMenu.onChange.Add(new EventDelegate(c, "OnOpenChange") { parameters = new[] { new EventDelegate.Parameter { obj = openMenu.gameObject } } });
+        openMenu.onChange.Add(WithItself(c, "OnOpenChange", openMenu.gameObject));
         c.message_ExitLogin = Panel<MessagePanelController>(root, "ExitLoginMessage").gameObject;
         Button(c.message_ExitLogin, "Confirm", c, "OnConfirmExitLogin");
         Button(c.message_ExitLogin, "Cancel", c, "OnCancelExitLogin");
@@ -140,7 +140,7 @@ public static partial class Scenes
         foreach (UIToggle t in new[] { open.my = Part<UIToggle>(w, "ToggleMyself"), open.all = Part<UIToggle>(w, "ToggleAll") })
         {
             t.group = 2;
-            t.onChange.Add(new EventDelegate(open, "OnTypeChange") { parameters = new[] { new EventDelegate.Parameter { obj = t.gameObject } } });
+            t.onChange.Add(WithItself(open, "OnTypeChange", t.gameObject));
         }
         open.deleteFileButton = Button(w, "Delete", open, "OnExpectDelete").gameObject;
         open.listContainer = Part<UIGrid>(w, "List").gameObject;
@@ -187,7 +187,7 @@ public static partial class Scenes
         ogg.progressUI = Child(ogg.gameObject, "Progress");
         foreach (string s in new[] { "LoadPointer", "PlayPointer" }) Part<UISprite>(ogg.progressUI, s);
         UIToggle pause = Part<UIToggle>(ogg.gameObject, "Switch");
-        pause.onChange.Add(new EventDelegate(ogg, "OnSwitch") { parameters = new[] { new EventDelegate.Parameter { obj = pause.gameObject } } });
+        pause.onChange.Add(WithItself(ogg, "OnSwitch", pause.gameObject));
         Button(ogg.gameObject, "Return", ogg, "ReturnToList");
         c.ngui_renderOgg = ogg.gameObject;
 

@@ -16,7 +16,7 @@ public static partial class Scenes
     static void Tool(ToggleGroupController panel, string name)
     {
         GameObject go = Child(panel.gameObject, name);
-        go.AddComponent<UIButton>().onClick.Add(new EventDelegate(panel, "TriggleEvent") { parameters = new[] { new EventDelegate.Parameter { obj = go } } });
+        go.AddComponent<UIButton>().onClick.Add(WithItself(panel, "TriggleEvent", go));
         go.AddComponent<UIToggle>();
     }
 
@@ -107,7 +107,7 @@ public static partial class Scenes
         foreach (UIToggle t in new[] { sm.selectToggle, sm.moveToggle })
         {
             t.group = 1;
-            t.onChange.Add(new EventDelegate(sm, "OnChange") { parameters = new[] { new EventDelegate.Parameter { obj = t.gameObject } } });
+            t.onChange.Add(WithItself(sm, "OnChange", t.gameObject));
         }
 
         NGUIBuildController build = Part<NGUIBuildController>(root, "Build");

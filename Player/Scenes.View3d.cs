@@ -82,7 +82,7 @@ public static partial class Scenes
         events.sendComm = Signal(manager, "UnityFun");
         UIPopupList modes = cvc.viewPopList = Part<UIPopupList>(bar, "ViewMode");
         modes.items.AddRange(new[] { "顶视", "鸟瞰", "漫游", "观察" });
-        modes.onChange.Add(new EventDelegate(events, "OnViewModeSelect") { parameters = new[] { new EventDelegate.Parameter { obj = modes.gameObject } } });
+        modes.onChange.Add(WithItself(events, "OnViewModeSelect", modes.gameObject));
         cvc.storeyList = cvc.nguiStoreyList = Part<UIPopupList>(bar, "Storeys");
         cvc.storeyList.items.Add("显示全部");
         cvc.storeyList.onChange.Add(new EventDelegate(cvc, "OnStoreyChange"));
@@ -192,7 +192,7 @@ public static partial class Scenes
         {
             UIToggle tag = Part<UIToggle>(left, "Tag" + i);
             tag.group = 10; // apart from the groups of the scenes beside it (UI_Comm)
-            tag.onChange.Add(new EventDelegate(lp, "OnTagChange") { parameters = new[] { new EventDelegate.Parameter { obj = tag.gameObject } } });
+            tag.onChange.Add(WithItself(lp, "OnTagChange", tag.gameObject));
         }
         NGUIProductsListController pl = Part<NGUIProductsListController>(left, "Products");
         lp.productPanel = Child(pl.gameObject, "ProductPanel");

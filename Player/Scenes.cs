@@ -173,6 +173,12 @@ public static partial class Scenes
         return new EventDelegate.Parameter { obj = widget, field = field };
     }
 
+    // A handler that is passed the widget's own object, as the scripts' OnChange(GameObject) handlers take it.
+    static EventDelegate WithItself(MonoBehaviour target, string method, GameObject widget)
+    {
+        return new EventDelegate(target, method) { parameters = new[] { new EventDelegate.Parameter { obj = widget } } };
+    }
+
     // The Config scene: Config with its JSonManager, loading bar and timeout panel.
     static void Config()
     {
