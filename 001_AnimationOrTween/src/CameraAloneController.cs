@@ -51,6 +51,11 @@ public class CameraAloneController : CameraBase
 
 	void LateUpdate()
 	{
+		// While another camera is active, keep the orbit points on the current position.
+		if(Database.state.cameraName.ToString() != camera.name)
+		{
+			from = to = camera.transform.position;
+		}
 		// Slerp by deltaTime per frame, so the move slows as it nears the target and never quite
 		// reaches it.
 		from = Vector3.Slerp(from, to, Time.deltaTime);
