@@ -677,7 +677,7 @@ public class CameraDesignController : MonoBehaviour
 		
 		Database.nguiEventIntercept=false;
 		nguiBuildController.Init(Database.totalBuilder);
-		Debug.Log("Database.pd.modelAndMatsLoadParam==== "+Database.pd.modelAndMatsLoadParam);
+		Debug.Log("Database.pd.modelAndMatsLoadParam==== "+(Database.pd!=null?Database.pd.modelAndMatsLoadParam:null));
 		// Undoes the timeScale = 0 set before leaving for the 3D view.
 		Time.timeScale=1.0f;
 	}
@@ -1159,12 +1159,12 @@ public class CameraDesignController : MonoBehaviour
 		{
 			Debug.Log("id=="+id);
 		}
-		Debug.Log("=============="+Database.pd.modelAndMatsLoadParam);
+		Debug.Log("=============="+(Database.pd!=null?Database.pd.modelAndMatsLoadParam:null));
 		// Load parameters for polygon ids that no longer exist are removed before rootIds are
 		// reset to 0.
-		Database.pd.modelAndMatsLoadParam = ProductData.DeleteContent(Database.pd.modelAndMatsLoadParam,ids,rootIds);
+		if(Database.pd!=null)Database.pd.modelAndMatsLoadParam = ProductData.DeleteContent(Database.pd.modelAndMatsLoadParam,ids,rootIds);
 		
-		Debug.Log("------------------------------"+Database.pd.modelAndMatsLoadParam);
+		Debug.Log("------------------------------"+(Database.pd!=null?Database.pd.modelAndMatsLoadParam:null));
 		for(int i=0;i<polygons.Count;i++)
 			polygons[i].rootId=0;
 		
@@ -2530,6 +2530,7 @@ public class CameraDesignController : MonoBehaviour
 			if(polygons[i].IsError&&polygons[i].subvs==null)continue;
 			
 			int id = curPoly.id;
+			Polygon neighbour = polygons[i];
 			Polygon outPoly;
 			List<Vector3> target;
 			List<Vector3> other;
@@ -2583,6 +2584,7 @@ public class CameraDesignController : MonoBehaviour
 					OnDelete();
 				}
 				
+				i = polygons.IndexOf(neighbour);
 				if(other!=null)
 				{
 					polygons[i].vs=other;
