@@ -725,7 +725,10 @@ public class CameraViewController : MonoBehaviour
 			    NGUITools.SetActive(nguiSmallMapFrame,true);
 
                 // Walk-through mode always resets the storey filter to "show all".
-                nguiStoreyList.value = storeyList.items[0];
+                if (storeyList.items.Count > 0)
+                {
+                    nguiStoreyList.value = storeyList.items[0];
+                }
                 break;
         }
 
