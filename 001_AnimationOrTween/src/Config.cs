@@ -697,14 +697,14 @@ public class Config : MonoBehaviour {
                 int si = 0, ei = 0;
                 Utility.GetListOffset(17, 4, 20, out si, out ei);
 
-                // Advances only when the city index is above zero, so a match at index 0, no
-                // match, or an exception leaves startup waiting on this step.
-                if (Database.nguiDefaultCityIndex > 0)
+                // Advances whether or not the city is found; only a match turns on the default,
+                // and an exception leaves startup waiting on this step.
+                if (foundIndex >= 0)
                 {
                     Database.useDefault = true;
-                    ++current;
-                    StartInit();
                 }
+                ++current;
+                StartInit();
             }
             catch
             {
