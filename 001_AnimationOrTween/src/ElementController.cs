@@ -74,12 +74,12 @@ public class ElementController : MonoBehaviour {
 				Debug.Log("HHHHHHHHHHHHHHHHHHHHH" + transform.position);
 				Utility.PrintVector(polyController.vs);
 				for(int i = 0; i < polyController.vs.Count; i++) {
-					// Adds the whole world position, not only this frame's step, to every vertex.
-					polyController.vs[i] = polyController.vs[i] + this.transform.position;
+					// Adds only this frame's step to every vertex.
+					polyController.vs[i] = polyController.vs[i] + translate;
 				}
 				// Assumes pd is set on polygons reached here; a null pd would throw.
 				for(int i = 0; i < polyController.pd.postVs.Count; i++) {
-					polyController.pd.postVs[i] = polyController.pd.postVs[i] + this.transform.position;
+					polyController.pd.postVs[i] = polyController.pd.postVs[i] + translate;
 				}
 				//拖动的时候，上下层物体一起移动
 				polyController.ReBuild(newvis, type, true, camera.GetComponent<CameraDesignController>().polygons);
