@@ -88,13 +88,13 @@ public class GUILayoutx {
 			bool clicked = r.Contains (Event.current.mousePosition);
 		
 			// Handle selection
-			if( clicked && Event.current.type == EventType.MouseDown)
+			if( clicked && Event.current.type == EventType.MouseDown && Event.current.clickCount == 1)
 			{
 				selected = i;
 				Event.current.Use ();
 			}
 			// Handle double-click
-			else if( clicked && callback != null && Event.current.type == EventType.MouseUp && Event.current.clickCount == 2) {
+			else if( clicked && callback != null && Event.current.type == EventType.MouseDown && Event.current.clickCount == 2) {
 				callback (i);
 				Event.current.Use ();
 			}
