@@ -14,9 +14,9 @@ public class GUITextController : MonoBehaviour {
 	void Start () {
 		textMesh = GetComponent<TextMesh> ();
 		box = GetComponent<BoxCollider> ();
-		// Collider world bounds are used as GUI pixels, with y flipped because GUI space counts
+		// Collider world bounds are projected to screen pixels, with y flipped because GUI space counts
 		// from the top; set once, so the field doesn't follow later moves.
-		rect = new Rect(box.bounds.min.x,Screen.height - box.bounds.max.y,200f,30f);
+		rect = new Rect(Camera.main.WorldToScreenPoint(box.bounds.min).x,Screen.height - Camera.main.WorldToScreenPoint(box.bounds.max).y,200f,30f);
 		Debug.Log("box"+ box.bounds.max.y);
 	}
 	
