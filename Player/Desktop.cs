@@ -52,7 +52,8 @@ public static class Desktop
         {
             PlayerLoop.Step();
             Report(print);
-            if (PlayerLoop.pendingCoroutines == 0 && i > 10) break;
+            // A request parked in a JSonManager's queue starts in a later frame's Update.
+            if (PlayerLoop.pendingCoroutines == 0 && i > 10 && !Array.Exists(UnityEngine.Object.FindObjectsOfType<JSonManager>(), j => j.queueNumber > 0)) break;
         }
         if (Application.isQuitting) print("quit");
     }

@@ -59,13 +59,12 @@ public class JSonManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// This overload never checks oping, so it can start a request while another is running and
-	/// overwrite the shared result fields.
+	/// This overload forwards to the five-argument overload with a null param, so it is queued
+	/// while another request is running.
 	/// </summary>
 	public IEnumerator SendRequest(string url, WWWForm form, MonoBehaviour sender, string callback)
 	{
-		yield return new WaitForEndOfFrame();
-		StartCoroutine(StartSendRequest(url, form, sender, callback,null));
+		return SendRequest(url, form, sender, callback, null);
 	}
 
 
@@ -179,7 +178,14 @@ public class JSonManager : MonoBehaviour {
 		this.param = param;
 		// Invoke looks the method up by name on the sender. A misspelt callback is only reported
 		// at runtime.
-		sender.Invoke(callback, 0);
+		if (sender != null)
+		{
+			sender.Invoke(callback, 0);
+		}
+		while (sender != null && sender.IsInvoking(callback))
+		{
+			yield return null;
+		}
 
 		// Cleared only after the callback. A request the callback queues waits in rqs until this
 		// request has finished.
@@ -644,18 +650,17 @@ public class JSonManager : MonoBehaviour {
 			vi.updDesc = jds["updDesc"].ToString().Replace(" ", string.Empty);
 			vi.url = jds["url"].ToString().Replace(" ", string.Empty);
 			vi.md5 = jds["md5"].ToString().Replace(" ", string.Empty);
-			// These lines re-read the raw values, so each field keeps only the hyphen removal. The
-			// spaces removed above come back.
-			vi.version = jds["version"].ToString().Replace("-", string.Empty);
-			vi.verDesc = jds["verDesc"].ToString().Replace("-", string.Empty);
-			vi.updFlag = jds["updFlag"].ToString().Replace("-", string.Empty);
-			vi.updDesc = jds["updDesc"].ToString().Replace("-", string.Empty);
-			vi.url = jds["url"].ToString().Replace("-", string.Empty);
-			vi.md5 = jds["md5"].ToString().Replace("-", string.Empty);
+			// These lines also remove hyphens from the values already stripped of spaces above.
+			vi.version = vi.version.Replace("-", string.Empty);
+			vi.verDesc = vi.verDesc.Replace("-", string.Empty);
+			vi.updFlag = vi.updFlag.Replace("-", string.Empty);
+			vi.updDesc = vi.updDesc.Replace("-", string.Empty);
+			vi.url = vi.url.Replace("-", string.Empty);
+			vi.md5 = vi.md5.Replace("-", string.Empty);
 			
 			vi.time = Convert.ToDateTime(jds["updTime"].ToString());
-			// The format uses a 12-hour clock, so 13:05 and 01:05 give the same text.
-			vi.updTime = vi.time.ToString("yyMMddhhmmss");
+			// The format uses a 24-hour clock, so 13:05 and 01:05 give different text.
+			vi.updTime = vi.time.ToString("yyMMddHHmmss");
 			
 		}catch{
 			

@@ -104,6 +104,7 @@ namespace UnityEngine
         }
         public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(c => c.owner == this); }
         public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(c => c.owner == this && c.method == methodName); }
+        public bool IsInvoking(string methodName) { return PlayerLoop.invokes.Exists(c => c.owner == this && c.method == methodName); }
 
     }
 }
