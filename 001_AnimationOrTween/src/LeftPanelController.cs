@@ -245,7 +245,11 @@ public class LeftPanelController: MonoBehaviour {
 		// Button names are zero-based and pages one-based, so a button named "2" requests page 3.
 		int i = (int)HomeTypeCore.Utility.ParseInt(source.name) + 1; 
 		if(curPage != i) {
-			GetJsonData(curClassId, i);
+			if(!string.IsNullOrEmpty(curPartId)) {
+				GetMaterialPage(i);
+			} else {
+				GetJsonData(curClassId, i);
+			}
 		}
 	}
 	
@@ -351,6 +355,7 @@ public class LeftPanelController: MonoBehaviour {
 		
 		// curPage is not set here; it is refreshed from the response in OnCallback_ModelList.
 		curClassId = classid;
+		curPartId = string.Empty;
 		
 		WWWForm ff = new WWWForm();
 		ff.AddField("tradeId", Database.tradeId_queryModelList);
@@ -448,6 +453,17 @@ public class LeftPanelController: MonoBehaviour {
 			jsonManager = (JSonManager)FindObjectOfType(typeof(JSonManager));
 			StartCoroutine(jsonManager.SendRequest(Database.jsonURL, ff, this, "OnCallback_MaterialList"));
 		}
+	}
+	
+	private void GetMaterialPage(int page) {
+		WWWForm ff = new WWWForm();
+		ff.AddField("tradeId", Database.tradeId_queryMaterialList);
+		ff.AddField("modelId", curModelId );
+		ff.AddField("partId", curPartId);
+		ff.AddField("currPage", page);
+		
+		jsonManager = (JSonManager)FindObjectOfType(typeof(JSonManager));
+		StartCoroutine(jsonManager.SendRequest(Database.jsonURL, ff, this, "OnCallback_MaterialList"));
 	}
 	
 	void OnCallback_MaterialList() {
