@@ -75,7 +75,7 @@ public class LoadHomeTypeController:LoadController
         www = new WWW(Utility.GetPath(lp.url));
         yield return www;
         // A bundle without a "conchData" asset counts as a URL error, not a file error.
-        if (www.error == null && www.assetBundle.Contains("conchData"))
+        if (www.error == null && www.assetBundle != null && www.assetBundle.Contains("conchData"))
         {
             GameObject container = new GameObject(lp.md5);
             container.layer = LayerMask.NameToLayer(LayerName.prefab.ToString());
@@ -126,8 +126,8 @@ public class LoadHomeTypeController:LoadController
 
                 HomeTypeCore.Utility.SetCubemap(Database.shareCubemap, Database.cubemapChannel, mlist);
                 SetCharacterPositionAndRotation(od.lp.characterPQ,0);
-                // The environment light list is replaced on every home load, not appended to.
-                Database.environmentLights = new List<Light>();
+                // The environment light list is created once and appended to on every home load.
+                if (Database.environmentLights == null) Database.environmentLights = new List<Light>();
                 SetLights(od.lp.lights);
 
 
@@ -331,7 +331,7 @@ public class LoadHomeTypeController:LoadController
         {
             foreach (Light l in Database.environmentLights)
             {
-                DestroyImmediate(l.gameObject);
+                if (l != null) DestroyImmediate(l.gameObject);
             }
             Database.environmentLights.Clear();
         }
