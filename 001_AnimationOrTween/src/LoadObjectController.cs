@@ -489,7 +489,7 @@ public class LoadObjectController : LoadController
             // the count back to 0.
             if (Database.matURLLoadCount == 0)
             {
-                Database.state.busy = !admin;
+                Database.state.busy = false;
                 sendComm.SendSigna(this, Database.batchReturnInfo);
             }
             
