@@ -56,7 +56,7 @@ public class LocalFilesController
             FileInfo fileLocalee = new FileInfo(localee);
             // Only the model's creation time is checked against createTime; the icons just need to
             // exist. DateTime.Parse runs only once the model file exists.
-            if (fileLocalee.Exists && fileLocalee.CreationTime > DateTime.Parse(id.createTime) && fileLocal.Exists && fileLocald.Exists)
+            if (fileLocalee.Exists && !string.IsNullOrEmpty(id.createTime) && fileLocalee.CreationTime > DateTime.Parse(id.createTime) && fileLocal.Exists && fileLocald.Exists)
             {
                 // On a hit the entry is rewritten in place to local paths; otherwise URLs stay and
                 // update is set.
