@@ -131,11 +131,19 @@ public class MaterialManager : MonoBehaviour
 
         string objectId = keyValue["objectId"][0];
         GameObject go = HomeTypeCore.Utility.FindWithID(objectId);
-        if (go == null) return;
+        if (go == null)
+        {
+            if (admin) StartReplaceBatch();
+            return;
+        }
 
         int layerMask = LayerMask.NameToLayer(LayerName.Wall.ToString());
         int layerMask1 = LayerMask.NameToLayer(LayerName.Facet.ToString()); // the layer Model3D puts floors on
-        if (go.layer != layerMask && go.layer != layerMask1) return;
+        if (go.layer != layerMask && go.layer != layerMask1)
+        {
+            if (admin) StartReplaceBatch();
+            return;
+        }
        
         if (Database.state.busy && !admin) return;
         Database.state.busy = true;
