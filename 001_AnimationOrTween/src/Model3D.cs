@@ -2753,7 +2753,7 @@ public class Model3D
 			{
 				offsetFlooringAngularLine_outer = GetOffsetFlooringAngularLine (baseLine.moreOffsetPoints);
 				noOffsetFlooringAngularLine_outer = GetOffsetFlooringAngularLine (baseLine.offsetPoints);
-				CreateWallLine (0 , -Database.wallLineHeight , offsetFlooringAngularLine_outer , noOffsetFlooringAngularLine_outer , true,null);
+				CreateWallLine (0 , -Database.wallLineHeight , offsetFlooringAngularLine_outer , noOffsetFlooringAngularLine_outer , true,newSeg);
 			}
 			
 			var gaplineName = wallName.Replace ("inner" , "Gap");
@@ -2880,7 +2880,7 @@ public class Model3D
 			var newSeg = new List<int[]>();
 			newSeg.Add(seg);
 			// Only objects whose names equal this one are destroyed. The outer skirting is then
-			// rebuilt for all walls, not just one.
+			// rebuilt for this wall only.
 			wallLs = Utility.GetEqualSubObjects(root.transform , wallLineName);
 			for (int mm = 0; mm < wallLs.Count; mm++)
 			{
@@ -2889,7 +2889,7 @@ public class Model3D
 			
 			offsetFlooringAngularLine_outer = GetOffsetFlooringAngularLine (baseLine.moreOffsetPoints);
 			noOffsetFlooringAngularLine_outer = GetOffsetFlooringAngularLine (baseLine.offsetPoints);
-			CreateWallLine (0 , -lp.value , offsetFlooringAngularLine_outer , noOffsetFlooringAngularLine_outer , true,null);
+			CreateWallLine (0 , -lp.value , offsetFlooringAngularLine_outer , noOffsetFlooringAngularLine_outer , true,newSeg);
 		}else if (lp.wallName.IndexOf ("other") >= 0)
 		{
 			// Every child whose name holds "other" is a cap; both caps are removed and rebuilt.
@@ -3024,7 +3024,7 @@ public class Model3D
 			//中间
 			else
 			{
-				residues.Add (new Vector3[]{holedatasVecs[i][1] , holedatasVecs[i+1][1]});
+				residues.Add (new Vector3[]{holedatasVecs[i][1] , holedatasVecs[i+1][0]});
 			}
 		}
 		
