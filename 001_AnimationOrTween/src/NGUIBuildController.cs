@@ -113,8 +113,10 @@ public class NGUIBuildController : MonoBehaviour
     public void Add()
     {
         cameraDesignController.CancelSelectElement(); //添加、删除楼层时取消当前选中元素
+        int countBefore = lData.Count;
         AddPolyonsLayer();
-        Database.totalBuilder++;
+        if (lData.Count > countBefore)
+            Database.totalBuilder++;
     }
 
     /// <summary>
@@ -123,8 +125,10 @@ public class NGUIBuildController : MonoBehaviour
     public void Delete()
     {
         cameraDesignController.CancelSelectElement(); //添加、删除楼层时取消当前选中元素
+        int countBefore = lData.Count;
         DeletePolyonsLayer();
-        Database.totalBuilder--;
+        if (lData.Count < countBefore)
+            Database.totalBuilder--;
     }
 
     /// <summary>
