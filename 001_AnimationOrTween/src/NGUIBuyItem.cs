@@ -98,14 +98,20 @@ public class NGUIBuyItem : MonoBehaviour
     public int GetNumber()
     {
         if (bd.type == BuyData.ObjectType.Furniture)
-            return int.Parse(number.value);
+        {
+            int n;
+            return int.TryParse(number.value, out n) ? n : 0;
+        }
         return 0;
     }
 
     public float GetArea()
     {
         if (bd.type == BuyData.ObjectType.FixMaterial)
-            return float.Parse(area.value);
+        {
+            float a;
+            return float.TryParse(area.value, out a) ? a : 0;
+        }
         return 0;
     }
 
