@@ -156,8 +156,9 @@ public class NGUIDargController : UIDragDropItem {
 
         if (ida.modelURL.IndexOf("http://") >= 0)
         {
-            // Needs at least one selected object with at least one material, otherwise this
-            // indexes out of range.
+            // Without a selected object that has at least one material there is nothing to
+            // replace, so nothing is sent.
+            if (Database.selectedObjects.Count == 0 || Database.selectedObjects[0].matList.Count == 0) { return str; }
             string maturlName = Database.selectedObjects[0].matList[0].name;
             str = "command=ReplaceMaterial;maturl=" + ida.modelURL + ";maturlName=" + maturlName + ";";
         } else {
@@ -184,7 +185,7 @@ public class NGUIDargController : UIDragDropItem {
         if (ida.groupString != null && ida.groupString != string.Empty) {
             return "command=BatchLoad;" + ida.groupString;
         } else if (ida.groupUrl != null) {
-            StartCoroutine(LoadGroupUrl(ida.groupUrl));
+            source.StartCoroutine(LoadGroupUrl(ida.groupUrl));
         }
         return string.Empty;
     }
@@ -210,8 +211,8 @@ public class NGUIDargController : UIDragDropItem {
     }
 
     /// <summary>
-    /// Sent with this as source rather than the product controller, and only when the download had
-    /// no error.
+    /// Sent with the product controller as source, as the dragged copy is destroyed after the drop,
+    /// and only when the download had no error.
     /// </summary>
     IEnumerator LoadGroupUrl(string url)
     {
@@ -220,7 +221,7 @@ public class NGUIDargController : UIDragDropItem {
 
         if (www.error == null && sendManager != null)
         {
-            sendManager.SendSigna(this, "command=BatchLoad;" + www.text);
+            sendManager.SendSigna(source, "command=BatchLoad;" + www.text);
         }
         www = null;
     }
