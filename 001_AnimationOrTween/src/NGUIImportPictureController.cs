@@ -156,7 +156,7 @@ public class NGUIImportPictureController : MonoBehaviour
 		int index = int.Parse (obj.name);
 		FileItemInfo curInfo = infos [index];
 		if (curInfo.icon == 2) {
-			currentPreivew = GetTargetPath (curInfo.path);
+			currentPreivew = GetTargetPath (System.IO.Path.Combine (filebase.CurrentDirectory, curInfo.path));
 			OnSelectPicture ();
 		} else {
 			string curDirectory;
