@@ -121,6 +121,7 @@ public class NGUIMaterialsListController : MonoBehaviour
             form.AddField("tradeId", Database.tradeId_queryMaterialList);
 			form.AddField("modelId", curModelId);
 			form.AddField("partId", curPartId);
+			form.AddField("currPage", page);
 			StartCoroutine(jsonManager.SendRequest(Database.jsonURL, form, this, "OnCallback_MaterialList"));
 		}
 		
@@ -132,7 +133,7 @@ public class NGUIMaterialsListController : MonoBehaviour
 		noData=true;
         if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
 		{
-			ids = JSonManager.ParseMaterialList(jsonManager.jsonData, out pageController.totalPage, out pageController.totalPage);
+			ids = JSonManager.ParseMaterialList(jsonManager.jsonData, out pageController.totalPage, out pageController.curPage);
             noData = ids.Count == 0;
 			CreateList();
 		}
