@@ -294,7 +294,8 @@ public class NGUIObjectTransform : MonoBehaviour
         // finds whether the cursor lies over a selected object, giving its index or -1.
         if (input.mouseDownValue == 1)
         {
-            if (Database.state.cameraName != HomeTypeCore.CameraName.AloneView)
+            // With Left Shift held the press neither picks nor selects; the click that follows toggles once in UserAction__.
+            if (Database.state.cameraName != HomeTypeCore.CameraName.AloneView && input.keyCodes.IndexOf(KeyCode.LeftShift) < 0)
             {
                 OnClick(input);
                 HomeTypeCore.SelectedObject so = Select(input.hit, false, Database.state.cameraName);
@@ -456,7 +457,10 @@ public class NGUIObjectTransform : MonoBehaviour
             if (hit.collider != null)
             {
                 Debug.Log(hit.collider.name);
-                Debug.Log(Database.selectedObjects[0].subList[0]);
+                if (Database.selectedObjects[0].subList.Count > 0)
+                {
+                    Debug.Log(Database.selectedObjects[0].subList[0]);
+                }
                 nguiLeftPanelController.ChangeMaterialList(hit.collider.name);
             }
         }
@@ -656,10 +660,11 @@ public class NGUIObjectTransform : MonoBehaviour
             if (!isMultipl)
             {
                 // A click without Shift replaces the picked parts. The toggle below then always
-                // adds the new part. subIndexList is not kept in step with these lists.
+                // adds the new part.
                 fso.subList.Clear();
                 fso.matList.Clear();
                 fso.subNameList.Clear();
+                fso.subIndexList.Clear();
             }
 
             int index = -1;
@@ -676,12 +681,14 @@ public class NGUIObjectTransform : MonoBehaviour
                 fso.subList.Add(so.subList[0]);
                 fso.matList.Add(so.matList[0]);
                 fso.subNameList.Add(so.subNameList[0]);
+                fso.subIndexList.Add(so.subIndexList[0]);
             }
             else
             {
                 fso.subList.RemoveAt(index);
                 fso.matList.RemoveAt(index);
                 fso.subNameList.RemoveAt(index);
+                fso.subIndexList.RemoveAt(index);
             }
         }
         string str1 = LoadParams.GetObjectInfoString(Database.selectedObjects, HomeTypeCore.CameraName.AloneView);
