@@ -95,7 +95,7 @@ public class NGUIObjectTransformTest : MonoBehaviour {
 
 		// Only MOVEABLE or OBJECT layers can be selected; anything else returns null before
 		// building a selection.
-		if( sub.layer != LayerMask.NameToLayer(LayerName.MOVEABLE.ToString()) && sub.layer != LayerMask.NameToLayer(LayerName.OBJECT.ToString()))
+		if( sub != null && sub.layer != LayerMask.NameToLayer(LayerName.MOVEABLE.ToString()) && sub.layer != LayerMask.NameToLayer(LayerName.OBJECT.ToString()))
 			return null;
 
 		if (sub && model) {
@@ -158,6 +158,7 @@ public class NGUIObjectTransformTest : MonoBehaviour {
 				soSelf.subList.Clear();
 				soSelf.matList.Clear();
 				soSelf.subNameList.Clear();
+				soSelf.subIndexList.Clear();
 			}
 			int index = -1;
 			for (int i = 0; i < soSelf.subList.Count; i++) {
@@ -171,11 +172,13 @@ public class NGUIObjectTransformTest : MonoBehaviour {
 				soSelf.subList.Add(so.subList[0]);
 				soSelf.matList.Add(so.matList[0]);
 				soSelf.subNameList.Add(so.subNameList[0]);
+				soSelf.subIndexList.Add(so.subIndexList[0]);
 
 			}else{
 				soSelf.subList.RemoveAt(index);
 				soSelf.matList.RemoveAt(index);
 				soSelf.subNameList.RemoveAt(index);
+				soSelf.subIndexList.RemoveAt(index);
 			}
 		}
 
@@ -224,17 +227,18 @@ public class NGUIObjectTransformTest : MonoBehaviour {
 				ReturnToTheOriginal(hitObj);
 
 				hitObj = HomeTypeCore.Utility.GetModelObject(hit);
+
+				#region 选取构件
+				SelectObject (hit);
+
+				#endregion
+
 				ChangeMaterials(hitObj);
 
 				// Both matrices are cached at mouse down, so the drag plane stays fixed even while
 				// the object moves.
 				mat = hitObj.transform.localToWorldMatrix;
 				mat2 = hitObj.transform.worldToLocalMatrix;
-
-				#region 选取构件
-				SelectObject (hit);
-
-				#endregion
 
 				Vector3 mousePosition = Input.mousePosition;
 				Ray ray = camera.ScreenPointToRay(mousePosition);
