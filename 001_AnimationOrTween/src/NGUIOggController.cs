@@ -36,6 +36,9 @@ public class NGUIOggController : MonoBehaviour {
 			// Elapsed play time is time since the last play plus what had already played before a
 			// pause.
 			playProgress = Time.time - startTime + pauseTime;
+			if( mt.loop && oggLength > 0){
+				playProgress = Mathf.Repeat(playProgress, oggLength);
+			}
 
 			float r = playProgress / oggLength;
 			// Bar width scales progress to pointerWidth; halfway through a clip gives 225 pixels.
