@@ -265,24 +265,25 @@ public class NGUIProvinceCityAreaController : MonoBehaviour {
             WWWForm form = new WWWForm();
             form.AddField("tradeId", Database.tradeId_queryAreaList);//地区列表获取
             form.AddField("areaId", pkey);
-            StartCoroutine(jsonManager.SendRequest(Database.jsonURL, form, this, callback));
+            StartCoroutine(jsonManager.SendRequest(Database.jsonURL, form, this, callback, pkey));
         }
     }
 
     /// <summary>
-    /// Caches a parsed list only for a key not yet cached, so a repeated reply adds no duplicate
-    /// key.
+    /// Caches a parsed list under the key it was asked for (the request's param), only for a key
+    /// not yet cached, so a repeated reply adds no duplicate key.
     /// </summary>
     void OnCallback_City()
     {
         if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
         {
-            if (!Database.cityList.ContainsKey(curProvinceKey))
+            string key = (string)jsonManager.param;
+            if (!Database.cityList.ContainsKey(key))
             {
-                Database.cityList.Add(curProvinceKey, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
+                Database.cityList.Add(key, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
             }
 
-            CreateCityList(curProvinceKey);
+            if (key == curProvinceKey) CreateCityList(curProvinceKey);
         }
     }
 
@@ -311,6 +312,8 @@ public class NGUIProvinceCityAreaController : MonoBehaviour {
         {
             Debug.Log("ListCompleteEvent != null && useDefault" + ListCompleteEvent + "," + useDefault);
         }
+        // The default cascade ends here; later selections use the normal path until the next enable.
+        useDefault = false;
         // Always selects the first area, even when defaults are in use.
         aList.value = aData[0].content;
         aList.Close();
@@ -322,11 +325,12 @@ public class NGUIProvinceCityAreaController : MonoBehaviour {
         {
             if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
             {
-                if (!Database.areaList.ContainsKey(curCityKey))
+                string key = (string)jsonManager.param;
+                if (!Database.areaList.ContainsKey(key))
                 {
-                    Database.areaList.Add(curCityKey, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
+                    Database.areaList.Add(key, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
                 }
-                SetAreaList(curCityKey);
+                if (key == curCityKey) SetAreaList(curCityKey);
             }
         }
 
@@ -464,6 +468,7 @@ public class NGUIProvinceCityAreaController : MonoBehaviour {
     public void OnReSetAllList()
     {
         startIndex = 0;
+        useDefault = false;
         CreateProvinceList(provinceAllData, false);
     }
 
