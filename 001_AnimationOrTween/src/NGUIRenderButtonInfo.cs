@@ -66,11 +66,14 @@ public class NGUIRenderButtonInfo : MonoBehaviour
     }
 
 
-    void OnDisable()
+    void OnDestroy()
     {
         info = null;
         receiver = null;
+    }
 
+    void OnDisable()
+    {
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
     }
