@@ -222,7 +222,7 @@ public class NGUISelectHomeTypeWindow : MonoBehaviour
         sc.roomStyle = cList.IndexOf(styleList.value);
         sc.roomSpace=sList.IndexOf(spaceList.value);
 
-        ConditionSearch(pageController.curPage, sc);
+        ConditionSearch(1, sc);
     }
 
     /// <summary>
