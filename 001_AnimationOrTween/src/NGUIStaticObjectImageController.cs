@@ -21,6 +21,8 @@ public class NGUIStaticObjectImageController : MonoBehaviour
 
     private NGUICommUIController nguiCommUIController;
 
+    private RenderStaticListInfo savedIda;
+
     public NGUIStaticObjectImageController()
     {
     }
@@ -28,6 +30,7 @@ public class NGUIStaticObjectImageController : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+        savedIda = ida;
         ida = null;
         tex = null;
         texture = null;
@@ -38,6 +41,22 @@ public class NGUIStaticObjectImageController : MonoBehaviour
 
     void OnEnable()
     {
+        if (savedIda != null)
+        {
+            if (ida == null)
+            {
+                ida = savedIda;
+            }
+            texture = GetComponent<UITexture>();
+            if (texture != null)
+            {
+                tex = texture.mainTexture;
+            }
+            if (!ida.isEnable)
+            {
+                StartCoroutine(Load());
+            }
+        }
     }
 
     void Start()
