@@ -142,7 +142,7 @@ public class ObjectData : MonoBehaviour
         {
             matwww = null;
             ModifyMaterial(lp.mixPrams);
-            Debug.Log("%%%%%%%%%%%%%%%5" + sendComm.receives[0].action);
+            if (sendComm != null) Debug.Log("%%%%%%%%%%%%%%%5" + sendComm.receives[0].action);
             if (sendComm != null && Database.isBatching == false)
             {
                 Database.state.busy = false;
@@ -265,12 +265,13 @@ public class ObjectData : MonoBehaviour
     {
         WWW www = new WWW(Utility.GetPath(url));
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D src = www.error == null ? www.texture : null;
+        if (src != null)
         {
-            Texture2D tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, true);
-            tex.SetPixels(www.texture.GetPixels(0, 0, www.texture.width, www.texture.height));
+            Texture2D tex = new Texture2D(src.width, src.height, TextureFormat.RGB24, true);
+            tex.SetPixels(src.GetPixels(0, 0, src.width, src.height));
             tex.Apply();
-            DestroyImmediate(www.texture, true);
+            DestroyImmediate(src, true);
             // The material may be gone or changed by the time the download finishes, so it is
             // looked up again.
             if (allMaterials.ContainsKey(matName) && allMaterials[matName] != null && allMaterials[matName].HasProperty(channel))
