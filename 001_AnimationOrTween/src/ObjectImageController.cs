@@ -232,6 +232,9 @@ public class ObjectImageController : MonoBehaviour {
 		}
 		
 		if(Database.overInPanel) {
+			if(followIcon != null) {
+				followIcon.gameObject.SetActive(false);
+			}
 			return;
 		}
 		
