@@ -141,7 +141,7 @@ public class ObjectTransform : MonoBehaviour
         }
 
         // isOverSelected indexes matrixVss, the handle vertex sets for the hovered selection.
-        if (input.mouseDragValue > 0 && Database.isOverSelected >= 0 && Database.selectedObjects.Count > 0)
+        if (input != null && input.mouseDragValue > 0 && Database.isOverSelected >= 0 && Database.selectedObjects.Count > 0)
         {
             Vector3[] vs = matrixVss[Database.isOverSelected];
             // The axis is chosen once, on the first movement of a drag, and held until mouse-up
@@ -160,7 +160,7 @@ public class ObjectTransform : MonoBehaviour
                 MoveObject(lockAxis, asixIndex, vs, input.mx, input.my);
             }
         }
-        else if (input.mouseUpValue > 0)
+        else if (input != null && input.mouseUpValue > 0)
         {
             lockAxis = Vector3.zero;
         }
@@ -186,7 +186,7 @@ public class ObjectTransform : MonoBehaviour
         int index;
         string subName;
         HomeTypeCore.Utility.FindRelevanceObjects(hit, out mesh, out group, out meshTag, out index, out subName);
-        if (mesh.layer != LayerMask.NameToLayer(LayerName.LightMaskSelectable.ToString()) && mesh.layer != LayerMask.NameToLayer(LayerName.ShadowMaskSelectable.ToString()))
+        if (mesh != null && mesh.layer != LayerMask.NameToLayer(LayerName.LightMaskSelectable.ToString()) && mesh.layer != LayerMask.NameToLayer(LayerName.ShadowMaskSelectable.ToString()))
         {
             return null;
         }
@@ -247,7 +247,7 @@ public class ObjectTransform : MonoBehaviour
 
     /// <summary>
     /// In the alone view, clicks on the selected model toggle sub-meshes; without Shift the list is
-    /// cleared first, so the click leaves just that one. subIndexList is not updated here.
+    /// cleared first, so the click leaves just that one.
     /// </summary>
     private void SelectInAlonCamera(SelectedObject so, bool isMultipl)
     {
@@ -259,6 +259,7 @@ public class ObjectTransform : MonoBehaviour
                 current.subList.Clear();
                 current.matList.Clear();
                 current.subNameList.Clear();
+                current.subIndexList.Clear();
             }
 
             int foundIndex = -1;
@@ -276,12 +277,14 @@ public class ObjectTransform : MonoBehaviour
                 current.subList.Add(so.subList[0]);
                 current.matList.Add(so.matList[0]);
                 current.subNameList.Add(so.subNameList[0]);
+                current.subIndexList.Add(so.subIndexList[0]);
             }
             else
             {
                 current.subList.RemoveAt(foundIndex);
                 current.matList.RemoveAt(foundIndex);
                 current.subNameList.RemoveAt(foundIndex);
+                current.subIndexList.RemoveAt(foundIndex);
             }
         }
 
