@@ -293,6 +293,11 @@ public class PL_Polygon
                     solutions = ReturnVerticalMirror(solutions);
                     state = PolyPositionState.InsideAdjoin;
                 }
+                else
+                {
+                    solutions = ReturnVerticalMirror(solutions);
+                    state = PolyPositionState.InsideSeparate;
+                }
                 break;
             case "1111":
                 state = PolyPositionState.InsideAdjoin;
@@ -922,6 +927,11 @@ public class PL_Polygon
         List<Vector3> result = Utility.CopyVectorList(vs);
          LoopData loop = new LoopData(vs.Count);
         loop.isLoop = isLoop;
+        List<int> pos = new List<int>();
+        for (int k = 0; k < vs.Count; k++)
+        {
+            pos.Add(k);
+        }
      
         foreach (var item in vs)
         {
@@ -935,11 +945,19 @@ public class PL_Polygon
                 float per;
                 Vector3 fp = GeometryLib.GetFootpoint(item, vs[i], vs[next],out per);
                 
-                // The 0.2 to 0.9 range and the 0.2 distance limit allow loose hits. Inserting into
-                // result at the index from vs shifts positions after several inserts.
+                // The 0.2 to 0.9 range and the 0.2 distance limit allow loose hits. pos tracks
+                // where each original point now sits in result as points are inserted.
                 if (per>0.2f&&per<0.9f && Vector3.Distance(fp, item) < 0.2f)
                 {
-                        result.Insert(next, item);
+                        int at = pos[next];
+                        result.Insert(at, item);
+                        for (int k = 0; k < pos.Count; k++)
+                        {
+                            if (pos[k] >= at)
+                            {
+                                pos[k]++;
+                            }
+                        }
 
                     // On a horizontal segment the start point is raised by 0.001 so the inserted
                     // point does not lie exactly on a straight edge; Clipper may drop or merge
@@ -949,7 +967,7 @@ public class PL_Polygon
                         //补偿点
                         Vector3 v = vs[i];
                         v.y += 0.001f;
-                        result[i] = v;
+                        result[pos[i]] = v;
                     }
 
                 }
