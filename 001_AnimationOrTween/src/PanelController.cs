@@ -31,6 +31,9 @@ public class PanelController : MonoBehaviour {
 			if(DownEvent) {
 				button.ButtonUpEvent += new tk2dButton.ButtonHandlerDelegate(OnDown);
 			}
+			if(PressedEvent) {
+				button.ButtonPressedEvent += new tk2dButton.ButtonHandlerDelegate(OnPressed);
+			}
 		}
 		Reset();
 		Init();
