@@ -289,7 +289,7 @@ public class Polygon
         balconyVsIndex = new List<int[]>();
         subvsColor = new List<Color>();
         divideWalls = new List<string>();
-        md5 = HomeTypeCore.Utility.MD5Encrypt(Time.time.ToString());
+        md5 = HomeTypeCore.Utility.MD5Encrypt(Guid.NewGuid().ToString());
         unions = new List<List<PolygonClipperLib.IntPoint>>();
         mlpm = new ModelLoadParamModify(this);
         stairsData = new List<HomeTypeCore.StairsData>();
@@ -644,16 +644,26 @@ public class Polygon
             {
                 vs[i] = PolygonOperation.Specification(localToWorldMat.MultiplyPoint(vs[i]));
             }
-            // The sub-rooms and linked divide walls are shifted only by the move of vertex 0, so
-            // any rotation or scale in the root transform is not carried over to them.
-            Vector3 offset = vs[0] - old[0];
-            ChangeSubvs(offset);
+            // The sub-rooms and linked divide walls get the same full root transform as the
+            // outline, so rotation and scale are carried over to them as well.
+            if (subvs != null)
+            {
+                foreach (List<Vector3> v3s in subvs)
+                {
+                    for (int i = 0; i < v3s.Count; i++)
+                        v3s[i] = PolygonOperation.Specification(localToWorldMat.MultiplyPoint(v3s[i]));
+                }
+            }
 
             foreach (string md5 in divideWalls)
             {
                 Polygon poly = Utility.GetPolygonByMd5(polygons, md5);
                 if (poly != null)
-                    poly.ChangeDivideWalls(offset);
+                {
+                    for (int i = 0; i < poly.vs.Count; i++)
+                        poly.vs[i] = PolygonOperation.Specification(localToWorldMat.MultiplyPoint(poly.vs[i]));
+                    poly.ReBuild(null, HomeTypeCore.ElementType.None);
+                }
             }
         }
         if(localToWorldMat != Matrix4x4.identity && balconyFaceVS != null)
@@ -2145,7 +2155,7 @@ public class Polygon
             }
         }
         // The copy gets a new md5 key so that lookups by md5 never return the source polygon.
-        pp.md5 = HomeTypeCore.Utility.MD5Encrypt(Time.time.ToString());
+        pp.md5 = HomeTypeCore.Utility.MD5Encrypt(Guid.NewGuid().ToString());
 
         foreach (string md5 in p.divideWalls)
         {
