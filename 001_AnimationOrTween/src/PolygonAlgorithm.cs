@@ -143,7 +143,7 @@ public class PolygonAlgorithm
     public bool GetCoincideDriction(PolySegment a,PolySegment b)
     {
         var angle = Vector3.Angle(a.p1.v - a.p0.v, b.p1.v - b.p0.v);
-        if (angle==0)
+        if (angle < 90)
         {
             return true;
         }
@@ -787,12 +787,12 @@ public class PolygonAlgorithm
         result.Remove(max_a);
         result.Remove(max_b);
         //针对方向不一致(不同向的情况下进行调整顺序)作为参考线
-        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)!=0)
+        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)>=90)
         {
             result.Reverse();
         }
         // The outer end that is equal to, or lies behind, the first inner point goes in front.
-        if (max_a.v == result[0].v || Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) == 0)
+        if (max_a.v == result[0].v || Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) < 90)
         {
             result.Insert(0, max_a);
             result.Add(max_b);
@@ -861,7 +861,7 @@ public class PolygonAlgorithm
         result.Remove(max_b);
         // The same ordering, except the outer ends are placed before the direction check. A
         // reversal afterwards can flip the whole chain.
-        if (Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) == 0)
+        if (Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) < 90)
         {
             result.Insert(0, max_a);
             result.Add(max_b);
@@ -872,7 +872,7 @@ public class PolygonAlgorithm
             result.Add(max_a);
         }
         //针对方向不一致(不同向的情况下进行调整顺序)作为参考线
-        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)!=0)
+        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)>=90)
         {
             result.Reverse();
         }
@@ -941,13 +941,13 @@ public class PolygonAlgorithm
         result.Remove(max_a);
         result.Remove(max_b);
         //针对方向不一致(不同向的情况下进行调整顺序)作为参考线
-        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)!=0)
+        if (Vector3.Angle(a.p1.v - a.p0.v, result[1].v - result[0].v)>=90)
         {
             result.Reverse();
         }
         // There is no swap step for coincident endpoints, so the order of equal points is left as
         // the angle search found them.
-        if (Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) == 0)
+        if (Vector3.Angle(result[0].v - max_a.v, result[1].v - result[0].v) < 90)
         {
             result.Insert(0, max_a);
             result.Add(max_b);
