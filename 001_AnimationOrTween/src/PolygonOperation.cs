@@ -329,15 +329,15 @@ public class PolygonOperation
                                 // The vertices are inserted into a trial copy first. If
                                 // triangulating it fails (returns null), the insertion order runs
                                 // against the polygon's winding, so the points are reversed.
-                                temp1.InsertRange(item.p1.index, points);
+                                temp1.InsertRange(item.p1.index + (item.p1.index > preIndex ? preLength : 0), points);
                                 //判断顺逆时针
                                 if (PolyToTriangles.TriangulateIndex(ToVPolygon(temp1, 1f), null) == null)
                                 {
                                     points.Reverse();
                                 }
                                 int addition = 0;
-                                // An earlier insertion in this polygon pushed later indices
-                                // forward by preLength. The shift applies only when the current
+                                // Earlier insertions in this polygon pushed later indices
+                                // forward by preLength, their total count. The shift applies only when the current
                                 // segment comes after the previous one. For example, after 2
                                 // points were inserted at index 3, an insertion meant for index 5
                                 // goes to index 7.
@@ -347,7 +347,7 @@ public class PolygonOperation
                                 }
                                 _subdivides[poly].InsertRange(item.p1.index + addition, points);
                                 preIndex = item.p1.index;
-                                preLength = points.Count;
+                                preLength += points.Count;
                             }
                         }
 
@@ -917,8 +917,7 @@ public class PolygonOperation
     /// <param name="seg2"></param>
     private static List<VectorIndex[]> FindCoincidentLine(List<PolySegment> seg1, List<PolySegment> seg2)
     {
-        // deviation is not read here. The test below requires both feet to lie exactly on the
-        // line.
+        // deviation is the distance within which both feet count as lying on the line.
         float deviation = 5000;//极小数的判等常量
         List<VectorIndex[]> result = new List<VectorIndex[]>();
         foreach (var item1 in seg1)
@@ -934,9 +933,9 @@ public class PolygonOperation
                 float d2 = Vector3.Distance(f2, item2.p1.v);
 
                 bool overlap = true;
-                // Distances must be exactly 0, so only exactly collinear endpoints qualify. The
+                // Distances must be below deviation, so only nearly collinear endpoints qualify. The
                 // overlap flag is always true at this point.
-                if (d1 == 0 && d2 == 0 && overlap)
+                if (d1 < deviation && d2 < deviation && overlap)
                 {
                     List<VectorIndex> vis = new List<VectorIndex>();
                     vis.Add(item1.p0);
@@ -1473,8 +1472,16 @@ public class PolygonOperation
         foreach (var item1 in hole)
         {
             float area = HomeTypeCore.GeometryLib.IsPolygonOuterArc(item1, vs.ToArray(), Database.deviation);
-            isOutside = HomeTypeCore.Utility.IsFloatEqual(area, 360, Database.deviation) ? true : false;
-            Debug.Log(area + "== 360 :" + isOutside);
+            bool isIn = HomeTypeCore.Utility.IsFloatEqual(area, 360, Database.deviation);
+            if (isIn)
+            {
+                isOutside = true;
+            }
+            else
+            {
+                isInside = true;
+            }
+            Debug.Log(area + "== 360 :" + isIn);
         }
 
         if (isOutside && !isInside)
@@ -1594,10 +1601,11 @@ public class PolygonOperation
             foreach (var item in pss1)
             {
                 Debug.Log("RRRRRRRRRRRRRRRRRRRRRRRRRRRRRRRRRR");
-                int[] part = PolyToTriangles.TriangulateIndex(item.ToArray(), hole);
+                List<Vector3[]> itemHoles = item == pss1[0] ? hole : new List<Vector3[]>();
+                int[] part = PolyToTriangles.TriangulateIndex(item.ToArray(), itemHoles);
                 // Hole vertices are merged into the outline before triangulation. part1 is
                 // therefore the vertex list that the indices in part refer to.
-                Vector3[] part1 = ModifyZ(PolyToTriangles.CombineHoles(item, hole).ToArray(), b);
+                Vector3[] part1 = ModifyZ(PolyToTriangles.CombineHoles(item, itemHoles).ToArray(), b);
                 for (int i = 0; i < part.Length; i++)
                 {
                     // Each piece's triangle indices are shifted by the number of vertices already
@@ -2210,9 +2218,9 @@ public class PolygonOperation
         List<Vector3> resultList = new List<Vector3>();
         // When the first and last edges are both unshared, the unshared run wraps around the
         // start. It is rebuilt from the edge after the last shared one, continuing through the
-        // edge before the first shared one. Throws when no edge is shared, because firstIndex is
-        // then -1.
-        if (flagList[0] == 0 && flagList[flagList.Count - 1] == 0)
+        // edge before the first shared one. When no edge is shared, the else branch takes every
+        // edge.
+        if (flagList[0] == 0 && flagList[flagList.Count - 1] == 0 && flagList.Contains(1))
         {
             int firstIndex = flagList.IndexOf(1);
             int lastIndex = flagList.LastIndexOf(1);
@@ -2522,10 +2530,8 @@ public class PolygonOperation
             Debug.LogError(item.vs.Count + "," + _vs.Count);
             if (_ppState == PolyPositionState.Overlapping)
             {
-                // solutions[0] is the difference. It is the balcony minus the room only when the
-                // balcony is the smaller of the two; GetPolysRelation subtracts the larger from
-                // the smaller.
-                _vs = ToVPolygon(solutions[0][0]);
+                // The balcony minus the room is taken directly, whichever of the two is larger.
+                _vs = PolyMinus(_vs, item.vs)[0];
             }
         }
         Debug.LogError("减掉后的顶点：：：" + _vs.Count);
