@@ -152,7 +152,7 @@ public class ProductData
                     {
                         Debug.Log("-----------------前" + s);
                         string[] ss = xmlKV.Value[0].Split('@');
-                        if (ss.Length == 2)
+                        if (ss.Length == 2 && ss[0].IndexOf("HomeRoot_") >= 0)
                         {
                             // int.Parse throws if the part before '@' is not HomeRoot_ followed by
                             // an integer.
@@ -160,8 +160,8 @@ public class ProductData
                             int index = rootIds.IndexOf(rootId);
                             if (index >= 0)
                             {
-                                // Only the entry text is appended, without its key.
-                                outContent += s.Replace("HomeRoot_" + rootId, "HomeRoot_" + ids[index]);
+                                // Written back in the key=(value); form.
+                                outContent += kv.Key + "=(" + s.Replace("HomeRoot_" + rootId, "HomeRoot_" + ids[index]) + ");";
                                 find = true;
                                 break;
                             }
@@ -308,7 +308,7 @@ public class ProductData
                     if (kv1.Key == "adhere" && !string.IsNullOrEmpty(kv1.Value[0]))
                     {
                         string[] ss = kv1.Value[0].Split('@');
-                        if (ss.Length == 2)
+                        if (ss.Length == 2 && ss[0].IndexOf("HomeRoot_") >= 0)
                         {
                             rootIds.Add(int.Parse(ss[0].Replace("HomeRoot_", string.Empty)));
                         }
