@@ -134,7 +134,7 @@ public class ProvinceCityAreaController : MonoBehaviour
             WWWForm form = new WWWForm();
             form.AddField("tradeId", Database.tradeId_queryAreaList);
             form.AddField("areaId", pkey);
-            StartCoroutine(jsonManager.SendRequest(Database.jsonURL, form, this, callback));
+            StartCoroutine(jsonManager.SendRequest(Database.jsonURL, form, this, callback, pkey));
         }
     }
 
@@ -148,10 +148,11 @@ public class ProvinceCityAreaController : MonoBehaviour
         // 城市访问网络回调
         if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
         {
-            // Add throws if this province is already cached, e.g. when a second reply for it
-            // arrives. The reply is stored under the province key current when it arrives.
-            Database.cityList.Add(curProvinceKey, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
-            SetCityList(curProvinceKey);
+            // The reply is stored under the province it was asked for (the request's param); a
+            // second reply for a cached province is ignored.
+            string key = (string)jsonManager.param;
+            if (!Database.cityList.ContainsKey(key)) Database.cityList.Add(key, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
+            if (key == curProvinceKey) SetCityList(curProvinceKey);
         }
     }
 
@@ -184,8 +185,9 @@ public class ProvinceCityAreaController : MonoBehaviour
     {
         if (jsonManager.jsonData[Database.retCode].ToString() == Database.respond_success)
         {
-            Database.areaList.Add(curCityKey, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
-            SetAreaList(curCityKey);
+            string key = (string)jsonManager.param;
+            if (!Database.areaList.ContainsKey(key)) Database.areaList.Add(key, JSonManager.ParsePlaceName(jsonManager.jsonData["areaList"]));
+            if (key == curCityKey) SetAreaList(curCityKey);
         }
     }
 
