@@ -106,7 +106,10 @@ public class SceneModelController : MonoBehaviour {
 		// The load command lists the doors and windows of every polygon, matched against the
 		// Model3Ds just built. It uses the same polygon order as the loop above.
 		string batchlist = "command=BatchLoad;";
-		batchlist += Utility.CreateLoadDWParam(Database.pd.polygons, model3ds);
+		if(Database.pd != null)
+		{
+			batchlist += Utility.CreateLoadDWParam(Database.pd.polygons, model3ds);
+		}
 
 		Dictionary<string,List<string>> keyValue = HomeTypeCore.Utility.ParseKeyValueRegex(batchlist);
 
@@ -229,7 +232,7 @@ public class AutoUpdateManager
 	
 	public void RunAutodate()
 	{
-		string	autoUpExePath = "F:\\Unity3D_4.3.3_Study\\91Simulate1024TK2D__Client\\Client\\Update\\Update";
+		string	autoUpExePath = Application.dataPath + "/../Update/Update.exe";
 
 		try
 		{
@@ -258,10 +261,10 @@ public class AutoUpdateManager
 	{
 		string	autoUpExePath = "E:\\Unity3D_4.3.3\\91Simulate1024TK2D__Client_AutoUpdate\\AutoUpdate\\Update.exe";
 		
-		System.Diagnostics.Process[] proce = System.Diagnostics.Process.GetProcessesByName(autoUpExePath);
+		System.Diagnostics.Process[] proce = System.Diagnostics.Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(autoUpExePath));
 	
         foreach (System.Diagnostics.Process p in proce) {
-            if (p.ProcessName.Equals(autoUpExePath)) {
+            if (p.ProcessName.Equals(System.IO.Path.GetFileNameWithoutExtension(autoUpExePath))) {
                 p.Kill();
                 p.WaitForExit();
                 break;
