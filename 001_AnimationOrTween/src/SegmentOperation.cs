@@ -277,15 +277,16 @@ public class SegmentOperation
                     // the clip segment begins within or beyond the edge start.
                     if (t[0].id != t[1].id && t[0].id == 0)
                     {
+                        int at = ldSub.NextNode(i) == 0 ? result.Count : result.IndexOf(sn);
                         if (t[2].id == 1 && !result.Contains(t[2].p))
                         {
                             // t[2] goes in before t[1] at the same index, so t[1] ends up first
                             // and the new points keep their order along the edge.
-                            result.Insert(ldSub.NextNode(i), t[2].p);
+                            result.Insert(at, t[2].p);
                         }
                         if (t[1].id == 1 && !result.Contains(t[1].p))
                         {
-                            result.Insert(ldSub.NextNode(i), t[1].p);
+                            result.Insert(at, t[1].p);
                         }
                     }
                 }
