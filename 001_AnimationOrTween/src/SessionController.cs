@@ -161,6 +161,13 @@ public class SessionController : MonoBehaviour
         www = new WWW(url, form.data, gameInstance.SessionCookie);
         yield return www;
         Debug.Log(www.text);
+        if (callback != null)
+        {
+            if (!string.IsNullOrEmpty(www.error))
+                callback(ReturnCode.Failed, www.error);
+            else
+                callback(ReturnCode.OK, www.text);
+        }
     }
 
     public IEnumerator NormalRequest__(string url, OnNetResult callback ,Dictionary<string ,string> p)
@@ -178,5 +185,12 @@ public class SessionController : MonoBehaviour
         WWW www;
         www = new WWW(url, form.data, gameInstance.SessionCookie);
         yield return www;
+        if (callback != null)
+        {
+            if (!string.IsNullOrEmpty(www.error))
+                callback(ReturnCode.Failed, www.error);
+            else
+                callback(ReturnCode.OK, www.text);
+        }
     }
 }
