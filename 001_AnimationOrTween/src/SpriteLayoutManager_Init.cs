@@ -136,8 +136,6 @@ public class SpriteLayoutManager_Init : SpriteLayoutManager
 
         if (compsdic["UI_Login"].activeSelf)
         {
-            account = "demouser";
-            password = "YOUR_PASSWORD";
             account = GUI.TextField(accountRect2, account, lableStyle);
             password = GUI.PasswordField(passwordRect2, password, '*', lableStyle);
             GUI.Label(msgRect2, msg, lableStyle);
