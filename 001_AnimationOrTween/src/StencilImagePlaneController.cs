@@ -180,7 +180,7 @@ public class StencilImagePlaneController : MonoBehaviour {
             return;
         }
         mat.mainTexture = null;
-        state = StencilState.Empty;
+        this.State = StencilState.Empty;
         this.gameObject.SetActive(false);
 
         CameraDesignController c = FindObjectOfType<CameraDesignController>();
