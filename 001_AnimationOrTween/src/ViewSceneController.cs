@@ -92,7 +92,7 @@ public class ViewSceneController : MonoBehaviour
 		}
 
 		//2
-		else if (fromCamera == CameraName.fixedCamera) {
+		else if (fromCamera == CameraName.fixedCamera && from != CameraName.perspCamera) {
 			Debug.Log ("Return");
 			// The current name is restored from lastCameraName, not from the requested target, so
 			// the two can differ.
