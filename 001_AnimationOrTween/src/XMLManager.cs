@@ -333,9 +333,8 @@ public class XMLManager {
 						string[] _vs = _adhere.Split('@');
 						if (pd.idKeys.ContainsKey(_vs[0])) {
 							UnityEngine.Debug.LogError("Replace...");
-							// string.Replace swaps every occurrence of the old id, not only the
-							// leading one.
-							_adhere = _adhere.Replace(_vs[0], pd.idKeys[_vs[0]]);
+							// Only the leading id is swapped; the text after it is kept as is.
+							_adhere = pd.idKeys[_vs[0]] + _adhere.Substring(_vs[0].Length);
 							item1.SelectSingleNode("adhere").InnerText = _adhere;
 						}
 					}
@@ -359,7 +358,7 @@ public class XMLManager {
 			doc.WriteContentTo(xw);
 			xw.Close();
 			var charData = ms.ToArray();
-			xml = System.Text.Encoding.Default.GetString(charData);
+			xml = System.Text.Encoding.UTF8.GetString(charData);
 		}
 		return xml;
 	}
@@ -1197,6 +1196,8 @@ public class XMLManager {
 		// The parsed document is kept so a later 2D save can copy its containers back out.
 		Database.pd.contentDoc = doc;
 		XmlElement hometype = doc.GetElementsByTagName("homeType")[0] as XmlElement;
+		if (hometype == null)
+			return false;
 		Database.pd.DesignCameraPos = HomeTypeCore.Utility.ParseVector<Vector3>(hometype.GetAttribute("designCameraPos"));
 		Database.pd.DesignCameraSize = HomeTypeCore.Utility.ParseFloat(hometype.GetAttribute("designCameraSize"));
 		Database.u_cameraPosition = HomeTypeCore.Utility.ParseVector<Vector3>(hometype.GetAttribute("u_cameraPosition"));
