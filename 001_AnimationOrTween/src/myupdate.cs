@@ -17,7 +17,7 @@ public class myupdate : MonoBehaviour
 		{
 			string exe = @"F:\Unity3D_4.3.3_Study\91Simulate1024TK2D__Client\Client\Update\Update";
 			exe = @"F:\Unity3D_4.3.3_Study\91Simulate1024TK2D__Client\Client\diy";
-			exe = @"F:\Unity3D_4.3.3_Study\91Simulate1024TK2D__Client\Client\Update\Update";
+			exe = Application.dataPath + "/../Update/Update.exe";
 			
 			try
 			{
