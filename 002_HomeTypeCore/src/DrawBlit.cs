@@ -278,7 +278,7 @@ namespace HomeTypeCore {
 			float right=Mathf.Max(s.y,e.y);
 			float left=Mathf.Min(s.x,e.x);
 			float bottom=Mathf.Min(s.y,e.y);
-			Rect rs=new Rect(top,bottom,top-left,right-bottom);
+			Rect rs=new Rect(left,bottom,top-left,right-bottom);
 			
 			s.z=0;
 			e.z=0;
