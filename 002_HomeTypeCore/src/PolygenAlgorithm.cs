@@ -133,6 +133,8 @@ namespace HomeTypeCore
         {
             if (a == b)
                 return 0;
+            if (!isLoop)
+                return a.CompareTo(b);
             int distanceA = DistanceForward(a, b);
             int distanceB = DistanceForward(b, a);
             if (distanceA > distanceB)
