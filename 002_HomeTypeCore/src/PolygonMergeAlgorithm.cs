@@ -517,7 +517,7 @@ namespace HomeTypeCore
             Vector3 head = result[2].v;
             Vector3 tail = result[3].v;
 
-            if (result[0].polyIndex == result[3].polyIndex) return result;
+            if (result[0].polyIndex != result[3].polyIndex) return result;
             if (Utility.IsVector3Equal(first, last, deviation))
             {
                 VectorIndex temp = result[0].Copy();
