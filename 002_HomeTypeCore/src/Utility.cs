@@ -334,7 +334,7 @@ namespace HomeTypeCore
                 doc.WriteContentTo(myXmlTDoc);
                 myXmlTDoc.Close();
                 var datas = stream.ToArray();
-                result = System.Text.Encoding.Default.GetString(datas);
+                result = System.Text.Encoding.UTF8.GetString(datas);
             }
             finally
             {
@@ -961,12 +961,15 @@ namespace HomeTypeCore
                     anysub = i;
                     return i;
                 }
-                // The recursive result is discarded. A deep match is reported only through the
-                // static anysub field, which is also what is returned when nothing matches at this
-                // level. That value can therefore be left over from an earlier call.
-                if (i.childCount > 0) FindAnySub(i, subName);
+                // A deep match is returned as soon as it is found. The static anysub field also
+                // holds the last match. Null is returned when nothing matches.
+                if (i.childCount > 0)
+                {
+                    Transform found = FindAnySub(i, subName);
+                    if (found != null) return found;
+                }
             }
-            return anysub;
+            return null;
         }
         #endregion
         static public Dictionary<string, Material> GetAllMaterials(GameObject obj, List<string> sub)
