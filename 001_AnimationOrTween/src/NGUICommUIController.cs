@@ -1185,7 +1185,7 @@ public class NGUICommUIController : MonoBehaviour
         // Icon 2 is a file, so a double-click picks it. Anything else opens as a folder.
         if (info.icon == 2)
         {
-            currentPreivew = GetTargetPath(info.path);
+            currentPreivew = GetTargetPath(filebase.CurrentDirectory + @"\" + info.path);
 
             OnSelectPicture();
         }
