@@ -657,7 +657,7 @@ public static class Utility
                 // MemoryStream.ToArray still works after the writer has closed the stream, which
                 // is why the bytes are read only after Close, once everything has been flushed.
                 byte[] byteArr = stream.ToArray();
-                rst = System.Text.Encoding.Default.GetString(byteArr);
+                rst = System.Text.Encoding.UTF8.GetString(byteArr);
             }
         }
         return rst;
