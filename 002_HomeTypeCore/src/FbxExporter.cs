@@ -1750,7 +1750,7 @@ namespace HomeTypeCore
                 doc.WriteContentTo(writer);
                 writer.Close();
                 byte[] result = mStream.ToArray();
-                row = System.Text.Encoding.Default.GetString(result);
+                row = System.Text.Encoding.UTF8.GetString(result);
             }
             return row;
         }
