@@ -638,10 +638,10 @@ public class CameraDesignController : MonoBehaviour
 				{
 					if(poly.id!=0)
 					{
-						// Rewrites every "oldId@" in the load string to "newId@". idKeys keeps the
+						// Rewrites every "HomeRoot_oldId@" in the load string to "HomeRoot_newId@". idKeys keeps the
 						// old-to-new HomeRoot object name mapping, and a duplicate old id is added
 						// only once.
-						Database.pd.modelAndMatsLoadParam=Database.pd.modelAndMatsLoadParam.Replace(poly.id.ToString()+"@",newPoly.id.ToString()+"@");
+						Database.pd.modelAndMatsLoadParam=Database.pd.modelAndMatsLoadParam.Replace("HomeRoot_"+poly.id.ToString()+"@","HomeRoot_"+newPoly.id.ToString()+"@");
 						if(!Database.pd.idKeys.ContainsKey("HomeRoot_"+poly.id.ToString()))
 							Database.pd.idKeys.Add("HomeRoot_"+poly.id.ToString(),"HomeRoot_"+newPoly.id.ToString());
 					}
