@@ -46,9 +46,10 @@ public class StaticObjectImageController : MonoBehaviour {
     {
         WWW www = new WWW(Utility.GetPath(url));
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
-            this.plane.renderer.material.mainTexture = www.texture;
+            this.plane.renderer.material.mainTexture = tex;
             iconEnable = true;
         }
         else
@@ -191,9 +192,10 @@ public class StaticObjectImageController : MonoBehaviour {
     {
         WWW www = new WWW(p.imageUrl);
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
-            SetCubeTexture(p.position, www.texture);
+            SetCubeTexture(p.position, tex);
         }
         www = null;
     }
@@ -201,14 +203,15 @@ public class StaticObjectImageController : MonoBehaviour {
     {
         WWW www = new WWW(url);
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
             // 平面贴图 
-            this.plane.renderer.material.mainTexture = www.texture;
+            this.plane.renderer.material.mainTexture = tex;
             // Stretches x by the aspect ratio, so a 1920x1080 image multiplies x by about 1.78.
             // The parent renderer stays hidden until GatherImage enables it again.
-            float w = www.texture.width;
-            float h = www.texture.height;
+            float w = tex.width;
+            float h = tex.height;
             float rate = w / h;
             Vector3 scale = this.plane.transform.localScale;
             scale.x = scale.x * rate;
