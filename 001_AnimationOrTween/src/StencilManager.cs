@@ -50,11 +50,12 @@ public class StencilManager : MonoBehaviour {
     {
         WWW www = new WWW(url);
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
-            mat.mainTexture = www.texture;
+            mat.mainTexture = tex;
             // The scale comes from Utility.ScalePicture, using the image's width and height.
-            stencil.transform.localScale = Utility.ScalePicture(www.texture.width, www.texture.height, 100);
+            stencil.transform.localScale = Utility.ScalePicture(tex.width, tex.height, 100);
             //按照宽高比缩放
  
             //平面上面移动相机位置
