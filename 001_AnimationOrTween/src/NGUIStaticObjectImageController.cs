@@ -83,9 +83,10 @@ public class NGUIStaticObjectImageController : MonoBehaviour
 
             texture = GetComponent<UITexture>();
 
-            if (texture != null && www.texture != null)
+            Texture2D src = texture != null ? www.texture : null;
+            if (src != null)
             {
-                texture.mainTexture = tex = www.texture;
+                texture.mainTexture = tex = src;
             }
 
                 // The child named "Zoom" must exist and have a UIButton, or this throws.
@@ -207,14 +208,15 @@ public class NGUIStaticObjectImageController : MonoBehaviour
         yield return www;
         if (www.error == null)
         {
-            if (www.texture != null)
+            Texture2D src = www.texture;
+            if (src != null)
             {
-                sample.GetComponent<UITexture>().mainTexture = www.texture;
+                sample.GetComponent<UITexture>().mainTexture = src;
 
                 Bounds pos = sample.GetComponent<UITexture>().CalculateBounds();
 
-                float pw = www.texture.width;
-                float ph = www.texture.height;
+                float pw = src.width;
+                float ph = src.height;
                 //pw : ph = A / B
                 float rate = (pw / ph) / (pos.size.x / pos.size.y);
                 Vector3 scale = ts.to;
@@ -322,11 +324,12 @@ public class NGUIStaticObjectImageController : MonoBehaviour
 
         if (www.error == null)
         {
-            if (www.texture != null)
+            Texture2D src = www.texture;
+            if (src != null)
             {
                 //加载完6张就进入了展示状态 高清切换也应该在此进行
                 //缓存当前大厅
-                SetCubeTexture(p.position, www.texture);
+                SetCubeTexture(p.position, src);
             }
         }
 
