@@ -48,8 +48,9 @@ public class NGUIProductUIController : MonoBehaviour {
 	IEnumerator LoadIcon( string url, bool update){
 		WWW www = new WWW(Utility.GetPath(url));
 		yield return www;
-		if( www.error == null && www.texture != null){
-			texture.mainTexture = www.texture;
+		Texture2D tex = www.error == null ? www.texture : null;
+		if( tex != null){
+			texture.mainTexture = tex;
 			// Downloaded bytes are saved locally only when the item is marked as updated.
 			if( update)
 				Database.lfc.Save(www.bytes, url);
@@ -62,8 +63,9 @@ public class NGUIProductUIController : MonoBehaviour {
 	IEnumerator LoadDragIcon( string url, bool update){
 		WWW www = new WWW(Utility.GetPath(url));
 		yield return www;
-		if( www.error == null && www.texture != null){
-			dragTexture.mainTexture = www.texture;
+		Texture2D tex = www.error == null ? www.texture : null;
+		if( tex != null){
+			dragTexture.mainTexture = tex;
 			if( update)
 				Database.lfc.Save(www.bytes, url);
 			
