@@ -209,8 +209,9 @@ public class NGUIImportPictureController : MonoBehaviour
 		if (!string.IsNullOrEmpty (url)) {
 			WWW www = new WWW (url);
 			yield return www;
-			if (www.error == null && www.texture != null) {
-				SetTexture (www.texture);
+			Texture2D tex = www.error == null ? www.texture : null;
+			if (tex != null) {
+				SetTexture (tex);
 				currentPreivew = url;
 			} else {
 				Debug.Log (www.error);
