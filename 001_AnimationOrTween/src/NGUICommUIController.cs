@@ -1259,9 +1259,10 @@ public class NGUICommUIController : MonoBehaviour
 
         WWW www = new WWW(url);
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
-            SetTexture(www.texture);
+            SetTexture(tex);
             // currentPreivew is set only after a good load, and OnSelectPicture acts only when it
             // is not empty.
             currentPreivew = url;
