@@ -82,10 +82,11 @@ public class NGUIBuyItem : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        if (www.error == null && www.texture != null)
+        Texture2D tex = www.error == null ? www.texture : null;
+        if (tex != null)
         {
             UITexture texture = transform.FindChild("Texture").GetComponent<UITexture>();
-            texture.mainTexture = www.texture;
+            texture.mainTexture = tex;
         }
         www = null;
     }
