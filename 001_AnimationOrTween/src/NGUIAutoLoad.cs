@@ -27,9 +27,10 @@ public class NGUIAutoLoad : MonoBehaviour
         if (www.error == null)
         {
             UITexture texture = GetComponent<UITexture>();
-            if (texture != null && www.texture != null)
+            Texture2D tex = texture != null ? www.texture : null;
+            if (tex != null)
             {
-                texture.mainTexture = www.texture;
+                texture.mainTexture = tex;
             }
 
             UILabel label = GetComponentInChildren<UILabel>();
