@@ -86,11 +86,12 @@ public class ObjectImageController : MonoBehaviour {
 		WWW www = new WWW(Utility.GetPath(url));
 		
 		yield return www;
-		if(www.error == null && www.texture != null) {
+		Texture2D tex = www.error == null ? www.texture : null;
+		if(tex != null) {
 				
 			// A failed download never decrements loadNum, so the icon stays unloaded and cannot be
 			// dragged or dropped.
-			plane.renderer.material.mainTexture = www.texture;
+			plane.renderer.material.mainTexture = tex;
 			
 			//----- local file
 			if(update) {
@@ -112,8 +113,9 @@ public class ObjectImageController : MonoBehaviour {
 		
 		yield return www;
 		
-		if(www.error == null && www.texture != null && followIcon!= null) {
-			followIcon.texture = www.texture;
+		Texture2D tex = www.error == null ? www.texture : null;
+		if(tex != null && followIcon!= null) {
+			followIcon.texture = tex;
 			//----- local file
 			if(update) {
 				Database.lfc.Save(www.bytes, url);
