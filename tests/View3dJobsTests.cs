@@ -124,6 +124,24 @@ public class View3dJobsTests
     }
 
     [Fact]
+    public void D4ShiftClicksSelectTwoObjects()
+    {
+        Enter("<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>{cat}20001.ec</url></param>"
+            + "<sub><subObject><position>3,0,2</position><rotation>0,0,0,1</rotation></subObject></sub></container>");
+        view.StopSlowAction();
+        Input.SetKey(KeyCode.LeftShift, true);
+        foreach (Vector3 at in new[] { new Vector3(1, 0.7f, 1), new Vector3(3, 0.7f, 2) })
+        {
+            Mouse(0, true, Screen(at));
+            Mouse(0, false, Screen(at));
+            PlayerLoop.RunUntil(() => false, 20); // the click comes once the double-click time has passed
+        }
+        Input.SetKey(KeyCode.LeftShift, false);
+        Assert.Equal(2, Database.selectedObjects.Count);
+        server.Stop();
+    }
+
+    [Fact]
     public void D2ViewModesFromThePopupAndKeys()
     {
         Enter();
