@@ -344,6 +344,10 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/ShowHideStencil");
         Assert.True(plane.activeSelf);
         Press("UI_Design_Root/ImportPicture");
+        System.IO.File.Delete(Application.dataPath + "/tem.png");
+        UICamera.Notify(item("plan.png"), "OnDoubleClick", null);
+        Assert.True(PlayerLoop.RunUntil(() => System.IO.File.Exists(Application.dataPath + "/tem.png"), 10));
+        Press("UI_Design_Root/ImportPicture");
         Press("ImportPicture/Close");
         Assert.False(browser.gameObject.activeSelf || Database.isScreenWindowPop);
     }
