@@ -295,6 +295,7 @@ public class HomeDesignJobsTests : System.IDisposable
         Assert.Equal("2.80", height.value);
         for (int i = 0; i < 9; i++) Press("Build/Add");
         Assert.Equal(Database.layerLimit, Database.layerHeights.Count);
+        Assert.Equal(Database.layerLimit, Database.totalBuilder);
         Assert.Equal("本系统只支持10层！", Ui.Comm().v_message);
         Press("Build/Delete");
         Assert.Equal(Database.layerLimit - 1, Database.layerHeights.Count);
