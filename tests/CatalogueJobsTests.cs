@@ -73,7 +73,7 @@ static class Ui
         return UnityEngine.Object.FindObjectOfType<NGUICommUIController>();
     }
 
-    // The 3dView scene entered from the plan editor with a plan (C13: Database.pd filled from its home XML, then
+    // The 3dView scene entered from the plan editor with a plan (Database.pd filled from its home XML, then
     // "3dView" loaded), once the house is built; the page's replies still reach the handler set before.
     public static void View3d(string home)
     {
@@ -104,7 +104,7 @@ public class CatalogueJobsTests
     }
 
     [Fact]
-    public void E1ClassPopupsNarrowTheProductList()
+    public void ClassPopupsNarrowTheProductList()
     {
         VendorServer server = Ui.Start();
         NGUI3DLeftPanelController lp = Ui.Catalogue();
@@ -122,7 +122,7 @@ public class CatalogueJobsTests
     }
 
     [Fact]
-    public void E2ProductListPagesAndLoadsIcons()
+    public void ProductListPagesAndLoadsIcons()
     {
         VendorServer server = Ui.Start();
         NGUIProductsListController pl = Ui.Catalogue().GetComponentInChildren<NGUIProductsListController>();
@@ -147,7 +147,7 @@ public class CatalogueJobsTests
     }
 
     [Fact]
-    public void E3MaterialsOfTheSelectedPart()
+    public void MaterialsOfTheSelectedPart()
     {
         VendorServer server = Ui.Start();
         Ui.CloseNotice();
@@ -174,7 +174,7 @@ public class CatalogueJobsTests
     }
 
     [Fact]
-    public void E4DescriptionBuyOpensTheProductPage()
+    public void DescriptionBuyOpensTheProductPage()
     {
         VendorServer server = Ui.Start();
         NGUI3DLeftPanelController lp = Ui.Catalogue();

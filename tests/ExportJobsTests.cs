@@ -23,7 +23,7 @@ public class ExportJobsTests
     public void J1QueuedRenderingIsExportedAsFbxAndItsStatusUpdated()
     {
         VendorServer server = Exporter(false);
-        // A render request of G1's (a 6 x 2 m room): numbered from 1 again, it takes the example's place.
+        // A render request of the render test's (a 6 x 2 m room): numbered from 1 again, it takes the example's place.
         string home = Convert.ToBase64String(Encoding.UTF8.GetBytes("<info scene_version=\"v1.3_1\"><layerHeights>2.8</layerHeights><homeType><polygon "
             + "isLoop=\"True\" isBalcony=\"False\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"1\"><vs>0,0,0;6,0,0;6,2,0;0,2,0</vs></polygon></homeType></info>"));
         string roomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "客厅", "xmlFile", home)["roomId"].ToString();

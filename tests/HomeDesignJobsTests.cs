@@ -4,7 +4,7 @@ using HomeTypeCore;
 using UnityEngine;
 using Xunit;
 
-// Jobs C1-C15 and PRELOADHOMETYPE: the floor-plan editor of the HomeDesign scene the Player builds, after the start-up
+// The plan editor's jobs and PRELOADHOMETYPE: the floor-plan editor of the HomeDesign scene the Player builds, after the start-up
 // of StartupJobsTests, driven by the mouse and keys (plan points projected through the design camera) and its NGUI
 // widgets.
 public class HomeDesignJobsTests : System.IDisposable
@@ -23,7 +23,7 @@ public class HomeDesignJobsTests : System.IDisposable
         o = new Vector3(Mathf.Round(cdc.transform.position.x) - 2, Mathf.Round(cdc.transform.position.y) - 2, 0);
     }
 
-    // The tracing picture's name is static, so C12's picture would carry over into later editors.
+    // The tracing picture's name is static, so the tracing-picture test's picture would carry over into later editors.
     public void Dispose()
     {
         server.Stop();
@@ -81,7 +81,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C1EditorLoadsAndReportsToTheHost()
+    public void EditorLoadsAndReportsToTheHost()
     {
         List<string> calls = new List<string>();
         server = new VendorServer(Host.Site()).Start();
@@ -101,7 +101,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C3StraightBrushClosesARoom()
+    public void StraightBrushClosesARoom()
     {
         Editor();
         Polygon p = Room();
@@ -120,7 +120,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C2EachToolSetsTheOperationAndItsDefault()
+    public void EachToolSetsTheOperationAndItsDefault()
     {
         Editor();
         Press("Door/door_1");
@@ -140,7 +140,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C4ARoomTemplateDroppedBecomesItsPolygon()
+    public void ARoomTemplateDroppedBecomesItsPolygon()
     {
         Editor();
         Press("Room/dragHome_Home12");
@@ -153,7 +153,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C5DoorsWindowsStairsLabelsAndPosts()
+    public void DoorsWindowsStairsLabelsAndPosts()
     {
         Editor();
         Polygon p = Room();
@@ -185,7 +185,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C6APointDraggedMovesAndASelectedWallTakesATypedLength()
+    public void APointDraggedMovesAndASelectedWallTakesATypedLength()
     {
         Editor();
         Polygon p = Room();
@@ -205,7 +205,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C7MeasureShowsTheWallLengthsAndTheArea()
+    public void MeasureShowsTheWallLengthsAndTheArea()
     {
         Editor();
         Room();
@@ -219,7 +219,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C8RotateAlignBalconyHideAndStagger()
+    public void RotateAlignBalconyHideAndStagger()
     {
         Editor();
         Polygon p = Room();
@@ -251,7 +251,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C9DeleteAndUndo()
+    public void DeleteAndUndo()
     {
         Editor();
         Polygon p = Room();
@@ -275,7 +275,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C10StoreysAddedSwitchedHeightClampedAndDeleted()
+    public void StoreysAddedSwitchedHeightClampedAndDeleted()
     {
         Editor();
         Room();
@@ -302,7 +302,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C11GridAndLabelsShownAndHidden()
+    public void GridAndLabelsShownAndHidden()
     {
         Editor();
         Polygon p = Room();
@@ -321,7 +321,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C12ATracingPictureIsChosenCopiedShownAndHidden()
+    public void ATracingPictureIsChosenCopiedShownAndHidden()
     {
         string dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plan-" + System.Guid.NewGuid().ToString("N"))).FullName;
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "plan.png"), new Texture2D(1000, 600).EncodeToPNG());
@@ -354,7 +354,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C13TheThreeDViewNeedsARoomAndGetsThePlan()
+    public void TheThreeDViewNeedsARoomAndGetsThePlan()
     {
         Editor();
         NGUICommUIController comm = Ui.Comm();
@@ -383,7 +383,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C14ANewPlanFromTheTopMenuAndFromTheEditor()
+    public void ANewPlanFromTheTopMenuAndFromTheEditor()
     {
         Editor();
         NGUICommUIController comm = Ui.Comm();
@@ -406,7 +406,7 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void C15ThePlanSavedAsHomeXmlOpensAgainTheSame()
+    public void ThePlanSavedAsHomeXmlOpensAgainTheSame()
     {
         Editor();
         Polygon p = Room();

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs F1-F4 (save, save as, open, delete a plan) against the vendor server stand-in, after the start-up of
+// The plan-file jobs (save, save as, open, delete a plan) against the vendor server stand-in, after the start-up of
 // StartupJobsTests, clicked and typed in UI_Comm. Save as and "my rooms" sit behind the login check and the login
 // behind the licence check, so the user is set as logged in.
 public class PlanFilesJobsTests
@@ -55,7 +55,7 @@ public class PlanFilesJobsTests
     }
 
     [Fact]
-    public void F2SaveAsStoresTheRoomOnTheServer()
+    public void SaveAsStoresTheRoomOnTheServer()
     {
         VendorServer server = SavedAs("我的户型");
         try
@@ -76,7 +76,7 @@ public class PlanFilesJobsTests
     }
 
     [Fact]
-    public void F1SaveOverwritesTheSavedRoom()
+    public void SaveOverwritesTheSavedRoom()
     {
         VendorServer server = SavedAs("我的户型");
         try
@@ -112,7 +112,7 @@ public class PlanFilesJobsTests
     }
 
     [Fact]
-    public void F3OpenReadsTheSavedPlanBack()
+    public void OpenReadsTheSavedPlanBack()
     {
         VendorServer server = SavedAs("我的户型");
         try
@@ -143,7 +143,7 @@ public class PlanFilesJobsTests
     // The region lists are cached once the save-as window has shown them; the open window's toggles must start before
     // its default search, or they reset the region to 不限 and list every shared room.
     [Fact]
-    public void F3AllRoomsOpensOnTheDefaultCity()
+    public void AllRoomsOpensOnTheDefaultCity()
     {
         VendorServer server = SavedAs("我的户型");
         try
@@ -167,7 +167,7 @@ public class PlanFilesJobsTests
     }
 
     [Fact]
-    public void F4DeleteRemovesTheRoomAndRefreshesTheList()
+    public void DeleteRemovesTheRoomAndRefreshesTheList()
     {
         VendorServer server = SavedAs("我的户型");
         try

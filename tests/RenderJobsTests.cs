@@ -23,7 +23,7 @@ public class RenderJobsTests
         return Convert.ToBase64String(Encoding.UTF8.GetBytes(xml));
     }
 
-    // Before the job: the plan was saved as a room (F2 gives curSaveRoomId) and is open in the 3D view (the request
+    // Before the job: the plan was saved as a room (the save as gives curSaveRoomId) and is open in the 3D view (the request
     // takes the scene from Database.pd).
     static NGUICommUIController SavedAndOpen(VendorServer server)
     {
@@ -48,7 +48,7 @@ public class RenderJobsTests
     }
 
     [Fact]
-    public void G1RenderRequestIsQueuedWithTheScene()
+    public void RenderRequestIsQueuedWithTheScene()
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = SavedAndOpen(server);
@@ -79,7 +79,7 @@ public class RenderJobsTests
         Assert.Single(server.renderings);
     }
 
-    // Render requests sent before the job (G1), for the rooms "户型1".."户型n": the first with 2 cameras, stills and
+    // Render requests sent before the job, for the rooms "户型1".."户型n": the first with 2 cameras, stills and
     // panoramas (or the render types given); the others with one camera, a still.
     static VendorServer Rendered(int n, string first = "StaticFramePanorama")
     {
@@ -94,7 +94,7 @@ public class RenderJobsTests
     }
 
     [Fact]
-    public void G2PendingRendersArePolledUntilTheirImagesCome()
+    public void PendingRendersArePolledUntilTheirImagesCome()
     {
         VendorServer server = Rendered(1);
         NGUICommUIController c = Ui.Comm();
@@ -107,7 +107,7 @@ public class RenderJobsTests
     }
 
     [Fact]
-    public void G3G4RenderListAndItsStillsAndPanoramas()
+    public void G4RenderListAndItsStillsAndPanoramas()
     {
         VendorServer server = Rendered(5);
         NGUICommUIController c = Ui.Comm();
@@ -159,7 +159,7 @@ public class RenderJobsTests
     }
 
     [Fact]
-    public void G5RenderVideoPlaysFromTheList()
+    public void RenderVideoPlaysFromTheList()
     {
         VendorServer server = Rendered(1, "Animation");
         NGUICommUIController c = Ui.Comm();

@@ -47,7 +47,7 @@ public class ShopJobsTests
     }
 
     [Fact]
-    public void I1FeedbackIsKept()
+    public void FeedbackIsKept()
     {
         VendorServer server = Ui.Start();
         NGUICommUIController c = Ui.Comm();
@@ -81,7 +81,7 @@ public class ShopJobsTests
     }
 
     [Fact]
-    public void I2NoticesListedAndReadOnesKeptInSqlite()
+    public void NoticesListedAndReadOnesKeptInSqlite()
     {
         VendorServer server = Ui.Start();
         server.notices.Add(new[] { "2", "新品上架", "notice/1.html", "2014-02-01 09:00:00" });

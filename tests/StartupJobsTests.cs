@@ -73,7 +73,7 @@ static class Host
 public class StartupJobsTests
 {
     [Fact]
-    public void A5ConfigChainLoadsTheServersDataAndGoesToUI_Comm()
+    public void ConfigChainLoadsTheServersDataAndGoesToUI_Comm()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         try
@@ -97,7 +97,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A5AFailingRetCodeStopsTheChainOnTheTimeoutPanel()
+    public void AFailingRetCodeStopsTheChainOnTheTimeoutPanel()
     {
         string site = Host.Site();
         string config = Path.Combine(site, "core/upload/unity3d/Browser/config_Client.xml");
@@ -118,7 +118,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A2UpdaterUpdateIsUnpackedAndTheClientUpdateStartsIt()
+    public void UpdaterUpdateIsUnpackedAndTheClientUpdateStartsIt()
     {
         string site = Host.Site(), password = Guid.NewGuid().ToString("N"), before = AutoUpdate.Core.zipPassword;
         string updater = "#!/bin/sh\necho \"$@\" > started.txt\n"; // the new updater writes its arguments in its folder
@@ -157,7 +157,7 @@ public class StartupJobsTests
 
     // The panels show forced updates only; Cancel on one quits.
     [Fact]
-    public void A2CancellingAForcedUpdateQuits()
+    public void CancellingAForcedUpdateQuits()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         try
@@ -179,7 +179,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A2AnUnreachableServerShowsTheTimeoutPanel()
+    public void AnUnreachableServerShowsTheTimeoutPanel()
     {
         Host.App();
         System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
@@ -201,7 +201,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A1DesktopStartReachesTheRegisterScreen()
+    public void DesktopStartReachesTheRegisterScreen()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         try
@@ -218,7 +218,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A3TypedRegistrationIsRefusedByTheLicenceCheck()
+    public void TypedRegistrationIsRefusedByTheLicenceCheck()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         try
@@ -239,7 +239,7 @@ public class StartupJobsTests
     }
 
     [Fact]
-    public void A4LoginAnswersForAHeldUserButTheLicenceCheckStillRefuses()
+    public void LoginAnswersForAHeldUserButTheLicenceCheckStillRefuses()
     {
         VendorServer server = new VendorServer(Host.Site()).Start();
         server.users["demo"] = "secret";

@@ -4,7 +4,7 @@ using HomeTypeCore;
 using UnityEngine;
 using Xunit;
 
-// The 3D view jobs (D1-D12) in the 3dView scene the Player builds, entered with a plan as the plan editor does (C13):
+// The 3D view jobs in the 3dView scene the Player builds, entered with a plan as the plan editor does:
 // Database.pd filled from a home XML, then "3dView" loaded; driven by the stand-in's input and the scene's widgets.
 public class View3dJobsTests
 {
@@ -46,7 +46,7 @@ public class View3dJobsTests
         + "<holeP0>4,1.95,0</holeP0><holeP1>4,1.05,0</holeP1><modelurl>{cat}20201.ec</modelurl><mid>20201</mid><animType>REVOLVE</animType><setLayer>Building</setLayer></holedata>";
 
     [Fact]
-    public void D1HouseIsBuiltFromThePlan()
+    public void HouseIsBuiltFromThePlan()
     {
         Enter("", "", Door);
         Model3D room = Assert.Single(view.model3ds);
@@ -88,7 +88,7 @@ public class View3dJobsTests
     GameObject Bar(string path) { return GameObject.Find("UI_View_Root/View/" + path); }
 
     [Fact]
-    public void D4ClickSelectsDragMovesDialTurnsSlidersScaleUndoRestores()
+    public void ClickSelectsDragMovesDialTurnsSlidersScaleUndoRestores()
     {
         Enter();
         Transform sofa = Placed(server.url + "/upload/catalogue/20001.ec");
@@ -124,7 +124,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D4ShiftClicksSelectTwoObjects()
+    public void ShiftClicksSelectTwoObjects()
     {
         Enter("<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>20001</mid><url>{cat}20001.ec</url></param>"
             + "<sub><subObject><position>3,0,2</position><rotation>0,0,0,1</rotation></subObject></sub></container>");
@@ -142,7 +142,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D2ViewModesFromThePopupAndKeys()
+    public void ViewModesFromThePopupAndKeys()
     {
         Enter();
         UIPopupList modes = Bar("ViewMode").GetComponent<UIPopupList>();
@@ -191,7 +191,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D5CopyAndDelete()
+    public void CopyAndDelete()
     {
         Enter();
         string url = server.url + "/upload/catalogue/20001.ec";
@@ -237,7 +237,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D6WindowDroppedOnAWallCutsItsHole()
+    public void WindowDroppedOnAWallCutsItsHole()
     {
         Enter();
         Model3D room = view.model3ds[0];
@@ -251,7 +251,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D6ModelMaterialAndSkinDropped()
+    public void ModelMaterialAndSkinDropped()
     {
         Enter();
         string cat = server.url + "/upload/catalogue/";
@@ -272,7 +272,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D7RightClickMenuSetsTheSkirtingHeight()
+    public void RightClickMenuSetsTheSkirtingHeight()
     {
         Enter();
         view.StopSlowAction();
@@ -290,7 +290,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D7RightClickMenuTilesTheCeiling()
+    public void RightClickMenuTilesTheCeiling()
     {
         Enter("<container childCount=\"1\" setLayer=\"Furniture_Invisible\" animType=\"NONE\"><param><mid>40001</mid><url>{cat}40001.ec</url></param><sub><subObject>"
             + "<position>1,2.8,1</position><rotation>0,0,0,1</rotation><adhere>HomeRoot_1@True_ceilingSub_0</adhere></subObject></sub></container>");
@@ -314,7 +314,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D9RenderCamerasAddedRemovedAndSaved()
+    public void RenderCamerasAddedRemovedAndSaved()
     {
         Enter();
         Database.userInfo.curSaveRoomId = Ui.Post(server, "tradeId", "diy3d_addRoom", "roomName", "客厅", "xmlFile", "")["roomId"].ToString();
@@ -342,7 +342,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D3StoreyFilterShowsOneStorey()
+    public void StoreyFilterShowsOneStorey()
     {
         Enter("", "<polygon isLoop=\"True\" isBalcony=\"False\" buildLayer=\"1\" layerHeight=\"3\" rootId=\"2\"><vs>0,0,0;0,3,0;4,3,0;4,0,0</vs></polygon>");
         UIPopupList storeys = Bar("Storeys").GetComponent<UIPopupList>();
@@ -358,7 +358,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D8WindowsOpenAndClose()
+    public void WindowsOpenAndClose()
     {
         Enter();
         Drop("1987", "推拉窗", new Vector3(2, 1.5f, 2.9f));
@@ -371,7 +371,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D12WallsFacingTheViewerAreHidden()
+    public void WallsFacingTheViewerAreHidden()
     {
         Enter();
         Model3D room = view.model3ds[0];
@@ -384,7 +384,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D10MinimapClickMovesTheView()
+    public void MinimapClickMovesTheView()
     {
         Enter();
         Camera map = view.smallCamera;
@@ -398,7 +398,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D11BackToThePlanKeepsTheFurniture()
+    public void BackToThePlanKeepsTheFurniture()
     {
         Enter();
         string url = server.url + "/upload/catalogue/20002.ec";
@@ -449,7 +449,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D6MaterialDroppedOnARoundPostPaintsEachFace()
+    public void MaterialDroppedOnARoundPostPaintsEachFace()
     {
         Enter("", "<polygon isLoop=\"True\" isBalcony=\"False\" isPost=\"True\" buildLayer=\"0\" layerHeight=\"2.8\" rootId=\"2\"><vs>"
             + "3.25,0.5,0;3.1768,0.3232,0;3,0.25,0;2.8232,0.3232,0;2.75,0.5,0;2.8232,0.6768,0;3,0.75,0;3.1768,0.6768,0</vs><postData><floorRect>2.75,0.25,0.5,0.5</floorRect>"
@@ -464,7 +464,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D6MaterialDroppedInObserveModeGoesOnTheObject()
+    public void MaterialDroppedInObserveModeGoesOnTheObject()
     {
         Enter();
         Click(new Vector3(1, 0.7f, 1));
@@ -478,7 +478,7 @@ public class View3dJobsTests
     }
 
     [Fact]
-    public void D6GroupDroppedLoadsItsModelsAroundThePoint()
+    public void GroupDroppedLoadsItsModelsAroundThePoint()
     {
         Enter();
         Drop("1431", "床头组合", new Vector3(3, 0, 2.2f));
