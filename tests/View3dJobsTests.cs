@@ -436,6 +436,12 @@ public class View3dJobsTests
         PlayerLoop.RunUntil(() => !Database.state.busy, 100);
         Assert.StartsWith("walnut", wall.renderer.sharedMaterial.name);
         Assert.Equal(new[] { cat + "walnut.ec", "30302" }, new[] { Database.pd.polygons[0].wallInnerObjsMat[2], Database.pd.polygons[0].wallInnerObjsMatMid[2] });
+        // A batch goes on past an object that is no longer there and leaves the program free.
+        GameObject south = Child(room, "wall_inner_3,0").gameObject, west = Child(room, "wall_inner_0,1").gameObject;
+        comm.UnityFun("command=ReplaceFixedMaterial_Batch;maturl=" + cat + "walnut.ec;mid=30302;content=(objectId=" + south.GetInstanceID() + ");content=(objectId=0);content=(objectId=" + west.GetInstanceID() + ")");
+        PlayerLoop.RunUntil(() => !Database.state.busy, 100);
+        Assert.False(Database.state.busy);
+        Assert.StartsWith("walnut", west.renderer.sharedMaterial.name);
 
         // A material goes on the object observed (its part picked).
         Click(new Vector3(1, 0.7f, 1));
