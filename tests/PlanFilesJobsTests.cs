@@ -154,6 +154,7 @@ public class PlanFilesJobsTests
             Assert.True(PlayerLoop.RunUntil(() => open.noRresult, 20));
             NGUIProvinceCityAreaController places = open.GetComponent<NGUIProvinceCityAreaController>();
             Assert.Equal("110000 110100", places.curProvinceKey + " " + places.curCityKey);
+            places.pList.ClickItem("上海市"); // changed before its cities arrive
             places.pList.ClickItem("广东省");
             PlayerLoop.RunUntil(() => places.cList.items.Contains("深圳市"), 20);
             places.cList.ClickItem("深圳市");
