@@ -427,6 +427,13 @@ public class View3dJobsTests
         HoleData door = Assert.Single(room.holes);
         Assert.Equal(new[] { 0.9f, 2.1f, 0f }, new[] { door.width, door.height, door.rise });
         Assert.Equal(door.worldCenter.ToString(), Placed(cat + "20201.ec").position.ToString());
+        // A second door fits at 0.8 m; a third between them would overlap the first door, which spans 2.55..3.45 m.
+        foreach (string x in new[] { "0.8", "2.3" })
+        {
+            comm.UnityFun("command=PutDoor;url=" + cat + "20201.ec;mid=20201;size=0.9,2.1,0;holeType=Door;homeId=HomeRoot_1;wallName=True_wall_inner_1,2;position=" + x + ",1,2.9");
+            PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0 && !Database.state.busy, 100);
+        }
+        Assert.Equal(2, room.holes.Count);
 
         comm.UnityFun("command=ModifyFootLine;url=_;mid=_;homeId=HomeRoot_1;wallName=True_wall_footLine_2,3;value=0.25");
         Assert.Equal(0.25f, Mesh(Child(room, "wall_footLine_2,3")).size.z, 3);
