@@ -275,6 +275,19 @@ public class HomeDesignJobsTests : System.IDisposable
     }
 
     [Fact]
+    public void AStoreyAddedOverTwoRoomsCopiesEachUnderItsOwnKey()
+    {
+        Editor();
+        Room();
+        Press("Room/brushStraight_0");
+        foreach (Vector3 p in new[] { new Vector3(6, 0), new Vector3(8, 0), new Vector3(8, 2), new Vector3(6, 2), new Vector3(6, 0) }) Click(p);
+        Press("Build/Add");
+        List<Polygon> copies = cdc.polygons.FindAll(p => p.buildLayer == 1);
+        Assert.Equal(2, copies.Count);
+        Assert.NotEqual(copies[0].md5, copies[1].md5);
+    }
+
+    [Fact]
     public void StoreysAddedSwitchedHeightClampedAndDeleted()
     {
         Editor();
