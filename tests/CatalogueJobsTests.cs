@@ -30,6 +30,9 @@ static class Ui
         return done;
     }
 
+    // The first object the catalogue or a command placed from url (its container is named by the url's md5).
+    public static Transform Placed(string url) { return GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)).transform.GetChild(0); }
+
     public static void Click(GameObject go)
     {
         UICamera.Notify(go, "OnClick", null);

@@ -38,8 +38,6 @@ public class View3dJobsTests
 
     static Bounds Mesh(Transform t) { return t.GetComponent<MeshFilter>().sharedMesh.bounds; }
 
-    static Transform Placed(string url) { return GameObject.Find(HomeTypeCore.Utility.MD5Encrypt(url)).transform.GetChild(0); }
-
     // A 0.9 x 2.1 m door in the middle of the east wall, as the plan editor saves it.
     const string Door = "<holedata holeType=\"Door\" id=\"0\" doorDirction=\"IN\" v0=\"4,3,0\" v1=\"4,0,0\"><rate>0.5</rate><center>4,1.5,0</center>"
         + "<segmentIndex>2,3</segmentIndex><size>0.9,2.1,0,0</size><worldCenter>4,0,1.5</worldCenter><worldRotation>0,0.7071068,0,0.7071068</worldRotation>"
@@ -55,13 +53,13 @@ public class View3dJobsTests
         Assert.Equal(11, east.vertexCount);
         Assert.Contains(east.vertices, v => Mathf.Abs(v.z + 2.1f) < 1e-4f);
         Assert.Equal(8, Child(room, "wall_footLine_2,3").GetComponent<MeshFilter>().sharedMesh.vertexCount);
-        Assert.Equal(new Vector3(4, 0, 1.5f).ToString(), Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
+        Assert.Equal(new Vector3(4, 0, 1.5f).ToString(), Ui.Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
         Assert.Equal(new Vector3(4, 3, 0), Mesh(room.root.transform.FindChild("Face_Full")).size);
         Assert.Equal(2.8f, Mesh(Child(room, "wall_inner_0,1")).size.z, 3);
         Assert.Equal(Database.wallLineHeight, Mesh(Child(room, "wall_footLine_0,1")).size.z, 3);
         Assert.StartsWith("oak", Child(room, "wall_inner_0,1").renderer.sharedMaterial.name);
         Assert.Equal("30301", Child(room, "wall_inner_0,1").GetComponent<Model3DController>().fma.pid);
-        Assert.Equal(new Vector3(1, 0, 1), Placed(server.url + "/upload/catalogue/20001.ec").position);
+        Assert.Equal(new Vector3(1, 0, 1), Ui.Placed(server.url + "/upload/catalogue/20001.ec").position);
         Assert.Equal("skybox_30001", RenderSettings.skybox.name);
         server.Stop();
     }
@@ -91,7 +89,7 @@ public class View3dJobsTests
     public void ClickSelectsDragMovesDialTurnsSlidersScaleUndoRestores()
     {
         Enter();
-        Transform sofa = Placed(server.url + "/upload/catalogue/20001.ec");
+        Transform sofa = Ui.Placed(server.url + "/upload/catalogue/20001.ec");
         view.StopSlowAction();
         Vector3 p = Screen(new Vector3(1, 0.7f, 1));
         replies.Clear();
@@ -195,7 +193,7 @@ public class View3dJobsTests
     {
         Enter();
         string url = server.url + "/upload/catalogue/20001.ec";
-        Transform container = Placed(url).parent;
+        Transform container = Ui.Placed(url).parent;
         Click(new Vector3(1, 0.7f, 1));
         replies.Clear();
         Ui.Click(Bar("BottomPanel/Copies"));
@@ -245,7 +243,7 @@ public class View3dJobsTests
         HoleData hole = Assert.Single(room.holes);
         Assert.Equal(new[] { 1.5f, 1.2f, 0.9f }, new[] { hole.width, hole.height, hole.rise });
         Assert.Equal("(2.0, 3.0)", new Vector2(hole.worldCenter.x, hole.worldCenter.z).ToString());
-        Assert.Equal(hole.worldCenter.ToString(), Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
+        Assert.Equal(hole.worldCenter.ToString(), Ui.Placed(server.url + "/upload/catalogue/20201.ec").position.ToString());
         Assert.Equal(8, Child(room, "wall_inner_1,2").GetComponent<MeshFilter>().sharedMesh.vertexCount);
         server.Stop();
     }
@@ -256,7 +254,7 @@ public class View3dJobsTests
         Enter();
         string cat = server.url + "/upload/catalogue/";
         Drop("1003", "真皮沙发", new Vector3(3, 0, 2));
-        Assert.Equal(new Vector3(3, 0, 2).ToString(), Placed(cat + "20002.ec").position.ToString());
+        Assert.Equal(new Vector3(3, 0, 2).ToString(), Ui.Placed(cat + "20002.ec").position.ToString());
 
         Drop("1989", "橡木地板", new Vector3(2, 1.5f, 2.9f));
         Assert.StartsWith("20301", Child(view.model3ds[0], "wall_inner_1,2").renderer.sharedMaterial.name);
@@ -306,7 +304,7 @@ public class View3dJobsTests
         Ui.Click(menu.transform.FindChild("Ceiling/Submit").gameObject);
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("Ceiling_Tiling_Success_Batch"), 200));
         PlayerLoop.RunUntil(() => !menu.activeSelf, 100);
-        Transform panels = Placed(server.url + "/upload/catalogue/40001.ec").parent;
+        Transform panels = Ui.Placed(server.url + "/upload/catalogue/40001.ec").parent;
         // 4 x 3 m of 0.6 m panels: 7 x 5, each scaled to fill; the panel clicked is gone.
         Assert.Equal(35, panels.childCount);
         Assert.Equal(4 / 4.2f, panels.GetChild(0).localScale.x, 3);
@@ -362,7 +360,7 @@ public class View3dJobsTests
     {
         Enter();
         Drop("1987", "推拉窗", new Vector3(2, 1.5f, 2.9f));
-        AnimationState leaf = Placed(server.url + "/upload/catalogue/20201.ec").FindChild("R_Y_90").animation["open"];
+        AnimationState leaf = Ui.Placed(server.url + "/upload/catalogue/20201.ec").FindChild("R_Y_90").animation["open"];
         Ui.Click(Bar("BottomPanel/DoorWindowSwitch"));
         Assert.Equal(new[] { 1f, 0f }, new[] { leaf.normalizedTime, leaf.speed });
         Ui.Click(Bar("BottomPanel/DoorWindowSwitch"));
@@ -410,7 +408,7 @@ public class View3dJobsTests
         replies.Clear();
         Application.LoadLevel("3dView");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("CompleteHomeCreate"), 500));
-        Assert.Equal(new Vector3(3, 0, 2).ToString(), Placed(url).position.ToString());
+        Assert.Equal(new Vector3(3, 0, 2).ToString(), Ui.Placed(url).position.ToString());
         server.Stop();
     }
 
@@ -426,7 +424,7 @@ public class View3dJobsTests
         PlayerLoop.RunUntil(() => PlayerLoop.pendingCoroutines == 0 && !Database.state.busy, 100);
         HoleData door = Assert.Single(room.holes);
         Assert.Equal(new[] { 0.9f, 2.1f, 0f }, new[] { door.width, door.height, door.rise });
-        Assert.Equal(door.worldCenter.ToString(), Placed(cat + "20201.ec").position.ToString());
+        Assert.Equal(door.worldCenter.ToString(), Ui.Placed(cat + "20201.ec").position.ToString());
         // A second door fits at 0.8 m; a third between them would overlap the first door, which spans 2.55..3.45 m.
         foreach (string x in new[] { "0.8", "2.3" })
         {
@@ -456,7 +454,7 @@ public class View3dJobsTests
         replies.Clear();
         comm.UnityFun("command=ReplaceMaterial;maturl=" + cat + "leather.ec");
         Assert.True(PlayerLoop.RunUntil(() => replies.Contains("ReplaceMaterial_Success_MaterialPackage=" + cat + "leather.ec"), 100));
-        MaterialParams mp = Assert.Single(Placed(cat + "20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
+        MaterialParams mp = Assert.Single(Ui.Placed(cat + "20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
         Assert.Equal(new[] { "cushion", "cushion", cat + "leather.ec" }, new[] { mp.name, mp.sub, mp.maturl });
         server.Stop();
     }
@@ -485,7 +483,7 @@ public class View3dJobsTests
         replies.Clear();
         Drop(UnityEngine.Object.FindObjectOfType<NGUIMaterialsListController>().listContainer, "棕色皮革", new Vector3(1, 0.7f, 1));
         Assert.Contains("ReplaceMaterial_Success_MaterialPackage=" + server.url + "/upload/catalogue/leather.ec", replies);
-        MaterialParams mp = Assert.Single(Placed(server.url + "/upload/catalogue/20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
+        MaterialParams mp = Assert.Single(Ui.Placed(server.url + "/upload/catalogue/20001.ec").parent.GetComponent<ObjectData>().lp.mixPrams);
         Assert.Equal(new[] { "cushion", server.url + "/upload/catalogue/leather.ec" }, new[] { mp.name, mp.maturl });
         server.Stop();
     }
@@ -496,8 +494,8 @@ public class View3dJobsTests
         Enter();
         Drop("1431", "床头组合", new Vector3(3, 0, 2.2f));
         // The group's models keep their places about its centre (1,0,1), moved to the point dropped on.
-        Assert.Equal(new Vector3(3, 0, 2.2f).ToString(), Placed(server.url + "/upload/catalogue/20005.ec").position.ToString());
-        Assert.Equal(new Vector3(3, 0.55f, 2.2f).ToString(), Placed(server.url + "/upload/catalogue/20101.ec").position.ToString());
+        Assert.Equal(new Vector3(3, 0, 2.2f).ToString(), Ui.Placed(server.url + "/upload/catalogue/20005.ec").position.ToString());
+        Assert.Equal(new Vector3(3, 0.55f, 2.2f).ToString(), Ui.Placed(server.url + "/upload/catalogue/20101.ec").position.ToString());
         server.Stop();
     }
 }
