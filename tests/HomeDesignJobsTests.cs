@@ -364,6 +364,7 @@ public class HomeDesignJobsTests : System.IDisposable
         Press("UI_Design_Root/ImportPicture");
         Press("ImportPicture/Close");
         Assert.False(browser.gameObject.activeSelf || Database.isScreenWindowPop);
+        Assert.Equal(new Vector3(0.75f, 0.5f, 1), Utility.ScalePicture(150, 100, 1.8f, 0.5f));
     }
 
     [Fact]

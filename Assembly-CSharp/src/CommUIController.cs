@@ -192,15 +192,14 @@ public class CommUIController : MonoBehaviour {
 
                 droplist_class = GameObject.Find("DropList_Class");
             }
+        }
 
-            // The save timeout is only checked inside this rebind branch. If no rebind is pending,
-            // a save that gets no answer within saveDelay (15 s) is never failed here.
-            if (startSaveTimer && Time.time - saveTime > saveDelay)
-            {
-                startSaveTimer = false;
-                Debug.Log("放弃等待");
-                OnCloseWindowButOpen_SaveAsFail("未知异常。");
-            }
+        // A save that gets no answer within saveDelay (15 s) is failed here.
+        if (startSaveTimer && Time.time - saveTime > saveDelay)
+        {
+            startSaveTimer = false;
+            Debug.Log("放弃等待");
+            OnCloseWindowButOpen_SaveAsFail("未知异常。");
         }
 		
 		// Only members of Database.systemManager see the group button.

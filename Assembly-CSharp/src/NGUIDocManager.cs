@@ -209,9 +209,9 @@ public class NGUIDocManager {
 
                 foreach (XmlElement obj in objs)
                 {                    
-                    // Removes the subObject's parent, which is the container itself for direct
-                    // children.
-                    obj.ParentNode.ParentNode.RemoveChild(obj.ParentNode);
+                    // Removes the subObject's parent, the container's sub; the later subObjects of
+                    // that sub went with it.
+                    if (obj.ParentNode.ParentNode != null) obj.ParentNode.ParentNode.RemoveChild(obj.ParentNode);
                 }
             }
         }

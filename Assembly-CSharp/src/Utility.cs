@@ -1268,7 +1268,7 @@ public static class Utility
         //高度比宽度大
         if (v.y > hLimit)
         {
-            v.x = hLimit / v.y;
+            v.x = v.x * hLimit / v.y;
             v.y = hLimit;
         }
 
